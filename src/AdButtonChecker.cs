@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component; it carries no fields or behaviour.
+/// </summary>
+public class AdButtonChecker : MonoBehaviour {
+
+}

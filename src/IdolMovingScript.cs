@@ -1,0 +1,51 @@
+using UnityEngine;
+
+public class IdolMovingScript : MonoBehaviour
+{
+    public Transform playerTransform;
+
+    private bool _bMoving;
+
+    float speed = 1.2f;
+    float step;
+    float r = 0;
+    Vector3 starterPosition;
+
+    // Use this for initialization
+    void Start()
+    {
+        // Step is fixed from the physics timestep but applied each rendered frame, so speed varies
+        // with frame rate.
+        step = speed * Time.fixedDeltaTime;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        if (_bMoving)
+        {
+            // Slerp from the current position with a growing factor; the flight ends at r 0.5,
+            // about 21 steps at 0.02.
+            r += step;
+            transform.position = Vector3.Slerp(transform.position, playerTransform.position,r);
+            if(r >= 0.5f)
+            {
+                // Restored before hiding so the next StartMoving begins from the bar again.
+                transform.position = starterPosition;
+                _bMoving = false;
+                gameObject.SetActive(false);
+                UIController.Instance.AddIdol();
+                AudioControllerScript.Instance.PlayCollectPowerUp();
+            }
+        }
+    }
+
+    public void StartMoving()
+    {
+        starterPosition = transform.position;
+        transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
+        transform.localRotation = playerTransform.localRotation;
+        r = 0;
+        _bMoving = true;
+    }
+}

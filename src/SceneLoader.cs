@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component; it carries no fields or behaviour.
+/// </summary>
+public class SceneLoader : MonoBehaviour
+{
+
+}

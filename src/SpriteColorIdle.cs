@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component; it carries no fields or behaviour.
+/// </summary>
+public class SpriteColorIdle : MonoBehaviour {
+
+    
+	
+}
