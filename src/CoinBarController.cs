@@ -118,7 +118,7 @@ public class CoinBarController : MonoBehaviour
         {
             case PLAYER_ABIL.MAGNET:
                 // The magnet is switched off only when the MAGNET_ON flag is clear.
-                if (!PlayerController.MAGNET_ON)
+                if (!PlayerController_1.MAGNET_ON)
                 {
                     AudioControllerScript.Instance.StopMagnetActive();
                     UIController.Instance.playerController.DisableMagnet(false);
@@ -130,8 +130,8 @@ public class CoinBarController : MonoBehaviour
                 if (GameController.DISTANCE_WITH_INVULNERABILITY < 20)
                 {
                     print("vypinam invulnerabilitu");
-                    PlayerController.ANIM.SetTrigger("run");
-                    PlayerController.ANIM.SetBool("InvulnerabilityOn", false);
+                    PlayerController_1.ANIM.SetTrigger("run");
+                    PlayerController_1.ANIM.SetBool("InvulnerabilityOn", false);
                     UIController.Instance.playerController.DisableInvulnerability(true);
                     AudioControllerScript.Instance.StopInvulnerabilityActive();
                 }
@@ -198,13 +198,13 @@ public class CoinBarController : MonoBehaviour
     public void IncreaseCoinBar(float value)
     {
         // Coins landing after death do not fill the bar.
-        if (PlayerController.PLAYER_MOVEMENT_VAR == PLAYER_MOVEMENT.DEAD || PlayerController.PLAYER_MOVEMENT_VAR == PLAYER_MOVEMENT.BURNED)
+        if (PlayerController_1.PLAYER_MOVEMENT_VAR == PLAYER_MOVEMENT.DEAD || PlayerController_1.PLAYER_MOVEMENT_VAR == PLAYER_MOVEMENT.BURNED)
             return;
         if (_bIsFull)
             return;
 
         // rychleji hybe nebo je to pomalejsi
-        if(PlayerController.MAGNET_ON || PlayerController.ANIM)
+        if(PlayerController_1.MAGNET_ON || PlayerController_1.ANIM)
         {
             value *= 0.5f;
         }

@@ -12,7 +12,7 @@ public class KingKongKillScript : MonoBehaviour
 
 	public void KillEmAll()
 	{
-		runningScripts.PlayerDie(drop: false);
+		runningScripts.PlayerDie(burn: false);
 		killPlayer = false;
 	}
 

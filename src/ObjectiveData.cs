@@ -337,3 +337,5 @@ public class Objectives
         stageData = new List<MultiplierStage>();
     }
 }
+
+namespace WELTEREN.Data { }

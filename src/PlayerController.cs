@@ -2,1447 +2,1914 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
-using UnityEngine.SceneManagement;
+using TMPro;
 
-/// <summary>
-/// Values of the static PLAYER_MOVEMENT_VAR. DEAD, IDLE, BURNED and FALLING block every swipe.
-/// SPRINTING is the invulnerable state: it blocks side swipes and death, and it keeps the sprinting
-/// roads shown.
-/// </summary>
-public enum PLAYER_MOVEMENT
-{
-    IDLE,
-    TRIPPED,
-    RUNNING,
-    SPRINTING,
-    BURNED,
-    DEAD, 
-    FALLING,
-    SLOW_RUN
-}
+public class PlayerController : MonoBehaviour {
 
-/// <summary>
-/// Per-action state that sits next to the movement. The animator events set it to JUMPING and
-/// SLIDING, and those events and the resets set it back to NONE.
-/// </summary>
-public enum PLAYER_STATE
-{
-    NONE,
-    JUMPING,
-    SLIDING,
-    STUMBLING,
-}
+    [Header("Player objects")]
+    public Animator animMale;
+    public Animator animFemale;
+    public Animator animHans;
+    public GameObject[] objMales;
+    public GameObject[] objFemales;
+    public GameObject objHans;
+    public Transform trActive;
+    [Space]
+    public Animator animPlayer;
+    public Transform trParent;
+    public Transform trHorizontal;
+    public Transform trCharacter;
+    public GameObject objShadow;
+    public Transform trRay;
+    public List<Rigidbody> bones;
+    public List<Collider> colliders;
+    public GameObject objMagnetCollider;
 
-/// <summary>
-/// World heading of the runner. Each corner turn moves it one step around the cycle FORWARD, LEFT,
-/// BACKWARD, RIGHT. It decides which world axis carries the lane offset in PutPlayerToIdle.
-/// </summary>
-public enum PLAYER_ORIENTATION
-{
-    FORWARD,
-    BACKWARD,
-    LEFT,
-    RIGHT
-}
 
-/// <summary>
-/// Drives the runner. Most of its state is shared through statics on this class and on
-/// GameController, so the reset methods must set those statics back as well as the fields here.
-/// </summary>
-public class PlayerController : MonoBehaviour
-{
-    #region Variables
+    [Header("Player particles")]
+    public ParticleSystem psCoinCollected;
+    public ParticleSystem psJumpDust;
+    public ParticleSystem psSlideDust;
+    public ParticleSystem[] psShield;
+    public ParticleSystem[] psMagnet;
+    public ParticleSystem psIdol;
+    public ParticleSystem psAbilityCoinsRevive;
+    public ParticleSystem psAbilityRevive;
 
-    private Vector3 _v3StarterPlayerPosition; //Position before moving aftre end of the level 
-    private Quaternion _qStarterPlayerRotation;  //Rotation before moving aftre end of the level
-    private Vector3 _v3StarterKinKongDistance;  //distance of kingKong direction
+    [Header("Path objects")]
+    public PlatformScript currPlatf;
+    public PathPart currPath;
+    public Tween activeTween;
 
-    /// <summary>
-    /// Holds the running trip coroutine. Being non-null means a recovery is already running, and
-    /// PLayerTrip then does not start a second one. Code that stops coroutines must set this back
-    /// to null.
-    /// </summary>
-    private IEnumerator refreshAfterTripping;  //Courotine for reseting distance after trip
 
-    [Header("Particles")]
-    public ParticleSystem slideDust;  //Reference to the dust on slide
-    public ParticleSystem jumpDust;  //Reference to dust on jump
-    public ParticleSystem waterPlop; //Reference to a splash on swiming
-    public ParticleSystem magnetParticle; //reference to magnet particles
-    public ParticleSystem magnetParticleIn; //reference to magnet particles
-    public ParticleSystem invulnerabilityParticleGlow;  //Reference to the particle on invulnerability
-    public ParticleSystem invulnerabilityParticlesTrail;  //Reference to particles which are on the trail of invulnerable person
+    public Material matInvulnerability;
+    [Header("Because of tunels")]
+    public Collider removerCollider;
+    public Color fogNormal;
 
-    public Material invulnerabilityMaterial; //Material reference of effect on invulnerability which makes a glow effect.
-    private Color invulnerabiltiyStarterColor;  //Color of material in invulnerability
 
-    [Header("Reference to UI camera")]
-    public Camera uiCamera;    // Reference of camera which is in UI
-
-    [Header("Reference to camera movement script")]
-    public CameraMovementScript cameraMovement;  //Reference of script for camera movement
-
-    public Vector3 positionBeforeDie = Vector3.zero;  //Vector3 which stores position where did player die
-
-    [Header("KingKong")]
-    public GameObject kingKong;  //Reference to kingkong gameobject
-    public Animator kingKongAnimator;  //Animator for king kong
-    public Transform kingKongDistancePos;  //transform of kingKong
-    public bool kingkongKillPlayer;  //Bool if kingkong was said to kill player
+    [Header("King kong")]
+    public Transform trKingKong;
+    public Animator animKingKong;
 
     [Header("Player variables")]
-    public static PLAYER_MOVEMENT PLAYER_MOVEMENT_VAR;  //variable for a movement of the character
-    public PLAYER_STATE playerState;  //variable for state of the character
-    public PLAYER_ORIENTATION playerOrientation;  //Orientation of a player
+    public PLAYER_STATE playerState;
+    public PLAYER_MOVEMENT playerMovementState;
+    public float accelerometerSensitivity = 0.25f;
+    public float speedMultiplier = 1.18f;
+    public bool CAN_SWIPE_ROTATE;
+    public bool ROTATION_DEATH;
 
-    public float translateKoeficient = 1.5f;  //koeficient of side movement
-    public float speedOfPlayer = 1f;  //speed of player
-    /// <summary>
-    /// Speed is divided by this. A trip sets it to 1.35, and the trip coroutine lowers it back to
-    /// 1.
-    /// </summary>
-    private float _fDivideMultiplierForSpeed = 1f;  //Multiplier by which will be speed divided - when player is slowed down
+    public LayerMask dyingLayerMask;
+    public LayerMask dyingLayerMask_NoDeathLayer;
 
-    public bool isInRotatePos;  //If is player in rotation position
-    public bool rotatePlayerOnColliderLeave;  //If is player should rotate, but has no space to do it, when is his collider leaving the triggers
-    public bool rotateLeft;  //If is this rotating should be on left
+    public Vector3 hipsPos;
+    [Header("Player one run variables")]
+    public float playerDistanceRan;
+    public float playerDistanceSlowdown;
+    public int playerCoinsCollected;
+    public Vector3 playerPrevPos;
+    public Vector3 playerDeathPos;
+    public int playerDeathCount;
+    public CHEST_LEVEL playerFoundChest;
+    public int CHEST_SPAWNED;
 
-    //Variables for starting point
-    public Transform hipsTransform;  //transform of the hips
-    private Vector3 hipsStarterPos = Vector3.zero; //position of the hips - via this position of the parent is derived starting position of child
-    /// <summary>
-    /// Saved in Start. Revive restores it, so a revive on raised ground does not leave the model
-    /// offset.
-    /// </summary>
-    public float starterHeight;  //Starter height of the player - used to clear out animation glitches
+    [Header("Player tutorial")]
+    public int tutorialPhase;
+    public bool SLOWING_DOWN;
+    public Tween tutorialTween;
 
-    public Transform raycastingPosition;  //Transform of the raycasting position of the player
-    public Transform characterTransform;  //transform of the player
+    [Header("Player power ups variables")]
+    public bool MAGNET_ACTIVE;
 
-    [Header("Refresh from trip time")]
-    public float timeForRefreshFromStumble;  //Refresh after second of stumbling
+    public float maximalHorizontalDistance = 0.6f;
+    private int currChar = -1;
+    private RaycastHit hit;
+    private Tween tweenTrip;
+    private Tween tweenSprint;
+    private Tween tweenMagnet;
+    private Tween tweenAbilSprint;
+    private Tween tweenAbilMagnet;
+    private Tween tweenAbilGolden;
+    private Tween tweenAbilRevive;
+    private Tween tweenKingKong;
+    private int abilShieldDistance = -1;
+    private int abilMagnetDistance = -1;
+    private int abilCoinsDistance = -1;
+    private int abilReviveDistance = -1;
+    private bool TRIPPING;
+    private bool PAUSED;
+    private Material[] characterMaterials;
 
-    //On death lerping
-    public bool diedAfterDidntRotate;  //Variable which tells us, if revive revived the player in a wring orientation
-    public bool rotateleftOnRevive;  //If lerping should be done left on revive
-    public bool rotate180degreesOnRevive;  //If lerping should be done towards backwards
-    public Transform transformToPlaceOnRevive;  //Transform where player should be placed on revive
+    [Header("DEBUG")]
+    public TextMeshProUGUI txtPlayerSpeed;
 
-    //Ragdoll stuff
-    public Rigidbody[] bones;  //all rigidbodies in character model
-    public Collider[] collidersInChildren;  //All colliders in player gameobject
-
-    public Material[] playerMaterials;
-    public Animator playerAnimator;  //Animator of the player
-    public GameObject playerShadow;  //Shadow of the player
-
-    //MagnetValues
-    public static bool MAGNET_ON;
-    public static bool MAGNET_PLAYER_ABILITY_ON;
-
-    public static Animator ANIM;
-
-    private bool _bMovingUp;  //What is direction of jummp - true - jummping up, false - falling
-    
-    private Vector3 _v3StarterChildPosition;  //Starting position of the child - in order to move up the character
-    #endregion
-
-    /// <summary>
-    ///  Method that is called before first frame of the game. Applies starting variables to the character.
-    /// </summary>
-    void Start()
-    {
-        // The starting poses are captured before any movement, because every reset method later
-        // restores these exact values.
-        hipsStarterPos = hipsTransform.localPosition;  //Setting starting position of the hips
-        
-        ANIM = playerAnimator;
-
-        // The frame rate is capped at 30. The trip recovery uses WaitForSeconds, so its timing
-        // does not depend on frame rate.
-        Application.targetFrameRate = 30;
-
-        // GetComponentsInChildren also returns the component on this object itself, and it comes
-        // first. The loops below start at index 1, so the first rigidbody found keeps its own
-        // settings.
-        bones = GetComponentsInChildren<Rigidbody>();  //reference to all of the rigidbody bones
-
-        collidersInChildren = GetComponentsInChildren<Collider>();  //Reference to all of the colliders in the character gameObject
-
-        // All ragdoll colliders start off, so the limbs cannot hit triggers while the animator
-        // drives the body.
-        foreach (var v in collidersInChildren)  //turning all of the colliders off
-        {
-            v.enabled = false;
-        }
-
-        for (int i = 1; i < bones.Length; i++)
-        {
-            bones[i].isKinematic = true;
-            bones[i].constraints = RigidbodyConstraints.FreezePosition;  //freezing all rigidbodies in place
-        }
-
-        // Assumes the first collider found is the character collider. The array must not be empty.
-        // Death turns this collider off, and revive and the resets turn it back on.
-        collidersInChildren[0].enabled = true;  //turning on the first collider which is character collider
-
-        _v3StarterPlayerPosition = transform.position;  //Setting of the position
-        _qStarterPlayerRotation = transform.rotation;  //Setting of the rotation
-        // This is the ape's starting offset. A first trip snaps the ape back to it, and the
-        // recovery then pulls the ape closer from there.
-        _v3StarterKinKongDistance = kingKongDistancePos.localPosition;  //Setting distance of the kinKong
-
-        starterHeight = characterTransform.localPosition.y; //Setting local height of the player
-
-        _v3StarterChildPosition = transform.GetChild(0).transform.localPosition;  //Setting starter position of the player
-
-        // The tint is stored so that every invulnerability activation can reapply the same
-        // starting color to the shared material.
-        invulnerabiltiyStarterColor = new Color32((byte)27, (byte)116, (byte)120, (byte)45);  //Starter color of the particles
-
-        invulnerabilityMaterial.SetColor("_TintColor", invulnerabiltiyStarterColor);  //setting color
-    }
-    
-    /// <summary>
-    /// subscribing a method to events
-    /// </summary>
     private void OnEnable()
     {
-        // Swipes are only handled while this component is enabled, and the handler is removed in
-        // OnDisable so a disabled runner gets no input.
-        SwipeController.FINGER_SWIPE_DELEGATE += SwipeManager;  //Subscribing a method that takes care of a movement of a player to event that is raised after swiping
+        SwipeController.FINGER_SWIPE_DELEGATE += Swiped;
     }
 
-    /// <summary>
-    /// unsubscribing a method from events
-    /// </summary>
     private void OnDisable()
     {
-        SwipeController.FINGER_SWIPE_DELEGATE -= SwipeManager;  //Unsubscribing a method that takes care of a movement of a character
+        SwipeController.FINGER_SWIPE_DELEGATE -= Swiped;
     }
-    
-    /// <summary>
-    /// Method for rotating the character when it is in special trigger
-    /// </summary>
-    /// <param name="rotateVector">vector in which rotation will appear</param>
-    /// <param name="left">is the rotation in the left</param>
-    /// <returns>Whether did the rotating appeared or not</returns>
-    public bool RotatePlayer(Vector3 rotateVector, bool left, out bool rotatedLeft, int index)
+
+    private void Start()
     {
-        if (rotatePlayerOnColliderLeave|| PLAYER_MOVEMENT_VAR == PLAYER_MOVEMENT.SPRINTING)   //When player does not have the space for a rotation or movement id spriting
+        Init();
+    }
+
+    private void Init()
+    {
+        InitCharacter();
+        GetChildrenObjects();
+        ResetChildrenObjects();
+    }
+
+    private void InitCharacter()
+    {
+        // Skips the rebuild when the same character is still selected. Later calls to
+        // GetChildrenObjects still re-read trActive.
+        if (currChar == X.i.selectedCharacter)
         {
-            // The invulnerable runner turns without any swipe, so the passed direction is also
-            // stored for later.
-            if (PLAYER_MOVEMENT_VAR == PLAYER_MOVEMENT.SPRINTING)
-            {
-                transform.Rotate(rotateVector * (left ? -1 : 1));  //Rotation in the belonging direction
-                rotateLeft = left;
-            }
-            else
-            {
-                transform.Rotate(rotateVector * (rotateLeft ? -1 : 1)); //Rotation in the belonging direction
-            }
-
-            // index chooses which platform end becomes the new lane center. It must be a valid
-            // index into endOfPlatformPosition.
-            GameController.PLAYER_POSITION_OF_MIDDLE = SpawningController.i.currentSpawnPlatform.endOfPlatformPosition[index].position;  //Position of a middle is set
-
-            // These flags are cleared so one swipe produces only one turn.
-            rotatePlayerOnColliderLeave = false;  //Player is no more in a position for rotation
-            isInRotatePos = false;
-            CameraMovementScript.ROTAION_STARTED = true;  //Rotation is set to a started one
-
-            rotatedLeft = rotateLeft;
-            //Changing an orientation of the player
-            if (rotateLeft)
-            {
-                switch (playerOrientation)
-                {
-                    case PLAYER_ORIENTATION.LEFT:
-                        playerOrientation = PLAYER_ORIENTATION.BACKWARD;
-                        break;
-                    case PLAYER_ORIENTATION.RIGHT:
-                        playerOrientation = PLAYER_ORIENTATION.FORWARD;
-                        break;
-                    case PLAYER_ORIENTATION.FORWARD:
-                        playerOrientation = PLAYER_ORIENTATION.LEFT;
-                        break;
-                    case PLAYER_ORIENTATION.BACKWARD:
-                        playerOrientation = PLAYER_ORIENTATION.RIGHT;
-                        break;
-                }
-            }
-
-            else
-            {
-                switch (playerOrientation)
-                {
-                    case PLAYER_ORIENTATION.LEFT:
-                        playerOrientation = PLAYER_ORIENTATION.FORWARD;
-                        break;
-                    case PLAYER_ORIENTATION.RIGHT:
-                        playerOrientation = PLAYER_ORIENTATION.BACKWARD;
-                        break;
-                    case PLAYER_ORIENTATION.FORWARD:
-                        playerOrientation = PLAYER_ORIENTATION.RIGHT;
-                        break;
-                    case PLAYER_ORIENTATION.BACKWARD:
-                        playerOrientation = PLAYER_ORIENTATION.LEFT;
-                        break;
-                }
-            }
-
-            return true;
+            return;
         }
-        
-        rotatedLeft = false;
-        return false;  //No rotation appeared
+        currChar = X.i.selectedCharacter;
+
+        // Character 27 is a separate model with its own animator. Other indices pack gender and
+        // outfit: index % 4 below 2 means male, and index / 4 selects the outfit. For example, 6
+        // gives female outfit 1.
+        if (currChar == 27)
+        {
+            animPlayer = animHans;
+            animHans.gameObject.SetActive(true);
+            animMale.gameObject.SetActive(false);
+            animFemale.gameObject.SetActive(false);
+
+            objHans.SetActive(true);
+
+            trActive = animHans.transform;
+            characterMaterials = objHans.GetComponent<SkinnedMeshRenderer>().sharedMaterials;
+        } else
+        {
+            bool male = currChar % 4 < 2 ? true : false;
+            int index = Mathf.FloorToInt(currChar / 4.0f);
+
+            if (male)
+            {
+                animPlayer = animMale;
+                animHans.gameObject.SetActive(false);
+                animMale.gameObject.SetActive(true);
+                animFemale.gameObject.SetActive(false);
+
+                for (int x = 0; x < objMales.Length; x++)
+                {
+                    objMales[x].SetActive(x == index);
+                }
+
+                trActive = animMale.transform;
+                characterMaterials = objMales[index].GetComponent<SkinnedMeshRenderer>().sharedMaterials;
+            }
+            else
+            {
+                animPlayer = animFemale;
+                animHans.gameObject.SetActive(false);
+                animMale.gameObject.SetActive(false);
+                animFemale.gameObject.SetActive(true);
+
+                for (int x = 0; x < objFemales.Length; x++)
+                {
+                    objFemales[x].SetActive(x == index);
+                }
+
+                trActive = animFemale.transform;
+                characterMaterials = objFemales[index].GetComponent<SkinnedMeshRenderer>().sharedMaterials;
+            }
+        }
+
+        // Coin mesh: indices below 16 use mesh 0, and higher indices use (index − 17) / 2 + 1 with
+        // integer division. For example, 21 gives 3.
+        if (currChar < 16)
+        {
+            UIManager.i.gameCoinMesh = 0;
+
+        } else
+        {
+            UIManager.i.gameCoinMesh = ((currChar - 17) / 2) + 1;
+        }
     }
 
-    /// <summary>
-    /// Method for starting running -> it can become from doing a headstart or from start menu and after revive
-    /// </summary>
-    public void StartRunning()
+    private void GetChildrenObjects()
     {
-        print("startRunnning");
+        bones.Clear();
+        colliders.Clear();
 
-        PLAYER_MOVEMENT_VAR = PLAYER_MOVEMENT.RUNNING;  //player movement is set to run event
+        Rigidbody[] tempBones = trActive.GetComponentsInChildren<Rigidbody>();
+        Collider[] tempColliders = trActive.GetComponentsInChildren<Collider>();
+
+        for (int x = 0; x < tempBones.Length; x++)
+        {
+            bones.Add(tempBones[x]);
+        }
+
+        for (int x = 0; x < tempColliders.Length; x++)
+        {
+            colliders.Add(tempColliders[x]);
+        }
+
+        // Index 0 of both lists is the root body and collider taken from this object. The reset
+        // and ragdoll loops start at 1 so that this entry is left alone.
+        bones.Insert(0, GetComponentsInChildren<Rigidbody>()[0]);
+        colliders.Insert(0, GetComponentsInChildren<Collider>()[0]);
+    }
+
+    private void ResetChildrenObjects()
+    {
+        for (int x = 1; x < bones.Count; x++)
+        {
+            bones[x].isKinematic = true;
+            bones[x].constraints = RigidbodyConstraints.FreezeRotation;
+
+            bones[x].velocity = Vector3.zero;
+        }
+
+        foreach (Collider col in colliders)
+        {
+            col.enabled = false;
+        }
+        // Only the root collider stays on while running. The bone colliders are turned on only for
+        // the ragdoll in Die.
+        colliders[0].enabled = true;
+    }
+
+    public void ResetEverything(PlatformScript startingPlaftorm = null)
+    {
+        // Reset animation
+        foreach (AnimatorControllerParameter paramater in animPlayer.parameters)
+        {
+            if (paramater.type == AnimatorControllerParameterType.Trigger)
+            {
+                animPlayer.ResetTrigger(paramater.name);
+            }
+        }
+
+        InitCharacter();
+        GetChildrenObjects();
+        ResetChildrenObjects();
+
+        animPlayer.enabled = true;
+        // The root collider is off while the reset runs and is switched back on at the end, so
+        // that no trigger fires from the half-reset state.
+        colliders[0].enabled = false;
+
         playerState = PLAYER_STATE.NONE;
+        playerMovementState = PLAYER_MOVEMENT.IDLE;
 
-        foreach(var v in playerMaterials)
+        // Resetting character color
+        psShield[0].Stop();
+        psShield[1].Stop();
+        psMagnet[0].Stop();
+        psMagnet[1].Stop();
+        for (int x = 0; x < characterMaterials.Length; x++)
         {
-            v.color = new Color(1,1,1,1);
+            characterMaterials[x].DOColor(Color.white, 0);
         }
 
-        playerAnimator.SetFloat("RunningSpeed", 1.18f);
+        // Abilities
+        X.i.PLAYER_ABILITY_ACTIVE = false;
 
-        print("asdsdfffffffffffffffffffffffff " + GameController.HEADSTART_AVAILABLE);
-        // Without a headstart the run opens with a trip, so the ape appears behind the runner at
-        // once. A headstart is used up here and gives invulnerability over a distance of 500.
-        if (GameController.HEADSTART_AVAILABLE == false)
-        {
-            PLayerTrip();
-            playerAnimator.SetTrigger("run");
-        }
-        else
-        {
-            GameController.HEADSTART_AVAILABLE = false;
-            UIController.Instance.UseHeadStart();
-            ActivateInvulnerability(500);
-        }
-        
+        objMagnetCollider.SetActive(false);
+        MAGNET_ACTIVE = false;
+        AudioManager.i.StopLoopingSound(SND_GM.MAGNET);
 
-        
-    }
+        playerFoundChest = CHEST_LEVEL.NONE;
+        UIManager.i.GameResetChestInUpperPanel();
 
-    /// <summary>
-    /// Method for burning the player without the death
-    /// </summary>
-    public void PlayerBurn()
-    {
-        if (PLAYER_MOVEMENT_VAR == PLAYER_MOVEMENT.DEAD)  //if the character is already dead
-        {
-            print("player is already dead");
-            return;
-        }
+        UIManager.i.gameBestDistanceIngame_1.SetActive(false);
+        UIManager.i.gameBestDistanceIngame_2.SetActive(false);
 
-        print("played burn");
+        CHEST_SPAWNED = 0;
 
-        if(PLAYER_MOVEMENT_VAR == PLAYER_MOVEMENT.SPRINTING)
-        {
-            print("ale ta chamrad nevie zdochnut");
-            return;
-        }
+        PAUSED = false;
 
-        foreach (var v in playerMaterials)
-        {
-            v.color = new Color(0.1f, 0.1f, 0.1f, 1);
-        }
-
-        AudioControllerScript.Instance.PlayBurn();
-
-        playerAnimator.SetTrigger("Burn");
-
-        PLAYER_MOVEMENT_VAR = PLAYER_MOVEMENT.BURNED;
-    }
-
-    /// <summary>
-    /// Method for killing the character
-    /// </summary>
-    /// <param name="burn">Did the player burn uo?</param>
-    public void PlayerDie(bool burn)
-    {
-        if (PLAYER_MOVEMENT_VAR == PLAYER_MOVEMENT.DEAD)  //if the character is already dead
-        {
-            print("player is already dead");
-            return;
-        }
-
-        print("played burn");
-
-        if (PLAYER_MOVEMENT_VAR == PLAYER_MOVEMENT.SPRINTING)
-        {
-            print("ale ta chamrad nevie zdochnut");
-            return;
-        }
-
-        if (burn)  //When player burned up
-        {
-            foreach(var v in playerMaterials)
-            {
-                v.color = new Color(0.1f, 0.1f, 0.1f, 1);  //Color of material is set to black
-            }
-
-            // Index 0 is skipped, as in Start. The burn pushes the bones forward and up, with a
-            // random sideways part. PlayerDie below then adds a forward push of its own.
-            for (int i = 1; i < bones.Length; i++)
-            {
-                bones[i].isKinematic = false;
-                bones[i].constraints = RigidbodyConstraints.None;
-                bones[i].AddForce(transform.forward * 0.2f, ForceMode.Impulse);  //A little bit of force is added into direction of a movement to rigidbodies
-                bones[i].AddForce(transform.up * 0.6f, ForceMode.Impulse);  //A little bit of force is added into direction of a movement to rigidbodies
-                bones[i].AddForce(transform.right * (Random.Range(-1f, 1f)) * 0.5f, ForceMode.Impulse);  //A little bit of force is added into direction of a movement to rigidbodies
-            }
-
-            
-            playerAnimator.SetTrigger("Burn");
-
-            AudioControllerScript.Instance.PlayBurn();  //Turning on a sound of a burn
-        }
-        else
-        {
-            cameraMovement.BigCameraShake();  //BigCameraShake of an umera
-        }
-
-        // The burn effects are applied first, and the shared death path then sets DEAD and
-        // switches to the ragdoll.
-        PlayerDie();
-    }
-
-    /// <summary>
-    /// Method for killing the player without burning up
-    /// </summary>
-    public void PlayerDie()
-    {
-        if (PLAYER_MOVEMENT_VAR == PLAYER_MOVEMENT.DEAD)  //if the character is already dead
-        {
-            print("player is already dead");
-            return;
-        }
-
-        print("played died");
-
-        if (PLAYER_MOVEMENT_VAR == PLAYER_MOVEMENT.SPRINTING)
-        {
-            print("ale ta chamrad nevie zdochnut");
-            return;
-        }
-
-        PLAYER_MOVEMENT_VAR = PLAYER_MOVEMENT.DEAD;  //player movement is set to dead
-
-        // The death position is stored for other scripts to read. It is taken before the ragdoll
-        // moves the body.
-        positionBeforeDie = transform.position;  //position of a character is saved
-
-        AudioControllerScript.Instance.PlayDamageDead();
-
-        // This must be read before DisableMagnet below clears MAGNET_ON. Otherwise the objective
-        // is never counted.
-        if (MAGNET_ON)  
-        {
-            ObjectivesController.i.AddValue(ObjectiveType.DIE_WITH_MAGNET, 1);
-        }
-
-        for (int i = 1; i < bones.Length; i++)
-        {
-            bones[i].isKinematic = false;
-            bones[i].constraints = RigidbodyConstraints.None;
-            bones[i].AddForce(transform.forward * 0.3f, ForceMode.Impulse);  //A little bit of force is added into direction of a movement to rigidbodies
-        }
-
-        // All ragdoll colliders are turned on and the main capsule is turned off, so the limbs
-        // collide instead of the character collider.
-        foreach (var v in collidersInChildren)
-        {
-            v.enabled = true;
-        }
-
-        collidersInChildren[0].enabled = false;  //Turning off the character collider
-
-        playerAnimator.enabled = false;  //Turnig off animator so the ragdoll takes over
-
-        // A death in the tutorial before stage 12 restarts the player after one second. The return
-        // skips the magnet and coin bar resets, because MovePlayerToStarterPos resets those
-        // through ResetEverything.
-        if (UIController.Instance.tutorialOn && UIController.Instance.tutorialStage < 12)
-        {
-            UIController.Instance.TutorialFailMessage();
-
-            StartCoroutine(ReviveInTutorial());
-            return;
-        }
-
-        else
-        {
-            // From here on the tutorial counts as finished, even if it was still on.
-            UIController.Instance.tutorialOn = false;
-            UIController.Instance.tutorialStage = 0;
-
-            // A revive ability that is active revives by itself after one second. Otherwise the
-            // revive screen is offered only while REVIVE_COUNT is 5 or less.
-            if (GameController.PLAYER_ABILITY_ACTIVE && GameController.PLAYER_ABILITY == PLAYER_ABIL.REVIVE)  //If is a ability of a player to use revive
-            {
-                StartCoroutine(ReviveAfterDelay()); 
-            }
-            else
-            {
-                if (GameController.REVIVE_COUNT <= 5)
-                {
-                    UIController.Instance.ReviveScreenIn(false);  //Calling screen for a revive
-                }
-                else
-                {
-                    UIController.Instance.ReviveScreenOff();
-                }
-            }
-        }
-
-        
-
-        // Passing true also clears MAGNET_ON and resets the magnet distance, not only the
-        // particles.
-        DisableMagnet(true);
-
-        CoinBarController.Instance.ResetBar();  //Starter position of a coin bar
-        CoinBarController.Instance.TurnOffCurrentAbility();
-    }
-
-    /// <summary>
-    /// The one-second wait lets the ragdoll fall before the runner is moved back to the start and
-    /// running again.
-    /// </summary>
-    private IEnumerator ReviveInTutorial()
-    {
-        yield return new WaitForSeconds(1);
-
-        MovePlayerToStarterPos(true);
-    }
-
-    /// <summary>
-    /// with delay the player will start running after death
-    /// </summary>
-    private IEnumerator ReviveAfterDelay()
-    {
-        yield return new WaitForSeconds(1);
-
-        RevivePLayer();
-    }
-
-    /// <summary>
-    /// Method for making the character to slow down
-    /// </summary>
-    public void PLayerTrip()
-    {
-        print("played tripped " + PLAYER_MOVEMENT_VAR);
-
-        if (PLAYER_MOVEMENT_VAR == PLAYER_MOVEMENT.SLOW_RUN || PLAYER_MOVEMENT_VAR == PLAYER_MOVEMENT.TRIPPED)  //Second trip while still slowed down
-        {
-            cameraMovement.SmallCameraShake();  //Small camera shaking because of the impact
-
-            // The flag makes the kill start only once per chase. It is cleared again by a new
-            // first trip and by MovePlayerToStarterPos.
-            if (!kingkongKillPlayer)  //first trip
-            {
-                kingKong.GetComponent<KingKongKillScript>().KillPlayer();
-                kingKongAnimator.SetTrigger("JumpKill");  //Chaning of a animation into plunging into player
-
-                kingkongKillPlayer = true; //flag which is used to avoid second try of plunging into player
-
-            }
-
-            AudioControllerScript.Instance.PlayDamage();  //Playing of a sound on a trip
-
-            playerAnimator.SetTrigger("stumble");  //change of a animation of a trip
-
-            ObjectivesController.i.distanceWithoutTrip = UIController.Instance.distanceRun;
-        }
-
-        else if (PLAYER_MOVEMENT_VAR != PLAYER_MOVEMENT.SPRINTING && PLAYER_MOVEMENT_VAR != PLAYER_MOVEMENT.BURNED)
-        {
-
-            // Speed is divided by 1.35. The recovery lowers this by 0.01 every 0.1 s, so it takes
-            // about 35 steps, roughly 3.5 s, to return to 1.
-            _fDivideMultiplierForSpeed = 1.35f;  //Slowing of player
-
-            PLAYER_MOVEMENT_VAR = PLAYER_MOVEMENT.TRIPPED;  //Player movement is set to a trip
-
-            playerAnimator.SetTrigger("stumble");
-
-            playerState = PLAYER_STATE.NONE;  //state of player is a one with no special category
-
-            AudioControllerScript.Instance.PlayDamage();
-
-            // The ape is snapped back to its starting offset, so each first trip starts the chase
-            // at the same distance.
-            kingKongDistancePos.localPosition = _v3StarterKinKongDistance;  //Position of kingKong is set
-
-            kingkongKillPlayer = false;
-
-            kingKong.SetActive(true);
-
-            ObjectivesController.i.AddValue(ObjectiveType.CLOSE_UPS, 1);
-            ObjectivesController.i.distanceWithoutTrip = UIController.Instance.distanceRun;
-
-            // Only one recovery runs at a time. Anything that stops it without setting the field
-            // to null would block every later recovery.
-            if (refreshAfterTripping == null)
-            {
-                refreshAfterTripping = RefreshAfterTrippingCoroutine();
-                StartCoroutine(refreshAfterTripping);  //Starting coroutine
-            }
-            
-            
-        }
-    }
-
-    /// <summary>
-    /// Manager method which decides what to (how it should work) do when is any type of swipe is setted
-    /// </summary>
-    /// <param name="swipe">type of a swipe</param>
-    public void SwipeManager(SWIPE swipe)
-    {
-        if (PLAYER_MOVEMENT_VAR == PLAYER_MOVEMENT.DEAD || PLAYER_MOVEMENT_VAR == PLAYER_MOVEMENT.IDLE || PLAYER_MOVEMENT_VAR == PLAYER_MOVEMENT.BURNED || PLAYER_MOVEMENT_VAR == PLAYER_MOVEMENT.FALLING || Time.timeScale == 0)  //no swiping when the player cannot move or the game is paused
-        {
-            return;
-        }
-
-        // Sprinting ignores side swipes, because the invulnerable runner turns by itself in
-        // RotatePlayer.
-        if(swipe == SWIPE.LEFT && PLAYER_MOVEMENT_VAR != PLAYER_MOVEMENT.SPRINTING)  //player is moving left
-        {
-            rotateLeft = true;
-
-            // Near a corner the swipe only arms the turn, and RotatePlayer carries it out. On a
-            // straight road the swipe calls PLayerTrip and moves to the side lane.
-            if (isInRotatePos)  //if is in position of rotation
-            {
-                rotatePlayerOnColliderLeave = true;  //rotation will happen
-                
-            }
-            else  //straight on road
-            {
-                PLayerTrip();
-                // Wooden sections use lane values of plus or minus 4 instead of 2. PutPlayerToIdle
-                // scales lanes by 0.3, so a lane of 2 is 0.6 units from the middle.
-                if (GameController.IS_ON_WOODEN)
-                {
-                    GameController.PLAYER_POSITION_ON_LINE = -4;
-                }
-                else
-                {
-                    GameController.PLAYER_POSITION_ON_LINE = -2;
-                }
-                
-            }
-        }
-        else if(swipe == SWIPE.RIGHT && PLAYER_MOVEMENT_VAR != PLAYER_MOVEMENT.SPRINTING)
-        {
-            rotateLeft = false;
-
-            if (isInRotatePos)
-            {
-                rotatePlayerOnColliderLeave = true;
-            }
-            else
-            {
-                PLayerTrip();
-
-                if (GameController.IS_ON_WOODEN)
-                {
-                    GameController.PLAYER_POSITION_ON_LINE = 4;
-                }
-                else
-                {
-                    GameController.PLAYER_POSITION_ON_LINE = 2;
-                }
-                
-            }
-        }
-        else if(swipe == SWIPE.UP)  //player moving up
-        {
-            SwipeUp();
-        }
-        else if(swipe == SWIPE.DOWN)  //player is moving down
-        {
-            SwipeDown();
-        }
-    }
-
-    /// <summary>
-    /// Method for moving the character up
-    /// </summary>
-    private void SwipeUp()
-    {
-        print("swipe up " + playerState);
-        // A jump starts only while the animator's JumpHeight is below 0.2, which stops a new jump
-        // from starting while the runner is high in the air.
-        if(playerAnimator.GetFloat("JumpHeight")< 0.2f)
-        {
-            playerState = PLAYER_STATE.JUMPING;
-
-            _bMovingUp = true;
-            // Run, sprint and slide triggers that are still queued are cleared, so they cannot
-            // fire after the jump and cut it short.
-            playerAnimator.ResetTrigger("run");  //resseting al of a animator triggers
-            playerAnimator.ResetTrigger("sprint");
-            playerAnimator.ResetTrigger("slide");
-            playerAnimator.SetTrigger("jump");  //setting a trigger for jumping animation to player
-
-            AudioControllerScript.Instance.PlayJump();  //Playing of jump sound
-
-            print("swipe up  " + playerAnimator.GetFloat("RunningSpeed"));
-        }
-    }
-
-    /// <summary>
-    /// Method for moving the player down - even when player was jumping 
-    /// </summary>
-    private void SwipeDown()
-    {
-        // A slide can break off a jump. Clearing _bMovingUp ends the upward phase.
-        if (_bMovingUp)
-        {
-            _bMovingUp = false;
-        }
-
-        slideDust.Play();  //Play of dust effect
-        playerAnimator.ResetTrigger("run");
-        playerAnimator.ResetTrigger("sprint");  //Resetting of player triggers
-        playerAnimator.ResetTrigger("jump");
-        playerAnimator.SetTrigger("slide");  //Setting of the sliding animation
-
-        AudioControllerScript.Instance.PlaySlide();  //Managing of a sliding sound
-    }
-
-    /// <summary>
-    /// Big method for reseting position of the character to the starter one - the one where is a maid waiting for you to start the game
-    /// </summary>
-    public void PutPlayerToIdle()
-    {
-        playerAnimator.enabled = true;  //turning on the animator of a player
-        
-        foreach (var c in collidersInChildren)  //turning off also all of the colliders
-        {
-            c.enabled = false;
-        }
-
-        foreach (var element in bones)  //Seting of the bones back - after a burning up
-        {
-            element.isKinematic = true;
-            // Unlike the other resets, this leaves positions unfrozen. The bones stay still only
-            // because they are kinematic.
-            element.constraints = RigidbodyConstraints.None;
-            element.velocity = Vector3.zero;
-        }
-
-        hipsTransform.localPosition = hipsStarterPos; //Setting up of the hips to saved position
-        transform.GetChild(0).localPosition = _v3StarterChildPosition; //position of the child is seted to a original one
-
-        playerAnimator.ResetTrigger("run");  //Resetting of all of the triggers
-        playerAnimator.ResetTrigger("sprint");
-        playerAnimator.ResetTrigger("jump");
-        playerAnimator.ResetTrigger("slide");
-        playerAnimator.ResetTrigger("idle");
-        playerAnimator.ResetTrigger("Burn");
-        playerAnimator.SetTrigger("idle");
-
-        // The lane is set to 0 first, so the offsets below come to nothing and the runner sits
-        // exactly on the lane center.
-        GameController.PLAYER_POSITION_ON_LINE = 0;
-
-        // Which world axis is across the road depends on the heading. Backward and right flip the
-        // sign, so a positive lane always means the runner's right.
-        if (playerOrientation == PLAYER_ORIENTATION.FORWARD)  //Positiong of player on middle of the road
-        {
-            transform.position = new Vector3(GameController.PLAYER_POSITION_OF_MIDDLE.x + .3f * GameController.PLAYER_POSITION_ON_LINE, transform.position.y, transform.position.z);
-        }
-        else if(playerOrientation == PLAYER_ORIENTATION.BACKWARD)
-        {
-            transform.position = new Vector3(GameController.PLAYER_POSITION_OF_MIDDLE.x - .3f * GameController.PLAYER_POSITION_ON_LINE, transform.position.y, transform.position.z);
-        }
-        else if(playerOrientation == PLAYER_ORIENTATION.LEFT)
-        {
-            transform.position = new Vector3(transform.position.x, transform.position.y, GameController.PLAYER_POSITION_OF_MIDDLE.z + 0.3f * GameController.PLAYER_POSITION_ON_LINE);
-        }
-        else if(playerOrientation == PLAYER_ORIENTATION.RIGHT)
-        {
-            transform.position = new Vector3(transform.position.x, transform.position.y, GameController.PLAYER_POSITION_OF_MIDDLE.z - 0.3f*GameController.PLAYER_POSITION_ON_LINE);
-        }
-
-        transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, transform.localPosition.z);
-    }
-
-    /// <summary>
-    /// Methdo fo reviving the player
-    /// </summary>
-    public void RevivePLayer()
-    {
-        // This also stops the trip recovery, so the field is set to null further down to allow a
-        // new trip to start one.
-        StopAllCoroutines();
-
-        PLAYER_MOVEMENT_VAR = PLAYER_MOVEMENT.RUNNING;  //Player movement is set to a running from a death
-        playerState = PLAYER_STATE.NONE;
-        
-        GameController.PLAYER_POSITION_ON_LINE = 0;
-
-        for (int i = 1; i < bones.Length; i++)  //Setting back of the ragdoll
-        {
-            bones[i].isKinematic = true;
-            bones[i].constraints = RigidbodyConstraints.FreezePosition;
-        }
-
-        foreach (var v in collidersInChildren)
-        {
-            v.enabled = false;  //Turning of the colliders
-        }
-
-        ObjectivesController.i.AddValue(ObjectiveType.USE_REVIVE, 1);
-        ObjectivesController.i.distanceWithoutRevive = UIController.Instance.distanceRun;
-        ObjectivesController.i.reviveUsed++;
-
-        refreshAfterTripping = null;  //Just in case
-
-        _bMovingUp = false;
-
-        collidersInChildren[0].enabled = true;
-
-        playerAnimator.enabled = true;  //turning on the animator
-        playerAnimator.ResetTrigger("Burn");
-        playerAnimator.SetTrigger("run");
-
-        kingKong.SetActive(false);  //turning of kingKong
-
-        print("ozivuj tune");
-
-        transform.GetChild(0).localPosition = _v3StarterChildPosition;  //Seting of a bery beggining position of child
-        hipsTransform.localPosition = hipsStarterPos;
-        // Only the height is restored here, so x and z of the model keep their current values.
-        characterTransform.localPosition = new Vector3(characterTransform.localPosition.x, starterHeight, characterTransform.localPosition.z);  //Seting back of the height - little hack to fix the animation glitch - when revive happend on a rails, and that would mean that player would stay stuck undeground
-
-        print("asdasdafafafafa " + characterTransform.GetComponent<CapsuleCollider>().enabled);
-
-        foreach (var v in playerMaterials)
-        {
-            v.color = new Color(1, 1, 1, 1);
-        }
-
-        //In case player died and is placed on wrong orientation
-        if (diedAfterDidntRotate)  //Player is placed on the revive position and rotated into the orientation he missed
-        {
-            print("ozivuj abo az tuna");
-
-            Vector3 position;
-
-            if (transformToPlaceOnRevive != null)  //Place to of position of the player
-            {
-                // The marker is moved 2 units forward along its parent's local z. The runner is
-                // placed there, and then the marker is put back, so the marker itself ends up
-                // unchanged.
-                position = new Vector3(transformToPlaceOnRevive.localPosition.x, transformToPlaceOnRevive.localPosition.y, transformToPlaceOnRevive.localPosition.z);
-
-                transformToPlaceOnRevive.localPosition = new Vector3(transformToPlaceOnRevive.localPosition.x, transformToPlaceOnRevive.localPosition.y, transformToPlaceOnRevive.localPosition.z + 2);
-
-                transform.position = transformToPlaceOnRevive.position;
-
-                transformToPlaceOnRevive.localPosition = position;
-            }
-
-            Vector3 vector3;
-
-            // A 180 degree turn reverses the heading. The first platform end becomes the new lane
-            // center.
-            if (rotate180degreesOnRevive) //Rotation 180
-            {
-                print("ci tuna az ozivim");
-                vector3 = new Vector3(0, 180, 0);
-
-                transform.Rotate(vector3);
-
-                GameController.PLAYER_POSITION_OF_MIDDLE = SpawningController.i.currentSpawnPlatform.endOfPlatformPosition[0].position;
-
-                rotatePlayerOnColliderLeave = false;  //Player is no more in a position for rotation
-                isInRotatePos = false;
-                CameraMovementScript.ROTAION_STARTED = true;  //Rotation is set to a started one
-
-                diedAfterDidntRotate = false;
-                rotate180degreesOnRevive = false;
-                //Changing an orientation of the player
-                switch (playerOrientation)
-                {
-                    case PLAYER_ORIENTATION.LEFT:
-                        playerOrientation = PLAYER_ORIENTATION.RIGHT;
-                        break;
-                    case PLAYER_ORIENTATION.RIGHT:
-                        playerOrientation = PLAYER_ORIENTATION.LEFT;
-                        break;
-                    case PLAYER_ORIENTATION.FORWARD:
-                        playerOrientation = PLAYER_ORIENTATION.BACKWARD;
-                        break;
-                    case PLAYER_ORIENTATION.BACKWARD:
-                        playerOrientation = PLAYER_ORIENTATION.FORWARD;
-                        break;
-                }
-            }
-            else
-            {
-                // A 90 degree turn in the stored direction uses the same heading steps as
-                // RotatePlayer.
-                vector3 = new Vector3(0, 90, 0);
-
-                rotateLeft = rotateleftOnRevive;
-
-                transform.Rotate(vector3 * (rotateLeft ? -1 : 1));
-
-                GameController.PLAYER_POSITION_OF_MIDDLE = SpawningController.i.currentSpawnPlatform.endOfPlatformPosition[0].position;
-
-                rotatePlayerOnColliderLeave = false;  //Player is no more in a position for rotation
-                isInRotatePos = false;
-                CameraMovementScript.ROTAION_STARTED = true;  //Rotation is set to a started one
-
-                diedAfterDidntRotate = false;
-
-                //Changing an orientation of the player
-                if (rotateLeft)
-                {
-                    switch (playerOrientation)
-                    {
-                        case PLAYER_ORIENTATION.LEFT:
-                            playerOrientation = PLAYER_ORIENTATION.BACKWARD;
-                            break;
-                        case PLAYER_ORIENTATION.RIGHT:
-                            playerOrientation = PLAYER_ORIENTATION.FORWARD;
-                            break;
-                        case PLAYER_ORIENTATION.FORWARD:
-                            playerOrientation = PLAYER_ORIENTATION.LEFT;
-                            break;
-                        case PLAYER_ORIENTATION.BACKWARD:
-                            playerOrientation = PLAYER_ORIENTATION.RIGHT;
-                            break;
-                    }
-                }
-
-                else
-                {
-                    switch (playerOrientation)
-                    {
-                        case PLAYER_ORIENTATION.LEFT:
-                            playerOrientation = PLAYER_ORIENTATION.FORWARD;
-                            break;
-                        case PLAYER_ORIENTATION.RIGHT:
-                            playerOrientation = PLAYER_ORIENTATION.BACKWARD;
-                            break;
-                        case PLAYER_ORIENTATION.FORWARD:
-                            playerOrientation = PLAYER_ORIENTATION.RIGHT;
-                            break;
-                        case PLAYER_ORIENTATION.BACKWARD:
-                            playerOrientation = PLAYER_ORIENTATION.LEFT;
-                            break;
-                    }
-                }
-
-                diedAfterDidntRotate = false;
-            }
-        }
-
-        // Invulnerability is set last, so it overrides the RUNNING state set above.
-        ActivateInvulnerability(40);  //Invulnerability s setted
-
-        //Setting back of the vairbales into their original variable
-        transformToPlaceOnRevive = null;
-        diedAfterDidntRotate = false;
-        rotate180degreesOnRevive = false;
-    }
-
-    /// <summary>
-    /// Method that sets all of the variables to their Starter variable
-    /// </summary>
-    public void ResetEverything()
-    {
-        StopAllCoroutines();
-
-        print("reset everything " + gameObject.name);
-
-        // The time scale is restored before the active check, so the pause is cleared even when
-        // this object is inactive and the rest is skipped.
-        Time.timeScale = 1;
-
-        if (!gameObject.activeSelf)
-        {
-            print("reset everything neprebehlo na " + gameObject.name);
-            return;
-        }
-
-        // The ape is placed at its marker before the marker is reset. Line 942 places it again
-        // afterwards at the reset position.
-        kingKong.transform.position = kingKongDistancePos.position;
-
-        kingKongDistancePos.localPosition = _v3StarterKinKongDistance;
-
-        kingKong.SetActive(false);
-
-        refreshAfterTripping = null;
-
-        // REVIVE_COUNT starts at 1. PlayerDie offers the revive screen while it is 5 or less.
-        GameController.REVIVE_COUNT = 1;
-
-        transform.position = _v3StarterPlayerPosition;
-        transform.rotation = _qStarterPlayerRotation;
-        
-        GameController.PLAYER_ABILITY_ACTIVE = false;
-        playerOrientation = PLAYER_ORIENTATION.FORWARD;
-
-        GameController.PLAYER_POSITION_ON_LINE = 0;  
-        GameController.PLAYER_POSITION_OF_MIDDLE = Vector3.zero;
-        translateKoeficient = 1.5f;
-        // The reset speed is 0.2, not the inspector default of 1.
-        speedOfPlayer = 0.2f;
-        isInRotatePos = false;
-        rotatePlayerOnColliderLeave = false;
-        rotateLeft = false;
-        transformToPlaceOnRevive = null;
-
-
-        GameController.MAGNET_ON = false;
-        GameController.MAGNET_ON_PLAYER_ABILITY = false;
-        
-        GameController.INVULNERABILITY_ON = false;
-        GameController.INVULNERABILITY_ON_PLAYER_ABILITY = false;
-
-        
+        tutorialPhase = 0;
+        tutorialTween = null;
+        objShadow.SetActive(true);
+        GetComponentInChildren<PlayerTriggerScript>().lastSpawnFrom = -1;
+        RenderSettings.fogColor = fogNormal;
 
         X.i.CURRENT_ENVIRONMENT = 1;
         X.i.SEGMENT_COUNTER = 0;
+
         X.i.CURRENT_PATTERN_TYPE = PatternType.CLASSIC;
         X.i.CURRENT_PLATFORM_THEME = PlatformTheme.NORMAL;
+
         X.i.NEXT_DIFFICULTY = X.i.DIFFICULTY_INCREMENTATOR;
         X.i.CURRENT_DIFFICULTY_COUNTER = 0;
         X.i.GAME_DIFFICULTY = 0;
 
-        playerAnimator.ResetTrigger("jump");
-        playerAnimator.ResetTrigger("Burn");
-        _bMovingUp = false;
+        ObjectivesController.i.ResetDistances();
 
-        foreach (var v in playerMaterials)
+        trParent.localPosition = Vector3.zero;
+        trParent.localRotation = Quaternion.identity;
+        trCharacter.localPosition = Vector3.zero;
+        trKingKong.localPosition = -Vector3.forward * 3f;
+        trKingKong.gameObject.SetActive(false);
+
+        playerDistanceRan = 0f;
+        playerCoinsCollected = 0;
+        playerDeathCount = 0;
+        playerPrevPos = trParent.position;
+        hit = new RaycastHit();
+
+        if (tweenTrip != null)
         {
-            v.color = new Color(1, 1, 1, 1);
+            tweenTrip.Complete(true);
+        }
+        if (tweenSprint != null)
+        {
+            tweenSprint.Complete(true);
         }
 
-        GameController.DISTANCE_WITH_INVULNERABILITY = GameController.DISTANCE_WITH_INVULNERABILITY_STARTER;
-        GameController.DISTANCE_WITH_MAGNET = GameController.DISTANCE_WITH_MAGNET_STARTER;
+        tweenTrip = null;
+        tweenSprint = null;
 
-        ObjectivesController.i.distanceWithoutCoin = 0;
-        ObjectivesController.i.distanceWithoutPowerUp = 0;
-        ObjectivesController.i.distanceWithoutRevive = 0;
-        ObjectivesController.i.distanceWithoutTrip = 0;
+        if (startingPlaftorm != null)
+        {
+            currPlatf = startingPlaftorm;
+            currPath = null;
+        }
 
-        CoinBarController.Instance.ResetBar();
-        diedAfterDidntRotate = false;
-        rotate180degreesOnRevive = false;
-
-        // Passing true leaves the movement state unchanged and does not queue a run trigger.
-        DisableInvulnerability(true);
-        DisableMagnet(true);
-
-        kingKong.transform.position = kingKongDistancePos.transform.position;
-
-        kingKongAnimator.SetTrigger("Run");
-
-        playerAnimator.SetTrigger("idle");
-
-        collidersInChildren[0].enabled = true;
+        colliders[0].enabled = true;
     }
 
-    /// <summary>
-    /// Methdo for placing the player to the starter position
-    /// </summary>
-    /// <param name="startRunning"></param>
-    public void MovePlayerToStarterPos(bool startRunning)
+    public void SetToIdle()
     {
-        print("move player to starter " + gameObject.name);
-        playerAnimator.enabled = true;
-
-        transform.position = _v3StarterPlayerPosition;
-        transform.rotation = _qStarterPlayerRotation;
-
-        transform.GetChild(0).transform.localPosition = _v3StarterChildPosition;
-
-        hipsTransform.localPosition = hipsStarterPos;
-
-        foreach (var v in collidersInChildren)
+        InitCharacter();
+        animPlayer.enabled = true;
+        // Set all the colliders off
+        foreach (Collider col in colliders)
         {
-            v.enabled = false;
+            col.enabled = false;
+        }
+        
+        // Set all the bones off
+        foreach (Rigidbody rb in bones)
+        {
+            rb.isKinematic = true;
+            rb.constraints = RigidbodyConstraints.None;
+            rb.velocity = Vector3.zero;
+        }
+        // Reset animation
+        foreach (AnimatorControllerParameter paramater in animPlayer.parameters)
+        {
+            if (paramater.type == AnimatorControllerParameterType.Trigger)
+            {
+                animPlayer.ResetTrigger(paramater.name);
+            }
         }
 
-        foreach (var element in bones)
-        {
-            element.isKinematic = true;
-            // Positions are frozen again, as in Start, so the kinematic bones stay exactly where
-            // the animator puts them.
-            element.constraints = RigidbodyConstraints.FreezePosition;
-            element.velocity = Vector3.zero;
-        }
+        // Set animation on idle
+        animPlayer.SetTrigger("idle");
+        trHorizontal.localPosition = Vector3.up * 0.04f;
+        trCharacter.localPosition = Vector3.zero;
+    }
 
-        collidersInChildren[0].enabled = true;
-
-        // The camera reads this flag to reset its own rotation.
-        CameraMovementScript.RESET_ROTATION = true;
-
-        if (startRunning)
-        {
-            PLAYER_MOVEMENT_VAR = PLAYER_MOVEMENT.RUNNING;
-        }
-        else
-        {
-            PLAYER_MOVEMENT_VAR = PLAYER_MOVEMENT.IDLE;
-        }
-
-        playerOrientation = PLAYER_ORIENTATION.FORWARD;
-
-        GameController.PLAYER_POSITION_ON_LINE = 0;
-        GameController.PLAYER_POSITION_OF_MIDDLE = Vector3.zero;
-        translateKoeficient = 1.5f;
-        speedOfPlayer = 0.2f;
-        isInRotatePos = false;
-        rotatePlayerOnColliderLeave = false;
-        rotateLeft = false;
-
-        GameController.MAGNET_ON = false;
-        GameController.MAGNET_ON_PLAYER_ABILITY = false;
-
-        GameController.INVULNERABILITY_ON = false;
-        GameController.INVULNERABILITY_ON_PLAYER_ABILITY = false;
-
-        X.i.CURRENT_ENVIRONMENT = 1;
-        X.i.SEGMENT_COUNTER = 0;
-
-        playerAnimator.ResetTrigger("idle");
-        playerAnimator.ResetTrigger("run");
-        playerAnimator.ResetTrigger("slide");
-        playerAnimator.ResetTrigger("jump");
-        playerAnimator.ResetTrigger("stumble");
-        playerAnimator.ResetTrigger("Burn");
-
-        kingKongAnimator.SetTrigger("Run");
-
-        kingKong.transform.position = kingKongDistancePos.position;
-
-        kingKong.SetActive(false);
-
-        kingkongKillPlayer = false;
-
-        foreach (var v in playerMaterials)
-        {
-            v.color = new Color(1, 1, 1, 1);
-        }
-
-        playerAnimator.SetBool("InvulnerabilityOn", false);
-
-        cameraMovement.Restart();
-
-        _fDivideMultiplierForSpeed = 1;
-
-        #region TutorialRestart
-
-        if (UIController.Instance.tutorialOn)
-        {
-            UIController.Instance.tutorialStage = 0;
-        }
-
-        if (UIController.Instance.tutorialOn && UIController.Instance.tutorialStage > 5)
-        {
-            UIController.Instance.tutorialOn = false;
-            UIController.Instance.tutorialStage = 0;
-        }
-
-        #endregion
-
-
-        // ResetEverything stops coroutines and sets idle. The start-running branch below must come
-        // after it, or the idle trigger would win.
+    public void StartRunning()
+    {
         ResetEverything();
-
-        if (startRunning)
+        
+        // Player needs to know where is the first track he is going to follow
+        if (currPath == null)
         {
-            PLAYER_MOVEMENT_VAR = PLAYER_MOVEMENT.RUNNING;
-            // The idle trigger from ResetEverything is cleared, so it cannot fire after the run
-            // trigger.
-            playerAnimator.ResetTrigger("idle");
-            playerAnimator.SetTrigger("run");
-
-            if (GameController.HEADSTART_AVAILABLE == false)
+            if (currPlatf == null)
             {
-                PLayerTrip();
-                playerAnimator.SetTrigger("run");
+                Log.Error("There is no platform");
+                return;
             }
-            else
-            {
-                GameController.HEADSTART_AVAILABLE = false;
-                UIController.Instance.UseHeadStart();
-                ActivateInvulnerability(500);
-            }
+            // Settings first platform
+            currPath = currPlatf.platformPath.mainPart;
         }
+
+        // Moving character alongside the platform
+        activeTween = trParent.DOPath(currPath.pathPoints, X.i.playerSpeed * speedMultiplier, PathType.Linear, PathMode.Full3D).SetOptions(false, AxisConstraint.None, AxisConstraint.X).SetLookAt(0.01f).SetEase(Ease.Linear).SetSpeedBased(true);
+
+        // Starting run animation
+        animPlayer.SetTrigger("run");
+        playerMovementState = PLAYER_MOVEMENT.RUNNING;
+        UIManager.i.RUNNING = true;
+        
+        // King kong
+        Sequence seq = DOTween.Sequence();
+        seq.AppendCallback(() =>
+        {
+            trKingKong.localPosition = Vector3.back * 2.5f;
+        });
+        seq.AppendCallback(() =>
+        {
+            trKingKong.gameObject.SetActive(true);
+        });
+        seq.AppendCallback(() => {
+            animKingKong.SetTrigger("Run");
+        });
+        seq.AppendCallback(() =>
+        {
+            AudioManager.i.PlaySound(SND_GM.ROAR, 1f);
+        });
+        seq.Append(trKingKong.DOLocalMoveZ(-3.3f, 3.5f).SetEase(Ease.Linear));
+        seq.AppendCallback(() =>
+        {
+            StopKingKong();
+        });
+        seq.OnComplete(() => {
+            tweenKingKong = null;
+        });
+        tweenKingKong = seq;
+    }
+
+    public void TutorialSlowDown()
+    {
+        UIManager.i.GameTutorialSwipe(tutorialPhase);
+
+        SLOWING_DOWN = true;
+
+        float sp = 1.2f;
+
+        if (tutorialPhase == 0 || tutorialPhase == 4)
+        {
+            sp = 2f;
+        }
+        if (tutorialPhase == 7)
+        {
+            sp = 0.6f;
+        }
+
+        Log.Var("Slowing from here");
+
+        // Time scale is eased almost to zero. SetUpdate(true) keeps this tween on unscaled time so
+        // it can still finish.
+        tutorialTween = DOTween.To(() => Time.timeScale, x => Time.timeScale = x, 0.001f, sp).SetUpdate(true);
+
+        // Phase 6 has no swipe, so it resumes on its own and moves on to phase 7.
+        if (tutorialPhase == 6)
+        {
+            tutorialTween.OnComplete(() =>
+            {
+                tutorialTween = null;
+                TutorialSpeedUp(true);
+                tutorialPhase++;
+            });
+        } else
+        {
+            tutorialTween.OnComplete(() =>
+            {
+                tutorialTween = null;
+            });
+        }
+    }
+
+    public void TutorialSpeedUp(bool speedUp = true)
+    {
+        UIManager.i.GameTutorialStopSwiping();
+        SLOWING_DOWN = false;
+
+        // tutorialTween must be non-null here. Callers use this only while SLOWING_DOWN, before
+        // the slow-down tween clears itself.
+        tutorialTween.Pause();
+        tutorialTween.Complete();
+        tutorialTween = null;
+
+        if (speedUp)
+        {
+            DOTween.To(() => Time.timeScale, x => Time.timeScale = x, 1f, 0.25f).SetUpdate(true);
+        } else
+        {
+            DOTween.To(() => Time.timeScale, x => Time.timeScale = x, 0.5f, 0.25f).SetUpdate(true);
+        }
+    }
+
+    // GAMEPLAY
+
+    public void PausePlayer()
+    {
+        animPlayer.enabled = false;
+        PAUSED = true;
+        activeTween.Pause();
+    }
+
+    public void ResumePlayer()
+    {
+        animPlayer.enabled = true;
+        PAUSED = false;
+        activeTween.Play();
+    }
+
+    public void PathChanged(PathPart part)
+    {
+        trParent.DOKill();
+        currPath = part;
+        if (currPath == null)
+        {
+            Log.Error("There is no path");
+            return;
+        }
+        CalculateNewSpeedMultiplier();
+        // The path is swapped for the short path from the current position. The line above reads
+        // the multiplier from the distance before the new tween is built.
+        currPath = PathPart.GetShortPath(currPath, trParent.position);
+        // Special bend "double" path
+        if (currPath.platform.platformType == PlatformType.BEND || currPath.platform.platformType == PlatformType.BEND_UP || currPath.platform.platformType == PlatformType.BEND_HOLE || currPath.platform.platformType == PlatformType.BEND_BIG || currPath.platform.platformType == PlatformType.CURVE_UP || currPath.platform.platformType == PlatformType.CURVE_DOWN)
+        {
+            activeTween = trParent.DOPath(currPath.pathPoints, X.i.playerSpeed * speedMultiplier, PathType.CatmullRom, PathMode.Full3D).SetOptions(false, AxisConstraint.None, AxisConstraint.X).SetLookAt(0.01f).SetEase(Ease.Linear).SetSpeedBased(true);
+        }
+        // Other paths are simply calculated
         else
         {
-            PLAYER_MOVEMENT_VAR = PLAYER_MOVEMENT.IDLE;
-            playerAnimator.SetTrigger("idle");
+            activeTween = trParent.DOPath(currPath.pathPoints, X.i.playerSpeed * speedMultiplier, PathType.Linear, PathMode.Full3D).SetOptions(false, AxisConstraint.None, AxisConstraint.X).SetLookAt(0.01f).SetEase(Ease.Linear).SetSpeedBased(true);
+        }
+        SetTweenSpeed();
+    }
+
+    public void Swiped(SWIPE swipe)
+    {
+        Log.State("SWIPED " + swipe);
+
+        if (!UIManager.i.RUNNING || PAUSED || playerMovementState == PLAYER_MOVEMENT.BURNED || playerMovementState == PLAYER_MOVEMENT.DEAD)
+        {
+            return;
         }
 
-        UIController.Instance.SaveProgress();
-
-        SpawningController.i.SpawnStarter(); //respawn of a starter section
-    }
-
-    /// <summary>
-    /// Method for activating a invulnerability
-    /// </summary>
-    public void ActivateInvulnerability()
-    {
-        PLAYER_MOVEMENT_VAR = PLAYER_MOVEMENT.SPRINTING;
-
-        GameController.DISTANCE_WITH_INVULNERABILITY = GameController.DISTANCE_WITH_INVULNERABILITY_STARTER;
-
-        RefreshInvulnerabilityRoads();
-
-        playerAnimator.SetTrigger("sprint");
-        playerAnimator.SetBool("InvulnerabilityOn", true);
-
-        invulnerabilityParticleGlow.gameObject.SetActive(true);
-        invulnerabilityParticlesTrail.gameObject.SetActive(true);
-
-        invulnerabilityMaterial.SetColor("_TintColor", invulnerabiltiyStarterColor);
-    }
-
-    /// <summary>
-    /// Method for activatign invulnerability for some custom time interval
-    /// </summary>
-    /// <param name="length"></param>
-    public void ActivateInvulnerability(float length)
-    {
-        // The trip slowdown is cleared, so the invulnerable run goes at full speed.
-        _fDivideMultiplierForSpeed = 1;
-
-        PLAYER_MOVEMENT_VAR = PLAYER_MOVEMENT.SPRINTING;
-
-        playerAnimator.SetTrigger("sprint");
-        playerAnimator.SetBool("InvulnerabilityOn", true);
-
-        // length is the distance the invulnerability lasts. For example, a headstart gives 500 and
-        // a revive gives 40.
-        GameController.DISTANCE_WITH_INVULNERABILITY = length;
-
-        RefreshInvulnerabilityRoads();
-
-        invulnerabilityParticleGlow.gameObject.SetActive(true);
-        invulnerabilityParticlesTrail.gameObject.SetActive(true);
-
-        invulnerabilityMaterial.SetColor("_TintColor", invulnerabiltiyStarterColor);
-    }
-
-    /// <summary>
-    /// Manager for showing roads that should be showed on sprint
-    /// </summary>
-    public void RefreshInvulnerabilityRoads()
-    {
-
-        for (int i = 0; i < SpawningController.i.sprintingRoads.Count; i++)
+        // During the first-run tutorial only the one expected swipe is accepted, and only while
+        // slowed down. Other swipes are dropped.
+        if (X.i.TUTORIAL_GAME_1 && !X.i.TUTORIAL_GAME_2)
         {
-            if (PLAYER_MOVEMENT_VAR == PLAYER_MOVEMENT.SPRINTING)
+            if (SLOWING_DOWN)
             {
-                SpawningController.i.sprintingRoads[i].SetActive(true);
-            }
-            else
-            {
-                SpawningController.i.sprintingRoads[i].SetActive(false);
+                switch (tutorialPhase)
+                {
+                    case 0: // Right
+                        if (swipe == SWIPE.RIGHT)
+                        {
+                            currPlatf.platformPath.TurnRight();
+                            TutorialSpeedUp(true);
+                            CAN_SWIPE_ROTATE = false;
+                            tutorialPhase++;
+                        }
+                        break;
+                    case 1: // Jump
+                        if (swipe == SWIPE.UP)
+                        {
+                            playerState = PLAYER_STATE.JUMPING;
+                            animPlayer.ResetTrigger("run");
+                            animPlayer.ResetTrigger("sprint");
+                            animPlayer.ResetTrigger("slide");
+                            animPlayer.SetTrigger("jump");
+                            AudioManager.i.PlaySound(SND_CH.JUMP, 1f);
+                            TutorialSpeedUp(true);
+                            tutorialPhase++;
+                        }
+                        break;
+                    case 2: // Jump
+                        if (swipe == SWIPE.UP)
+                        {
+                            playerState = PLAYER_STATE.JUMPING;
+                            animPlayer.ResetTrigger("run");
+                            animPlayer.ResetTrigger("sprint");
+                            animPlayer.ResetTrigger("slide");
+                            animPlayer.SetTrigger("jump");
+                            AudioManager.i.PlaySound(SND_CH.JUMP, 1f);
+                            TutorialSpeedUp(true);
+                            tutorialPhase++;
+                        }
+                        break;
+                    case 3: // Down
+                        if (swipe == SWIPE.DOWN)
+                        {
+                            playerState = PLAYER_STATE.SLIDING;
+                            animPlayer.ResetTrigger("run");
+                            animPlayer.ResetTrigger("sprint");
+                            animPlayer.ResetTrigger("jump");
+                            animPlayer.SetTrigger("slide");
+                            psSlideDust.Play();
+                            AudioManager.i.PlaySound(SND_CH.SLIDE, 1f);
+                            TutorialSpeedUp(true);
+                            tutorialPhase++;
+                        }
+                        break;
+                    case 4: // Left
+                        if (swipe == SWIPE.LEFT)
+                        {
+                            currPlatf.platformPath.TurnLeft();
+                            TutorialSpeedUp(true);
+                            CAN_SWIPE_ROTATE = false;
+                            tutorialPhase++;
+                        }
+                        break;
+                    case 5: // Down
+                        if (swipe == SWIPE.DOWN)
+                        {
+                            playerState = PLAYER_STATE.SLIDING;
+                            animPlayer.ResetTrigger("run");
+                            animPlayer.ResetTrigger("sprint");
+                            animPlayer.ResetTrigger("jump");
+                            animPlayer.SetTrigger("slide");
+                            psSlideDust.Play();
+                            AudioManager.i.PlaySound(SND_CH.SLIDE, 1f);
+                            TutorialSpeedUp(true);
+                            tutorialPhase++;
+                        }
+                        break;
+                    case 7: //Jump
+                        if (swipe == SWIPE.UP)
+                        {
+                            playerState = PLAYER_STATE.JUMPING;
+                            animPlayer.ResetTrigger("run");
+                            animPlayer.ResetTrigger("sprint");
+                            animPlayer.ResetTrigger("slide");
+                            animPlayer.SetTrigger("jump");
+                            AudioManager.i.PlaySound(SND_CH.JUMP, 1f);
+                            UIManager.i.GameTutorialShowText(2, 2f);
+                            X.i.playerAbilityRequired = 200;
+                            UIManager.i.gameUpperProgress.coinsRequired = 200;
+                            // The last tutorial step brings time back only to half speed.
+                            TutorialSpeedUp(false);
+                            tutorialPhase++;
+                        }
+                        break;
+                }
             }
             
+            return;
+        }
+
+        switch (swipe)
+        {
+            // Turn left
+            case SWIPE.LEFT:
+                // A sideways swipe turns only inside a turn window. Outside one it pushes the
+                // player to the edge and trips; wooden and rock themes trip twice.
+                if (CAN_SWIPE_ROTATE)
+                {
+                    currPlatf.platformPath.TurnLeft();
+                    CAN_SWIPE_ROTATE = false;
+                } else
+                {
+                    Trip();
+                    trHorizontal.localPosition = -Vector3.right * maximalHorizontalDistance + Vector3.up * 0.04f;
+                    if (currPlatf.platformTheme == PlatformTheme.WOODEN || currPlatf.platformTheme == PlatformTheme.ROCK)
+                    {
+                        Trip();
+                    }
+                    if (currPlatf.platformTheme == PlatformTheme.WOODEN)
+                    {
+                        trHorizontal.localPosition = -Vector3.right * (maximalHorizontalDistance + 0.1f) + Vector3.up * 0.04f;
+                    }
+                }
+                break;
+            case SWIPE.RIGHT:
+                if (CAN_SWIPE_ROTATE)
+                {
+                    currPlatf.platformPath.TurnRight();
+                    CAN_SWIPE_ROTATE = false;
+                }
+                else
+                {
+                    Trip();
+                    trHorizontal.localPosition = Vector3.right * maximalHorizontalDistance;
+                    if (currPlatf.platformTheme == PlatformTheme.WOODEN || currPlatf.platformTheme == PlatformTheme.ROCK)
+                    {
+                        Trip();
+                    }
+                    if (currPlatf.platformTheme == PlatformTheme.WOODEN)
+                    {
+                        trHorizontal.localPosition = Vector3.right * (maximalHorizontalDistance + 0.1f) + Vector3.up * 0.04f;
+                    }
+                }
+                break;
+            case SWIPE.UP:
+                // A jump is blocked while still well up in the air, but allowed near the ground.
+                if (animPlayer.GetFloat("JumpHeight") < 0.2f)
+                {
+                    playerState = PLAYER_STATE.JUMPING;
+                    animPlayer.ResetTrigger("run");
+                    animPlayer.ResetTrigger("sprint");
+                    animPlayer.ResetTrigger("slide");
+                    animPlayer.SetTrigger("jump");
+                    AudioManager.i.PlaySound(SND_CH.JUMP, 1f);
+                }
+                break;
+            case SWIPE.DOWN:
+                playerState = PLAYER_STATE.SLIDING;
+                animPlayer.ResetTrigger("run");
+                animPlayer.ResetTrigger("sprint");
+                animPlayer.ResetTrigger("jump");
+                animPlayer.SetTrigger("slide");
+                psSlideDust.Play();
+                AudioManager.i.PlaySound(SND_CH.SLIDE, 1f);
+                break;
+        }
+    }
+
+    // Player barier events
+    public void Trip()
+    {
+        if (playerMovementState == PLAYER_MOVEMENT.SPRINTING || playerMovementState == PLAYER_MOVEMENT.BURNED)
+        {
+            return;
+        }
+
+        AudioManager.i.PlaySound(SND_CH.TRIP, 1f);
+
+        // A second trip while still slowed or tripped lets the monster catch the player. This
+        // kills even outside normal death checks.
+        if (playerMovementState == PLAYER_MOVEMENT.SLOW_RUN || playerMovementState == PLAYER_MOVEMENT.TRIPPED)
+        {
+            // The monster's position is saved before its tweens are killed so the catch starts
+            // from where it is now.
+            Vector3 pos = trKingKong.localPosition;
+            tweenTrip.Kill();
+            tweenTrip = null;
+
+            trKingKong.DOKill();
+            trKingKong.localPosition = pos;
+
+            trKingKong.gameObject.SetActive(true);
+            animKingKong.SetTrigger("JumpKill");
+            trKingKong.DOMove(colliders[1].transform.position, 1.25f).SetEase(Ease.InOutQuad);
+            AudioManager.i.PlaySound(SND_GM.ROAR, 1f);
+            TRIPPING = false;
+            Die();
+            return;
+        }
+
+        playerMovementState = PLAYER_MOVEMENT.TRIPPED;
+        playerState = PLAYER_STATE.NONE;
+
+        // Trip animation
+        animPlayer.SetTrigger("stumble");
+        AudioManager.i.PlaySound(SND_GM.ROAR, 1f);
+
+        // Objectives
+        ObjectivesController.i.AddValue(ObjectiveType.CLOSE_UPS, 1);
+        ObjectivesController.i.distanceWithoutTrip = playerDistanceRan;
+
+        // Only the first trip starts the chase sequence. A repeated trip while TRIPPING skips this
+        // block.
+        if (!TRIPPING)
+        {
+            // King kong
+            if (tweenKingKong != null)
+            {
+                tweenKingKong.Kill();
+            }
+            
+            tweenKingKong = null;
+            TRIPPING = true;
+
+            CalculateNewSpeedMultiplier();
+            SetTweenSpeed();
+            
+            Sequence seq = DOTween.Sequence();
+            seq.AppendCallback(() => {
+                if (playerMovementState != PLAYER_MOVEMENT.DEAD && playerMovementState != PLAYER_MOVEMENT.SPRINTING)
+                {
+                    playerMovementState = PLAYER_MOVEMENT.SLOW_RUN;
+                }
+            });
+            if (trKingKong.localPosition.z <= -4)
+            {
+                seq.AppendCallback(() => {
+                    trKingKong.localPosition = Vector3.back * 4f;
+                });
+            }
+
+            seq.AppendCallback(() => {
+                trKingKong.gameObject.SetActive(true);
+            });
+            seq.AppendCallback(() => {
+                animKingKong.SetTrigger("Run");
+            });
+            seq.Append(trKingKong.DOLocalMoveZ(-2.5f, 0.25f).SetEase(Ease.Linear));
+            seq.Append(trKingKong.DOLocalMoveZ(-3.3f, 3.75f).SetEase(Ease.InQuart));
+            seq.AppendCallback(() =>
+            {
+                StopKingKong();
+            });
+            // Placed at time 0, so the slow factor eases back to 1 over 4 s alongside the chase.
+            // The speed is updated every tick.
+            seq.Insert(0, DOTween.To(() => { return X.i.playerSlowMultiplier; }, x => { X.i.playerSlowMultiplier = x; }, 1, 4.0f).OnUpdate(() => {
+                CalculateNewSpeedMultiplier();
+                SetTweenSpeed();
+            }));
+            seq.SetDelay(0.5f);
+            seq.OnComplete(() =>
+            {
+                tweenTrip = null;
+                TRIPPING = false;
+                // Resets the slow factor to the starting value for the next trip.
+                X.i.playerSlowMultiplier = 0.75f;
+
+                if (playerMovementState != PLAYER_MOVEMENT.DEAD && playerMovementState != PLAYER_MOVEMENT.SPRINTING && playerMovementState != PLAYER_MOVEMENT.BURNED)
+                {
+                    playerMovementState = PLAYER_MOVEMENT.RUNNING;
+                }
+            });
+            tweenTrip = seq;
+        }
+    }
+
+    public void PlayerBurn()
+    {
+        if (playerMovementState == PLAYER_MOVEMENT.DEAD)
+        {
+            return;
+        }
+
+        // Invulnerability state
+        if (playerMovementState == PLAYER_MOVEMENT.SPRINTING)
+        {
+            return;
+        }
+
+        animPlayer.SetTrigger("Burn");
+        BurnPlayerMaterial();
+        playerMovementState = PLAYER_MOVEMENT.BURNED;
+        AudioManager.i.PlaySound(SND_CH.BURN, 1f);
+    }
+
+    public void DieSpecially(bool explode)
+    {
+        if (playerMovementState == PLAYER_MOVEMENT.DEAD)
+        {
+            return;
+        }
+
+        // Invulnerability state
+        if (playerMovementState == PLAYER_MOVEMENT.SPRINTING)
+        {
+            return;
+        }
+
+        if (explode)
+        {
+            for (int x = 1; x < bones.Count; x++)
+            {
+                bones[x].isKinematic = false;
+                bones[x].constraints = RigidbodyConstraints.None;
+
+                bones[x].AddForce(transform.forward * 0.2f, ForceMode.Impulse);
+                bones[x].AddForce(transform.up * 0.6f, ForceMode.Impulse);
+                bones[x].AddForce(transform.right * UnityEngine.Random.Range(-1f, 1f) * 0.5f, ForceMode.Impulse);
+            }
+
+            animPlayer.SetTrigger("Burn");
+            BurnPlayerMaterial();
+        } else
+        {
+            UIManager.i.GameCameraShake(0.5f, 0.15f);
+            AudioManager.i.PlaySound(SND_CH.TRIP, 1f);
+        }
+        Die();
+    }
+
+    private void BurnPlayerMaterial()
+    {
+        for (int x = 0; x < characterMaterials.Length; x++)
+        {
+            characterMaterials[x].DOColor(Color.black, 0.25f);
+        }
+    }
+
+    public void Die()
+    {
+        if (playerMovementState == PLAYER_MOVEMENT.DEAD)
+        {
+            return;
+        }
+
+        // Invulnerability state
+        if (playerMovementState == PLAYER_MOVEMENT.SPRINTING)
+        {
+            return;
+        }
+
+        // Cancels any tutorial slow-down so the death plays at normal speed.
+        if (Time.timeScale != 1)
+        {
+            DOTween.Kill(Time.timeScale);
+            Time.timeScale = 1;
+        }
+
+        trParent.DOKill();
+
+        playerMovementState = PLAYER_MOVEMENT.DEAD;
+        playerDeathPos = trParent.position;
+        playerDeathCount++;
+
+        objShadow.SetActive(false);
+
+        // Stoping magnet
+        if (MAGNET_ACTIVE)
+        {
+            MAGNET_ACTIVE = false;
+
+            // The magnet in use is either the ability one or the pickup one. Completing it runs
+            // its OnComplete, which turns it off.
+            if (X.i.PLAYER_ABILITY_ACTIVE && X.i.PLAYER_ABILITY == PLAYER_ABIL.MAGNET) {
+                tweenAbilMagnet.Complete(true);
+            } else
+            {
+                tweenMagnet.Complete(true);
+            }
+            
+            ObjectivesController.i.AddValue(ObjectiveType.DIE_WITH_MAGNET, 1);
+            AudioManager.i.StopLoopingSound(SND_GM.MAGNET);
+        }
+
+        if (tweenAbilRevive != null)
+        {
+            tweenAbilRevive.Complete(true);
+        }
+        if (tweenAbilGolden != null)
+        {
+            tweenAbilGolden.Complete(true);
+        }
+
+        Log.Game("You are dead");
+        animPlayer.enabled = false;
+
+        // Enabling ragdol
+        for (int x = 1; x < bones.Count; x++)
+        {
+            bones[x].angularVelocity = Vector3.zero;
+            bones[x].velocity = Vector3.zero;
+            
+            bones[x].isKinematic = false;
+            bones[x].constraints = RigidbodyConstraints.None;
+        }
+
+        foreach (Collider col in colliders)
+        {
+            col.enabled = true;
+        }
+
+        for (int x = 1; x < bones.Count; x++)
+        {
+            bones[x].AddForce(trParent.forward * 5.5f, ForceMode.Impulse);
+        }
+        // The root collider is off after death so the body does not hit triggers again. The bone
+        // colliders stay on for the ragdoll.
+        colliders[0].enabled = false;
+
+        UIManager.i.RUNNING = false;
+        UIManager.i.GamePlayerDied();
+    }
+
+    private void FixedUpdate()
+    {
+        // Controller horizontal movement
+        if (UIManager.i.RUNNING && playerMovementState != PLAYER_MOVEMENT.DEAD && playerMovementState != PLAYER_MOVEMENT.BURNED && !PAUSED)
+        {
+            // Tilt is scaled by accelerometerSensitivity and clamped to ±1, then eased toward that
+            // lane offset. For example, a tilt of 0.125 with sensitivity 0.25 gives 0.5 × 0.6 =
+            // 0.3 units right.
+            trHorizontal.localPosition = Vector3.right * Mathf.Lerp(trHorizontal.localPosition.x, maximalHorizontalDistance * Mathf.Clamp(Input.acceleration.x / accelerometerSensitivity, -1, 1), 5 * Time.fixedDeltaTime);
         }
 
     }
 
-    /// <summary>
-    /// Method for activating a magnet
-    /// </summary>
-    /// <param name="collected">Did player pick up the magnet?</param>
-    public void ActivateMagnet(bool collected)
+    private void Update()
     {
-        if (collected)
+        if (animPlayer == null || trActive == null)
         {
-            MAGNET_ON = true;
-            GameController.DISTANCE_WITH_MAGNET = GameController.DISTANCE_WITH_MAGNET_STARTER;
+            return;
         }
-        
-        magnetParticle.gameObject.SetActive(true);
-        magnetParticleIn.gameObject.SetActive(true);
+
+        // Controlling player movement state within the arena
+        if (UIManager.i.RUNNING)
+        {
+            if (trParent.position != playerPrevPos)
+            {
+                playerDistanceRan += (trParent.position - playerPrevPos).magnitude;
+                playerPrevPos = trParent.position;
+
+                // Abil shield reset
+                if (abilShieldDistance != -1)
+                {
+                    if (abilShieldDistance < playerDistanceRan)
+                    {
+                        if (X.i.PLAYER_ABILITY_ACTIVE && X.i.PLAYER_ABILITY == PLAYER_ABIL.INVULNERABILITY)
+                        {
+                            DisableInvulnerabilityAbil();
+                        } else
+                        {
+                            DisableInvulnerability();
+                        }
+                    }
+                }
+
+                // Abil magnet reset
+                if (abilMagnetDistance != -1)
+                {
+                    if (abilMagnetDistance < playerDistanceRan)
+                    {
+                        if (X.i.PLAYER_ABILITY_ACTIVE && X.i.PLAYER_ABILITY == PLAYER_ABIL.MAGNET)
+                        {
+                            DisableMagnetAbil();
+                        } else
+                        {
+                            DisableMagnet();
+                        }
+                    }
+                }
+
+                // Abil coins reset
+                if (abilCoinsDistance != -1)
+                {
+                    if (abilCoinsDistance < playerDistanceRan)
+                    {
+                        DisableGoldenCoinsAbil();
+                    }
+                }
+
+                // Abil revive reset
+                if (abilReviveDistance != -1)
+                {
+                    if (abilReviveDistance < playerDistanceRan)
+                    {
+                        DisableReviveAbil();
+                    }
+                }
+
+            }
+
+
+            // The animator's JumpHeight curve drives vertical state: 0 means on the ground, a
+            // positive value means airborne (and is used as the height offset), and a negative
+            // value means sliding (and is used to stretch the shadow).
+            if (animPlayer.GetFloat("JumpHeight") == 0)
+            {
+                playerState = PLAYER_STATE.NONE;
+                if (playerMovementState != PLAYER_MOVEMENT.DEAD)
+                {
+                    objShadow.SetActive(true);
+
+                    if (trHorizontal.localPosition.y != 0.04f)
+                    {
+                        trHorizontal.localPosition = new Vector3(trHorizontal.localPosition.x, 0.04f, 0);
+                    }
+                } else
+                {
+                    objShadow.SetActive(false);
+                }
+                
+            }
+            else if (animPlayer.GetFloat("JumpHeight") > 0)
+            {
+                playerState = PLAYER_STATE.JUMPING;
+                objShadow.SetActive(false);
+
+                trHorizontal.localPosition = new Vector3(trHorizontal.localPosition.x, (0.04f + animPlayer.GetFloat("JumpHeight")));
+            }
+            else
+            {
+                playerState = PLAYER_STATE.SLIDING;
+
+                trHorizontal.localPosition = new Vector3(trHorizontal.localPosition.x, 0.04f);
+                objShadow.transform.localScale = new Vector3(1, 1 + (animPlayer.GetFloat("JumpHeight") * -1.2f));
+                objShadow.transform.localPosition = new Vector3(0, 0.01f, animPlayer.GetFloat("JumpHeight") * -0.6f);
+            }
+
+            // If player falls into the abys
+            if (Physics.Raycast(trRay.position, -Vector3.up, out hit, 20, dyingLayerMask))
+            {
+
+                // While he isn't jumping
+                if (playerState != PLAYER_STATE.JUMPING)
+                {
+                    // Layer 9 on the dying mask does not kill a grounded player. While jumping,
+                    // only layer 11 kills (see the else branch).
+                    if (playerMovementState != PLAYER_MOVEMENT.DEAD && playerMovementState != PLAYER_MOVEMENT.BURNED && hit.collider.gameObject.layer != 9)
+                    {
+                        Die();
+                        if (Physics.Raycast(trRay.position, -Vector3.up, out hit, 20, dyingLayerMask_NoDeathLayer))
+                        {
+                            // Layer 4 under the player counts as water, for the objective and the
+                            // splash. Die() has already run by this point.
+                            if (hit.collider.gameObject.layer == 4)
+                            {
+                                // Die() returns early while sprinting, so a shielded fall is not
+                                // counted as a water death.
+                                if (playerMovementState == PLAYER_MOVEMENT.SPRINTING)
+                                {
+                                    return;
+                                }
+                                ObjectivesController.i.AddValue(ObjectiveType.FALL_INTO_THE_WATER, 1);
+                                AudioManager.i.PlaySound(SND_CH.SPLASH, 1f);
+                            }
+                        }
+                    }
+                }
+                // While trying to escape - jumping
+                else
+                {
+                    if (hit.collider.gameObject.layer == 11 && playerMovementState != PLAYER_MOVEMENT.DEAD && playerMovementState != PLAYER_MOVEMENT.BURNED)
+                    {
+                        Die();
+                        if (Physics.Raycast(trRay.position, -Vector3.up, out hit, 20, dyingLayerMask_NoDeathLayer))
+                        {
+                            if (hit.collider.gameObject.layer == 4)
+                            {
+                                if (playerMovementState == PLAYER_MOVEMENT.SPRINTING)
+                                {
+                                    return;
+                                }
+                                ObjectivesController.i.AddValue(ObjectiveType.FALL_INTO_THE_WATER, 1);
+                                AudioManager.i.PlaySound(SND_CH.SPLASH, 1f);
+                            }
+                        }
+                    }
+                }
+            }
+        }
+    }
+
+    public void EnteringTunel()
+    {
+        DOTween.To(() => { return RenderSettings.fogColor; }, x => { RenderSettings.fogColor = x; }, Color.black, 0.5f);
+    }
+
+    public void ExitingTunel()
+    {
+        Sequence seq = DOTween.Sequence();
+
+        seq.AppendInterval(5.0f);
+        seq.Append(DOTween.To(() => { return RenderSettings.fogColor; }, x => { RenderSettings.fogColor = x; }, Color.white, 0.5f));
+        seq.Append(DOTween.To(() => { return RenderSettings.fogColor; }, x => { RenderSettings.fogColor = x; }, fogNormal, 0.35f));
+    }
+
+    public void PlayCoinParticles(int value, Vector3 pos)
+    {
+        psCoinCollected.transform.position = pos;
+
+        var mainModule = psCoinCollected.main;
+
+        switch (value)
+        {
+            case 1:
+                mainModule.startColor = Color.HSVToRGB(23.0f / 255f, 0.94f, 0.61f);
+                break;
+            case 2:
+                mainModule.startColor = Color.HSVToRGB(0f, 0f, 0.71f);
+                break;
+            case 3:
+                mainModule.startColor = Color.HSVToRGB(42.0f / 255f, 0.79f, 0.97f);
+                break;
+        }
+
+        psCoinCollected.Play();
+    }
+
+    public void RefreshInvulnerabilityRoads()
+    {
+        for (int x = 0; x < SpawningController.i.sprintingRoads.Count; x++)
+        {
+            if (playerMovementState == PLAYER_MOVEMENT.SPRINTING)
+            {
+                SpawningController.i.sprintingRoads[x].SetActive(true);
+            }
+            else
+            {
+                SpawningController.i.sprintingRoads[x].SetActive(false);
+            }
+
+        }
+    }
+
+    private void CalculateNewSpeedMultiplier()
+    {
+        float distanceRan = playerDistanceRan;
+
+        // The multiplier rises linearly from 1.1 at 0 to 1.5 at 5000 units, then holds. For
+        // example, at 2500 units it is 1.1 + 0.08 × 2.5 = 1.3.
+        if (distanceRan <= 5000)
+        {
+            speedMultiplier = 1.1f;
+            speedMultiplier += 0.08f / 1000.0f * distanceRan;
+        } else
+        {
+            speedMultiplier = 1.5f;
+        }
+
+        if (playerMovementState == PLAYER_MOVEMENT.SPRINTING)
+        {
+            animPlayer.SetFloat("RunningSpeed", speedMultiplier * X.i.playerSprintMultiplier);
+        } else if (playerMovementState == PLAYER_MOVEMENT.SLOW_RUN || playerMovementState == PLAYER_MOVEMENT.SLOW_RUN)
+        {
+            animPlayer.SetFloat("RunningSpeed", speedMultiplier * X.i.playerSlowMultiplier);
+        } else
+        {
+            animPlayer.SetFloat("RunningSpeed", speedMultiplier);
+        }
+
+        if (txtPlayerSpeed.gameObject.activeInHierarchy)
+        {
+            txtPlayerSpeed.text = X.i.playerSpeed + " * " + speedMultiplier;
+        }
+
+        if (!MAGNET_ACTIVE && psMagnet[0].isPlaying)
+        {
+            psMagnet[0].Stop();
+            psMagnet[1].Stop();
+        }
     }
 
     /// <summary>
-    /// Method for disabling a magnet
+    /// The path tween's timeScale carries the sprint and slow factors. Call this after any state
+    /// change, because PathChanged rebuilds activeTween at base speed.
     /// </summary>
-    /// <param name="collected">Has player used the magnet</param>
-    public void DisableMagnet(bool collected)
+    private void SetTweenSpeed()
     {
-        if (collected)
+        if (playerMovementState == PLAYER_MOVEMENT.SPRINTING)
         {
-            MAGNET_ON = false;
-            GameController.DISTANCE_WITH_MAGNET = GameController.DISTANCE_WITH_MAGNET_STARTER;
+            activeTween.timeScale = X.i.playerSprintMultiplier;
+        } else if (playerMovementState == PLAYER_MOVEMENT.SLOW_RUN || playerMovementState == PLAYER_MOVEMENT.SLOW_RUN)
+        {
+            activeTween.timeScale = X.i.playerSlowMultiplier;
+        } else
+        {
+            activeTween.timeScale = 1;
         }
-
-        magnetParticle.gameObject.SetActive(false);
-        magnetParticleIn.gameObject.SetActive(false);
     }
 
-    /// <summary>
-    /// Method for disabling an invulnerability
-    /// </summary>
-    /// <param name="inStart">Did we started the game?</param>
-    public void DisableInvulnerability(bool inStart)
+    public void ResetPos()
     {
-        // With inStart true the movement stays as it was, so if the runner is still SPRINTING the
-        // roads stay shown after the refresh.
-        if (!inStart)
+        for (int x = 1; x < bones.Count; x++)
         {
-            PLAYER_MOVEMENT_VAR = PLAYER_MOVEMENT.RUNNING;
+            bones[x].velocity = Vector3.zero;
+            bones[x].angularVelocity = Vector3.zero;
+            bones[x].isKinematic = true;
+            bones[x].constraints = RigidbodyConstraints.FreezeRotation;
+        }
+        for (int x = 1; x < bones.Count; x++)
+        {
+            bones[x].velocity = Vector3.zero;
+            bones[x].angularVelocity = Vector3.zero;
+        }
+        foreach (Collider col in colliders)
+        {
+            col.enabled = false;
         }
 
-        invulnerabilityParticleGlow.gameObject.SetActive(false);
-        invulnerabilityParticlesTrail.gameObject.SetActive(false);
+        trHorizontal.localPosition = Vector3.up * 0.04f;
+        trCharacter.localPosition = Vector3.zero;
 
-        playerAnimator.SetBool("InvulnerabilityOn", false);
+        animPlayer.enabled = true;
 
-        // The run trigger is set only outside a jump or slide. The slide end event brings back
-        // running for a slide.
-        if(playerState == PLAYER_STATE.NONE && inStart == false)
+        // Reset animation
+        foreach (AnimatorControllerParameter paramater in animPlayer.parameters)
         {
-            playerAnimator.SetTrigger("run");
+            if (paramater.type == AnimatorControllerParameterType.Trigger)
+            {
+                animPlayer.ResetTrigger(paramater.name);
+            }
+        }
+        animPlayer.SetTrigger("run");
+
+        // Resetting character color
+        for (int x = 0; x < characterMaterials.Length; x++)
+        {
+            characterMaterials[x].DOColor(Color.white, 0.1f);
         }
 
+        // Abilities
+        X.i.PLAYER_ABILITY_ACTIVE = false;
+
+        // Adding a little of invulnerability when swap is called
+        playerMovementState = PLAYER_MOVEMENT.SPRINTING;
         RefreshInvulnerabilityRoads();
+
+        playerMovementState = PLAYER_MOVEMENT.RUNNING;
+        // The player is paused after this frame. Something outside this method must call
+        // ResumePlayer.
+        StartCoroutine(PauseAfterFrame());
+
+        trKingKong.gameObject.SetActive(false);
     }
     
-    #region Coroutines
-
-    /// <summary>
-    /// Coroutine for refreshing after tripping
-    /// </summary>
-    private IEnumerator RefreshAfterTrippingCoroutine()
+    public void Revive(bool full = false)
     {
-        yield return new WaitForSeconds(0.5f);
-
-        // A death or an invulnerability during the wait must not be overwritten.
-        if(PLAYER_MOVEMENT_VAR != PLAYER_MOVEMENT.DEAD && PLAYER_MOVEMENT_VAR != PLAYER_MOVEMENT.SPRINTING)
+        // The platform path is reset before the state goes back to running, so the revive starts
+        // on a fresh path.
+        currPlatf.platformPath.Reset();
+        playerMovementState = PLAYER_MOVEMENT.RUNNING;
+        playerState = PLAYER_STATE.NONE;
+        UIManager.i.RUNNING = true;
+        for (int x = 1; x < bones.Count; x++)
         {
-            PLAYER_MOVEMENT_VAR = PLAYER_MOVEMENT.SLOW_RUN;
+            bones[x].velocity = Vector3.zero;
+            bones[x].angularVelocity = Vector3.zero;
+            bones[x].isKinematic = true;
+            bones[x].constraints = RigidbodyConstraints.FreezeRotation;
+        }
+        for (int x = 1; x < bones.Count; x++)
+        {
+            bones[x].velocity = Vector3.zero;
+            bones[x].angularVelocity = Vector3.zero;
         }
 
-        while (_fDivideMultiplierForSpeed > 1f)
+        foreach (Collider col in colliders)
         {
-            yield return new WaitForSeconds(0.1f);
+            col.enabled = false;
+        }
+        ObjectivesController.i.AddValue(ObjectiveType.USE_REVIVE, 1);
+        ObjectivesController.i.distanceWithoutRevive = playerDistanceRan;
+        ObjectivesController.i.reviveUsed++;
 
-            _fDivideMultiplierForSpeed -= 0.01f;
+        trHorizontal.localPosition = Vector3.up * 0.04f;
+        trCharacter.localPosition = Vector3.zero;
 
+        animPlayer.enabled = true;
 
-            kingKongDistancePos.localPosition -= new Vector3(0, 0, 0.021f);
+        // Reset animation
+        foreach (AnimatorControllerParameter paramater in animPlayer.parameters)
+        {
+            if (paramater.type == AnimatorControllerParameterType.Trigger)
+            {
+                animPlayer.ResetTrigger(paramater.name);
+            }
+        }
+        animPlayer.SetTrigger("run");
+
+        // Resetting character color
+        for (int x = 0; x < characterMaterials.Length; x++)
+        {
+            characterMaterials[x].DOColor(Color.white, 0.1f);
         }
 
-        // Repeated subtraction of 0.01 can stop slightly above or below 1, so the value is set to
-        // exactly 1.
-        _fDivideMultiplierForSpeed = 1;
+        // Abilities
+        X.i.PLAYER_ABILITY_ACTIVE = false;
 
-        print("++++++++++TERAZ SOM SA REFRESHOL");
+        if (!full)
+        { 
 
-        // Once the ape has started its kill it stays active. Otherwise it leaves when the chase
-        // ends.
-        if (kingkongKillPlayer == false)
-        {
-            kingKong.SetActive(false);
+            // Adding a little of invulnerability when swap is called
+            playerMovementState = PLAYER_MOVEMENT.SPRINTING;
+            RefreshInvulnerabilityRoads();
+
+            playerMovementState = PLAYER_MOVEMENT.RUNNING;
+            StartCoroutine(PauseAfterFrame());
         }
+
+
+        // Rotation death
+        if (ROTATION_DEATH)
+        {
+
+            // After a death while turning, the player is moved back 2 units before the turn point
+            // and the turn is taken automatically. On RIGHT platforms the turn follows the
+            // mirroring (the scale x sign); on other platforms it is random.
+            currPath = currPlatf.platformPath.mainPart;
+            trParent.position = currPlatf.rotatePosColliders[0].transform.position - currPlatf.rotatePosColliders[0].transform.forward * 2;
+
+            if (currPlatf.platformType == PlatformType.RIGHT)
+            {
+                if (currPlatf.transform.localScale.x > 0)
+                {
+                    currPlatf.platformPath.TurnRight();
+                } else
+                {
+                    currPlatf.platformPath.TurnLeft();
+                }
+            } else
+            {
+                if (UnityEngine.Random.value > 0.5)
+                {
+                    currPlatf.platformPath.TurnRight();
+                }
+                else
+                {
+                    currPlatf.platformPath.TurnLeft();
+                }
+            }
+
+        }
+
+        if (full)
+        {
+            TheRealRevive();
+        } else
+        {
+            trKingKong.gameObject.SetActive(false);
+        }
+    }
+
+    private IEnumerator PauseAfterFrame()
+    {
+        yield return new WaitForEndOfFrame();
+
+        PausePlayer();
+    }
+    
+    public void TheRealRevive()
+    {
+        // Turning on the player
+        colliders[0].enabled = true;
+
+        // Adding a little of invulnerability when swap is called
+        Invulnerability(50);
+
+        // The monster is stopped after the revive so it does not chase at once.
+        StopKingKong();
+    }
+
+    public void Invulnerability(int distance)
+    {
+        if (playerMovementState == PLAYER_MOVEMENT.DEAD)
+        {
+            return;
+        }
+
+        if (playerMovementState == PLAYER_MOVEMENT.BURNED)
+        {
+            return;
+        }
+
+        // If already invulnerable, completing
+        if (playerMovementState == PLAYER_MOVEMENT.SPRINTING)
+        {
+            if (X.i.PLAYER_ABILITY_ACTIVE && X.i.PLAYER_ABILITY == PLAYER_ABIL.INVULNERABILITY)
+            {
+                tweenAbilSprint.Complete(true);
+            }
+            else
+            {
+                tweenSprint.Complete(true);
+            }
+        }
+
+        // The end point is an absolute distance on the run counter. For example, 1234.7 units run
+        // plus 50 gives 1284, and Update ends the shield once playerDistanceRan is past 1284.
+        abilShieldDistance = (int) playerDistanceRan + distance;
+        var mainModule1 = psShield[0].main;
+        var mainModule2 = psShield[1].main;
+        var tempGrad = new ParticleSystem.MinMaxGradient((Color32) new Color32(27, 116, 120, 45));
+        mainModule1.startColor = tempGrad;
+        mainModule2.startColor = tempGrad;
+
+        psShield[0].Play();
+        psShield[1].Play();
+        playerMovementState = PLAYER_MOVEMENT.SPRINTING;
         
-
-        // Set to null before the end, so a new trip can start a fresh recovery.
-        refreshAfterTripping = null;
-
-        if (PLAYER_MOVEMENT_VAR != PLAYER_MOVEMENT.DEAD && PLAYER_MOVEMENT_VAR != PLAYER_MOVEMENT.SPRINTING)
+        // Each power-up tween is a paused sequence: it runs its start steps, pauses itself, and
+        // resumes only when Update sees the run distance pass the stored target. The rest of the
+        // sequence is the wind-down.
+        AudioManager.i.PlayLoopingSound(SND_GM.SHIELD, 1f);
+        Sequence seq = DOTween.Sequence();
+        seq.Append(matInvulnerability.DOColor((Color32)new Color32(27, 116, 120, 45), "_TintColor", 0));
+        seq.AppendCallback(() => {
+            RefreshInvulnerabilityRoads();
+        });
+        seq.AppendCallback(() =>
         {
-            PLAYER_MOVEMENT_VAR = PLAYER_MOVEMENT.RUNNING;
+            PathChanged(currPath);
+        });
+        seq.AppendCallback(() => {
+            // The sequence pauses itself here, so invulnerability lasts until abilShieldDistance
+            // is passed, not for a fixed time. DisableInvulnerability resumes it.
+            tweenSprint.Pause();
+        });
+        seq.Append(matInvulnerability.DOColor(new Color(0.5f, 0.1f, 0.05f, 0.45f), "_TintColor", 2f).SetEase(Ease.InOutFlash, 5, 1));
+        seq.Join(DOTween.To(() => { return tempGrad.color; }, x => { tempGrad.color = x; }, new Color(0.5f, 0.1f, 0.05f, 0.45f), 2f).SetEase(Ease.InOutFlash, 5, 1).OnUpdate(() => {
+            mainModule1.startColor = tempGrad;
+            mainModule2.startColor = tempGrad;
+        }));
+        seq.AppendCallback(() => {
+            playerMovementState = PLAYER_MOVEMENT.RUNNING;
+        });
+        seq.AppendCallback(() =>
+        {
+            RefreshInvulnerabilityRoads();
+        });
+        seq.AppendCallback(() =>
+        {
+            CalculateNewSpeedMultiplier();
+        });
+        seq.AppendCallback(() =>
+        {
+            SetTweenSpeed();
+        });
+        // Inserted at 0.05 s to switch the root collider back on. TheRealRevive and
+        // ResetEverything can leave it off while the shield starts.
+        seq.InsertCallback(0.05f, () => {
+            if (!colliders[0].enabled)
+            {
+                colliders[0].enabled = true;
+            }
+        });
+        seq.OnComplete(() => {
+            tweenSprint = null;
+            psShield[0].Stop();
+            psShield[1].Stop();
+
+            AudioManager.i.StopLoopingSound(SND_GM.SHIELD);
+        });
+        tweenSprint = seq;
+        seq.Play();
+    }
+
+
+    public void InvulnerabilityAbil(int distance)
+    {
+        if (playerMovementState == PLAYER_MOVEMENT.DEAD)
+        {
+            return;
         }
+
+        if (playerMovementState == PLAYER_MOVEMENT.BURNED)
+        {
+            return;
+        }
+
+        // If already invulnerable, completing
+        if (playerMovementState == PLAYER_MOVEMENT.SPRINTING)
+        {
+            tweenSprint.Complete(true);
+        }
+
+        abilShieldDistance = (int)playerDistanceRan + distance;
+        var mainModule1 = psShield[0].main;
+        var mainModule2 = psShield[1].main;
+        var tempGrad = new ParticleSystem.MinMaxGradient((Color32)new Color32(27, 116, 120, 45));
+        mainModule1.startColor = tempGrad;
+        mainModule2.startColor = tempGrad;
+
+        psShield[0].Play();
+        psShield[1].Play();
+        playerMovementState = PLAYER_MOVEMENT.SPRINTING;
+
+        AudioManager.i.PlayLoopingSound(SND_GM.SHIELD, 1f);
+        Sequence seq = DOTween.Sequence();
+        seq.Append(matInvulnerability.DOColor((Color32)new Color32(27, 116, 120, 45), "_TintColor", 0));
+        seq.AppendCallback(() => {
+            RefreshInvulnerabilityRoads();
+        });
+        seq.AppendCallback(() =>
+        {
+            PathChanged(currPath);
+        });
+        seq.AppendCallback(() => {
+            tweenAbilSprint.Pause();
+        });
+        seq.Append(matInvulnerability.DOColor(new Color(0.5f, 0.1f, 0.05f, 0.45f), "_TintColor", 2f).SetEase(Ease.InOutFlash, 5, 1));
+        seq.Join(DOTween.To(() => { return tempGrad.color; }, x => { tempGrad.color = x; }, new Color(0.5f, 0.1f, 0.05f, 0.45f), 2f).SetEase(Ease.InOutFlash, 5, 1).OnUpdate(() => {
+            mainModule1.startColor = tempGrad;
+            mainModule2.startColor = tempGrad;
+        }));
+        seq.AppendCallback(() => {
+            psShield[0].Stop();
+            psShield[1].Stop();
+        });
+        // The ability shield keeps protecting for 0.8 s after its particles stop.
+        seq.AppendInterval(0.8f);
+        seq.AppendCallback(() => {
+            playerMovementState = PLAYER_MOVEMENT.RUNNING;
+        });
+        seq.AppendCallback(() =>
+        {
+            RefreshInvulnerabilityRoads();
+        });
+        seq.AppendCallback(() =>
+        {
+            CalculateNewSpeedMultiplier();
+        });
+        seq.AppendCallback(() =>
+        {
+            SetTweenSpeed();
+        });
+        seq.InsertCallback(0.05f, () => {
+            if (!colliders[0].enabled)
+            {
+                colliders[0].enabled = true;
+            }
+        });
+        seq.OnComplete(() => {
+            tweenAbilSprint = null;
+            AudioManager.i.StopLoopingSound(SND_GM.SHIELD);
+            UIManager.i.GameAbilityDeactivateParticles();
+            X.i.PLAYER_ABILITY_ACTIVE = false;
+            UIManager.i.gameUpperProgress.ResetPanel();
+        });
+        tweenAbilSprint = seq;
+        seq.Play();
     }
 
-    #endregion
-
-    #region Events
-
-    /// <summary>
-    /// Event invoked when falling has started
-    /// </summary>
-    public void StartFalling()
+    private void StopKingKong()
     {
-        _bMovingUp = false;
+        Vector3 temp = trKingKong.position;
+        float tempF = 0;
+
+        // A dummy 0.5 s tween pins the monster in place, then hides it. Any moves still running
+        // are overridden every tick.
+        DOTween.To(() => { return tempF; }, x => { tempF = x; }, 1, 0.5f).SetEase(Ease.Linear).OnUpdate(() =>
+        {
+            trKingKong.position = temp;
+        }).OnComplete(() =>
+        {
+            trKingKong.gameObject.SetActive(false);
+        });
     }
 
-    /// <summary>
-    /// Methdo invoked when jump has started - tiggered in animator
-    /// </summary>
-    public void JumpStartedEvent()
+    private void DisableInvulnerability()
     {
-        print("jump started");
-        playerState = PLAYER_STATE.JUMPING;
+        Log.State("Disabling invulnerability");
+
+        abilShieldDistance = -1;
+        tweenSprint.Play();
     }
 
-    /// <summary>
-    /// Event for ending of tht jummping up
-    /// </summary>
-    public void EventEndOfMovingUp()
+    private void DisableInvulnerabilityAbil()
     {
-        print("end of moving up");
+        Log.State("Disabling invulnerability ability");
 
-        _bMovingUp = false;
+        abilShieldDistance = -1;
+        tweenAbilSprint.Play();
     }
 
-    /// <summary>
-    /// Event invoked when jump ended - triggered by animator
-    /// </summary>
+    public void Magnet(int distance)
+    {
+        if (playerMovementState == PLAYER_MOVEMENT.DEAD)
+        {
+            return;
+        }
+
+        if (playerMovementState == PLAYER_MOVEMENT.BURNED)
+        {
+            return;
+        }
+
+        // If magnet already active, completing
+        if (MAGNET_ACTIVE)
+        {
+            if (X.i.PLAYER_ABILITY_ACTIVE && X.i.PLAYER_ABILITY == PLAYER_ABIL.MAGNET)
+            {
+                tweenAbilMagnet.Complete(true);
+            } else
+            {
+                tweenMagnet.Complete(true);
+            }
+        }
+
+        abilMagnetDistance = (int)playerDistanceRan + distance;
+        MAGNET_ACTIVE = true;
+        AudioManager.i.PlayLoopingSound(SND_GM.MAGNET, 0.6f);
+        // The collider component is enabled here, but the object is activated by the sequence.
+        // Both are needed for the pull to work.
+        objMagnetCollider.GetComponent<Collider>().enabled = true;
+
+        Sequence seq = DOTween.Sequence();
+        // Turn on magnet collider and particles
+        seq.AppendCallback(() => {
+            objMagnetCollider.SetActive(true);
+        });
+        seq.AppendCallback(() => {
+            psMagnet[0].Play();
+            psMagnet[1].Play();
+        });
+        seq.AppendCallback(() => {
+            // Pauses right after the magnet turns on. The collider and particles stay active until
+            // DisableMagnet resumes the sequence once abilMagnetDistance is passed.
+            tweenMagnet.Pause();
+        });
+        // Wait for a little bit
+        seq.AppendInterval(0.05f);
+        seq.AppendCallback(() => {
+            objMagnetCollider.SetActive(false);
+        });
+        // Turn off magnet particles
+        seq.AppendCallback(() => {
+            psMagnet[0].Stop();
+            psMagnet[1].Stop();
+        });
+        seq.OnComplete(() =>
+        {
+            tweenMagnet = null;
+            MAGNET_ACTIVE = false;
+            AudioManager.i.StopLoopingSound(SND_GM.MAGNET);
+        });
+        tweenMagnet = seq;
+        seq.Play();
+    }
+
+
+    public void MagnetAbil(int distance)
+    {
+        if (playerMovementState == PLAYER_MOVEMENT.DEAD)
+        {
+            return;
+        }
+
+        if (playerMovementState == PLAYER_MOVEMENT.BURNED)
+        {
+            return;
+        }
+
+        // If magnet already active, completing
+        if (MAGNET_ACTIVE)
+        {
+            tweenMagnet.Complete(true);
+        }
+
+        abilMagnetDistance = (int)playerDistanceRan + distance;
+        MAGNET_ACTIVE = true;
+        AudioManager.i.PlayLoopingSound(SND_GM.MAGNET, 0.6f);
+        objMagnetCollider.GetComponent<Collider>().enabled = true;
+
+        Sequence seq = DOTween.Sequence();
+        // Turn on magnet collider and particles
+        seq.AppendCallback(() => {
+            objMagnetCollider.SetActive(true);
+        });
+        seq.AppendCallback(() => {
+            psMagnet[0].Play();
+            psMagnet[1].Play();
+        });
+        seq.AppendCallback(() => {
+            tweenAbilMagnet.Pause();
+        });
+        // Wait for a little bit
+        seq.AppendInterval(0.05f);
+        seq.AppendCallback(() => {
+            objMagnetCollider.SetActive(false);
+        });
+        // Turn off magnet particles
+        seq.AppendCallback(() => {
+            psMagnet[0].Stop();
+            psMagnet[1].Stop();
+        });
+        seq.OnComplete(() =>
+        {
+            tweenAbilMagnet = null;
+            MAGNET_ACTIVE = false;
+            AudioManager.i.StopLoopingSound(SND_GM.MAGNET);
+            UIManager.i.GameAbilityDeactivateParticles();
+            X.i.PLAYER_ABILITY_ACTIVE = false;
+            UIManager.i.gameUpperProgress.ResetPanel();
+        });
+        tweenAbilMagnet = seq;
+        seq.Play();
+    }
+
+    private void DisableMagnet()
+    {
+        Log.State("Disabling magnet");
+
+        abilMagnetDistance = -1;
+        tweenMagnet.Play();
+    }
+
+    private void DisableMagnetAbil()
+    {
+        Log.State("Disabling magnet ability");
+
+        abilMagnetDistance = -1;
+        tweenAbilMagnet.Play();
+    }
+
+    public void IdolCollected()
+    {
+        psIdol.Play();
+    }
+
+    public void EnableGoldenCoinsAbil(int distance)
+    {
+        if (playerMovementState == PLAYER_MOVEMENT.DEAD)
+        {
+            return;
+        }
+
+        if (playerMovementState == PLAYER_MOVEMENT.BURNED)
+        {
+            return;
+        }
+
+        if (tweenAbilGolden != null)
+        {
+            tweenAbilGolden.Complete(true);
+        }
+
+        abilCoinsDistance = (int)playerDistanceRan + distance;
+        var a = psAbilityCoinsRevive.main;
+        a.startColor = new ParticleSystem.MinMaxGradient(Color.HSVToRGB(44.0f / 255.0f, 0.79f, 0.84f));
+
+        Sequence seq = DOTween.Sequence();
+
+        seq.AppendCallback(() => {
+            psAbilityCoinsRevive.Play();
+        });
+
+        seq.AppendInterval(0.1f);
+
+        seq.AppendCallback(() => {
+            // The golden-coins sequence holds here until DisableGoldenCoinsAbil plays it. This
+            // sequence is never started with Play(), so it only runs once it is played from
+            // outside.
+            tweenAbilGolden.Pause();
+        });
+
+        seq.AppendInterval(0.1f);
+
+        seq.AppendCallback(() => {
+            psAbilityCoinsRevive.Stop();
+        });
+        seq.OnComplete(() => {
+            tweenAbilGolden = null;
+        });
+        tweenAbilGolden = seq;
+    }
+
+    public void DisableGoldenCoinsAbil()
+    {
+        Log.State("Disabling golden coins");
+
+        UIManager.i.GameAbilityDeactivateParticles();
+        X.i.PLAYER_ABILITY_ACTIVE = false;
+        UIManager.i.gameUpperProgress.ResetPanel();
+        abilCoinsDistance = -1;
+        tweenAbilGolden.Play();
+    }
+
+    public void EnableReviveAbil(int distance)
+    {
+        if (playerMovementState == PLAYER_MOVEMENT.DEAD)
+        {
+            return;
+        }
+
+        if (playerMovementState == PLAYER_MOVEMENT.BURNED)
+        {
+            return;
+        }
+
+        if (tweenAbilRevive != null)
+        {
+            tweenAbilRevive.Complete(true);
+        }
+
+        abilReviveDistance = (int)playerDistanceRan + distance;
+        var a = psAbilityCoinsRevive.main;
+        a.startColor = new ParticleSystem.MinMaxGradient(Color.HSVToRGB(10.0f / 255.0f, 0.86f, 0.91f));
+
+        Sequence seq = DOTween.Sequence();
+
+        seq.AppendCallback(() => {
+            psAbilityCoinsRevive.Play();
+        });
+        
+        seq.AppendInterval(0.1f);
+
+        seq.AppendCallback(() => {
+            // Same hold as the golden coins. This sequence is not started with Play() here, and it
+            // is resumed by DisableReviveAbil or completed on death.
+            tweenAbilRevive.Pause();
+        });
+
+        seq.AppendInterval(0.1f);
+
+        seq.AppendCallback(() => {
+            psAbilityCoinsRevive.Stop();
+        });
+        seq.OnComplete(() => {
+            tweenAbilRevive = null;
+        });
+        tweenAbilRevive = seq;
+    }
+
+    public void PlayReviveAbilityParticles()
+    {
+        psAbilityRevive.transform.position = bones[1].transform.position;
+        psAbilityRevive.Play();
+
+        float temp = 0;
+        // The effect follows bone 1, the first bone after the root, for 1 s.
+        DOTween.To(() => { return temp; }, x => { temp = x; }, 1, 1f).SetEase(Ease.Linear).OnUpdate(() => {
+            psAbilityRevive.transform.position = bones[1].transform.position;
+        });
+
+    }
+
+    public void DisableReviveAbil()
+    {
+        Log.State("Disabling revive");
+        UIManager.i.GameAbilityDeactivateParticles();
+        X.i.PLAYER_ABILITY_ACTIVE = false;
+        UIManager.i.gameUpperProgress.ResetPanel();
+        abilReviveDistance = -1;
+        tweenAbilRevive.Play();
+    }
+
     public void JumpEndedEvent()
     {
-        print("jump ended");
-
-        jumpDust.Play();  //playong of a dust effect thata is on effect
+        psJumpDust.Play();
     }
-
-    /// <summary>
-    /// Event invoked when sliding has started triggered by animator
-    /// </summary>
-    public void SlideStartedEvent()
-    {
-        playerState = PLAYER_STATE.SLIDING;  //Changing of player state to sliding, which is used to control what player can do wnd what can player not
-    }
-
-    /// <summary>
-    /// Event that is called whene ending is over
-    /// </summary>
-    public void SlideEndedEvent()
-    {
-        playerState = PLAYER_STATE.NONE;  //Changed player state back t nothinf special
-
-        if (PLAYER_MOVEMENT_VAR == PLAYER_MOVEMENT.RUNNING)  //if player is just running then go back to animation of just running
-        {
-            playerAnimator.SetTrigger("run");
-        }
-        else if(PLAYER_MOVEMENT_VAR == PLAYER_MOVEMENT.SPRINTING)  //if player is sprint then set the sprint trigger
-        {
-            playerAnimator.SetTrigger("sprint");
-        }
-    }
-
-    #endregion
 }

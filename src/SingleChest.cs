@@ -75,7 +75,7 @@ public class SingleChest
             case CHEST_LEVEL.NONE:
                 Log.Error("Chest level is set to NONE, please set real chest level");
                 break;
-            case CHEST_LEVEL.WOODEN:
+            case CHEST_LEVEL.WOOD:
                 Log.Error("WOODEN not implemented yet");
                 break;
             case CHEST_LEVEL.BRONZE:
@@ -246,7 +246,7 @@ public class SingleChest
         {
             case CHEST_LEVEL.NONE:
                 break;
-            case CHEST_LEVEL.WOODEN:
+            case CHEST_LEVEL.WOOD:
                 break;
             case CHEST_LEVEL.BRONZE:
                 tempArr.Add(1);

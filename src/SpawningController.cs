@@ -385,7 +385,7 @@ public class SpawningController: MonoBehaviour{
                 switch (X.i.CURRENT_ENVIRONMENT){
                     case 1: //temple
                         
-                        if (X.i.CURRENT_PLATFORM_THEME == PlatformTheme.SIMPLE){
+                        if (X.i.CURRENT_PLATFORM_THEME == PlatformTheme.NORMAL){
                             // The rock transition needs at least 3 segments on the current theme,
                             // a coin flip, and its single pooled instance to be free. It also
                             // never starts inside a tunnel pattern. The reverse check below uses >
@@ -449,7 +449,7 @@ public class SpawningController: MonoBehaviour{
 
                         break;
                     case 2:
-                        if (X.i.CURRENT_PLATFORM_THEME == PlatformTheme.SIMPLE){ // temple
+                        if (X.i.CURRENT_PLATFORM_THEME == PlatformTheme.NORMAL){ // temple
                             objectToSpawn = GetNextFreeSimpleRoad(straight);
                         }
                         else if (X.i.CURRENT_PLATFORM_THEME == PlatformTheme.WOODEN){ //wooden
@@ -458,7 +458,7 @@ public class SpawningController: MonoBehaviour{
 
                         break;
                     default: //ruined
-                        if (X.i.CURRENT_PLATFORM_THEME == PlatformTheme.SIMPLE){
+                        if (X.i.CURRENT_PLATFORM_THEME == PlatformTheme.NORMAL){
                             objectToSpawn = GetNextFreeSimpleRoad(straight);
 
                         }
@@ -1820,12 +1820,12 @@ public class SpawningController: MonoBehaviour{
             // The list is not changed when the magnet is already running or the player is
             // sprinting. The power-up stays available and this call yields null. Callers must
             // handle a null return.
-            if (abilityToSpawn.tag == "Magnet" && PlayerController.MAGNET_ON){
+            if (abilityToSpawn.tag == "Magnet" && player.MAGNET_ACTIVE){
                 Log.Error("Chcem spawnut magnet kt. je aktivny");
                 return null;
             }
 
-            if (abilityToSpawn.tag == "Invulnerability" && PlayerController.PLAYER_MOVEMENT_VAR == PLAYER_MOVEMENT.SPRINTING){
+            if (abilityToSpawn.tag == "Invulnerability" && player.playerMovementState == PLAYER_MOVEMENT.SPRINTING){
 				Log.Error("Chcem spawnut invulnerability kt. je aktivny");
 				return null;
 			}

@@ -1856,7 +1856,7 @@ public class UIManager : MonoBehaviour
         X.i.SaveUpgrades();
         X.i.RefreshUpgrades();
 
-        if (menuUpgradesList[id].upgradeLevel == 5) ObjectivesController.i.AddBoughtPowerUp();
+        if (menuUpgradesList[id].upgradeLevel == 5) ObjectivesController.i.AddBoughtPowerUp(true);
 
         for (int i = 0; i < 5; i++) if (i != id) menuUpgradesList[i].RefreshBtn();
 
@@ -2169,7 +2169,7 @@ public class UIManager : MonoBehaviour
         if (menuShopCharacter == 3 && CheckTutorialPhase()) ShowTutorialPhase();
         X.i.currentCoinCount -= requiredCoins;
         MenuUpdateCoinCount();
-        ObjectivesController.i.AddBoughtOutfits();
+        ObjectivesController.i.AddBoughtOutfits(true);
 
         tempCharacter.currCards -= requiredCards;
         tempCharacter.unlocked = true;
