@@ -22,6 +22,9 @@ public static class SceneBuilder
     static Dictionary<string, GameObject> named;
     static Dictionary<Type, Component> shared;
     static List<(object target, GameObject owner, int depth)> toFill;
+    static HashSet<(object, string)> keptNull;
+    /// <summary>Inspector values shared by every object of a type, as a prefab's are.</summary>
+    static JsonElement typeValues;
 
     public static Type FindType(string name)
     {
@@ -39,6 +42,8 @@ public static class SceneBuilder
         named = new Dictionary<string, GameObject>();
         shared = new Dictionary<Type, Component>();
         toFill = new List<(object, GameObject, int)>();
+        keptNull = new HashSet<(object, string)>();
+        typeValues = root.GetProperty("types");
         var specs = new List<(GameObject, JsonElement)>();
 
         EngineHost.BeginScene();
@@ -89,7 +94,10 @@ public static class SceneBuilder
         if (t == typeof(Transform)) return go.transform;
         Component c = (Component)typeof(GameObject).GetMethod("GetComponent", Type.EmptyTypes).MakeGenericMethod(t).Invoke(go, null);
         if (c != null) return c;
-        return (Component)typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes).MakeGenericMethod(t).Invoke(go, null);
+        c = (Component)typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes).MakeGenericMethod(t).Invoke(go, null);
+        for (Type b = t; b != typeof(Component); b = b.BaseType)
+            if (typeValues.TryGetProperty(b.Name, out JsonElement values)) ApplyFields(c, values, go, 1);
+        return c;
     }
 
     static IEnumerable<FieldInfo> Serialized(Type t)
@@ -107,6 +115,7 @@ public static class SceneBuilder
             if (p.Name.StartsWith("$")) continue;
             FieldInfo f = null;
             for (Type t = target.GetType(); f == null && t != null; t = t.BaseType) f = t.GetField(p.Name, Inst);
+            if (p.Value.ValueKind == JsonValueKind.Null) keptNull.Add((target, p.Name));
             if (f != null) { f.SetValue(target, Convert(f.FieldType, p.Value, f.GetValue(target), owner, p.Name, depth)); continue; }
             PropertyInfo prop = target.GetType().GetProperty(p.Name) ?? throw new ArgumentException(target.GetType().Name + " has no field " + p.Name);
             prop.SetValue(target, Convert(prop.PropertyType, p.Value, prop.GetValue(target), owner, p.Name, depth));
@@ -207,6 +216,7 @@ public static class SceneBuilder
         {
             Type t = f.FieldType;
             object v = f.GetValue(target);
+            if (keptNull.Contains((target, f.Name))) continue;
             if (t.IsPrimitive || t.IsEnum || (t.IsValueType && !t.IsGenericType)) continue;
             if (t == typeof(string)) { if (v == null) f.SetValue(target, ""); continue; }
             Type elem = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
