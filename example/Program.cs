@@ -79,7 +79,7 @@ public static class Program
             case "wait": Wait(float.Parse(w[1], System.Globalization.CultureInfo.InvariantCulture)); return "ok";
             case "click": return Click(w[1], w.Length > 2 ? w[2] : null);
             case "swipe": Swipe(w[1]); return "ok";
-            case "key": EngineHost.PressKey(KeyCode.Escape); Wait(EngineHost.FrameStep); return "ok";
+            case "key": EngineHost.PressKey(Enum.Parse<KeyCode>(w[1], true)); Wait(EngineHost.FrameStep); return "ok";
             case "app":
                 if (w[1] == "pause") EngineHost.SendApplicationPause(true);
                 else if (w[1] == "resume") EngineHost.SendApplicationPause(false);
