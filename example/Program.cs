@@ -40,6 +40,7 @@ public static class Program
     /// <summary>Starts the game as Unity would: a fresh engine, the saves file, the scene.</summary>
     public static void Start(string scene, string prefs, int seed)
     {
+        EngineHost.UnloadScene();
         EngineHost.Reset();
         EngineHost.PrefsPath = prefs;
         EngineHost.Seed(seed);
@@ -97,6 +98,10 @@ public static class Program
     public static string Status()
     {
         UIManager ui = UIManager.i;
+        UIController old = UIController.Instance;
+        if (ui == null)
+            return "coins=" + old.totalCoins + " screen=" + (new[] { old.reviveScreen, old.scoreMenu, old.pauseMenu, old.storeInside, old.optionsMenu, old.achievementsMenu, old.statsMenu, old.informationsMenu, old.aboutMenu }
+                .FirstOrDefault(g => g.activeSelf)?.name ?? "menu") + " player=" + PlayerController_1.PLAYER_MOVEMENT_VAR + " score=" + old.score + " distance=" + (int)old.distanceRun + " runCoins=" + old.coinsCollected;
         PlayerController p = ui.player;
         string screen = ui.RUNNING || ui.objGame.activeInHierarchy ? "game" : screens[ui.activeScreen];
         return "coins=" + X.i.currentCoinCount + " gems=" + X.i.currentGemsCount + " screen=" + screen + " running=" + ui.RUNNING
@@ -176,6 +181,6 @@ public static class Program
             Wait(EngineHost.FrameStep);
         }
         EngineHost.SetMouse(from + d * (Screen.height * 0.2f), false);
-        Wait(EngineHost.FrameStep);
+        Wait(2 * EngineHost.FrameStep);
     }
 }

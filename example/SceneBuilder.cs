@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Linq.Expressions;
 using System.Reflection;
 using System.Text.Json;
 using UnityEngine;
@@ -163,8 +164,31 @@ public static class SceneBuilder
         if (v.TryGetProperty("$components", out JsonElement extra))
             foreach (JsonElement e in extra.EnumerateArray()) toFill.Add((GetOrAdd(go, FindType(e.GetString())), go, depth + 1));
         if (v.TryGetProperty("$active", out JsonElement act)) go.SetActive(act.GetBoolean());
+        if (v.TryGetProperty("$listeners", out JsonElement ls))
+            foreach (JsonElement l in ls.EnumerateArray()) AddListener(target, l.GetString());
         if (values != null) ApplyFields(values, v, go, depth + 1);
         return target;
+    }
+
+    /// <summary>
+    /// A persistent listener on a UnityEvent, as the inspector wires one: "@Object/Type.Method" passes
+    /// the event's arguments (or none where the method takes none); "@Object/Type.Method(arg)" a fixed one.
+    /// </summary>
+    static void AddListener(object evt, string spec)
+    {
+        int slash = spec.IndexOf('/'), dot = spec.IndexOf('.', slash), paren = spec.IndexOf('(');
+        Type type = FindType(spec.Substring(slash + 1, dot - slash - 1));
+        object target = Reference(type, spec.Substring(1, slash - 1));
+        string name = spec.Substring(dot + 1, (paren < 0 ? spec.Length : paren) - dot - 1);
+        MethodInfo add = evt.GetType().GetMethod("AddListener");
+        Type action = add.GetParameters()[0].ParameterType;
+        ParameterExpression[] ps = action.GetMethod("Invoke").GetParameters().Select(p => Expression.Parameter(p.ParameterType)).ToArray();
+        MethodInfo m = paren >= 0 ? type.GetMethods().First(x => x.Name == name && x.GetParameters().Length == 1)
+            : type.GetMethod(name, ps.Select(p => p.Type).ToArray()) ?? type.GetMethod(name, Type.EmptyTypes);
+        Expression[] args = paren >= 0
+            ? new Expression[] { Expression.Constant(Convert(m.GetParameters()[0].ParameterType, JsonDocument.Parse(spec.Substring(paren + 1, spec.Length - paren - 2)).RootElement, null, null, name, 0)) }
+            : m.GetParameters().Length == 0 ? new Expression[0] : ps;
+        add.Invoke(evt, new object[] { Expression.Lambda(action, Expression.Call(Expression.Constant(target), m, args), ps).Compile() });
     }
 
     static object Reference(Type t, string path)

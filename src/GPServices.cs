@@ -26,6 +26,11 @@ public class GPServices
         });
     }
 
+    public void Logout()
+    {
+        PlayGamesPlatform.Instance.SignOut();
+    }
+
     public void ShowAchievements()
     {
         PlayGamesPlatform.Instance.ShowAchievementsUI();

@@ -48,6 +48,8 @@ public class GameEndlessGameOver : MonoBehaviour
             objectivesSequence.AppendCallback(() => { result.Play(); });
             objectivesSequence.AppendInterval(0.35f);
         }
+        // All three objectives done raise the multiplier; the next run start brings the next set.
+        ObjectivesController.i.StartCoroutine(ObjectivesController.i.UpdateProgreeBar());
     }
 
     public void Show()

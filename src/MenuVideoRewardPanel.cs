@@ -193,6 +193,7 @@ public class MenuVideoRewardPanel : MonoBehaviour
 
     public void PlayRewardedAd()
     {
+        Ads.RewardedAds.Show("videoReward", watched => { if (watched) PlusOneAdWatched(); });
     }
 
     private void PlusOneAdWatched()

@@ -605,9 +605,10 @@ public class ObjectivesController : MonoBehaviour
         }
         else
         {
-            if (UIController.Instance.totalCoins >= 5000)
+            if (X.i.currentCoinCount >= 5000)
             {
-                UIController.Instance.OpenSkipWindow(false);
+                X.i.currentCoinCount -= 5000;
+                UpdateObjectivesAfterSkip();
             }
             else
             {
@@ -622,8 +623,7 @@ public class ObjectivesController : MonoBehaviour
     /// </summary>
     public void UpdateObjectivesAfterSkip()
     {
-        UIController.Instance.skipWindow.SetActive(false);
-        currentObjectives[currentSkippingObjective].SetComplete(false);
+        currentObjectives[currentSkippingObjective].SetComplete(true);
         objectivesInObjectivesInGameWindow[currentSkippingObjective].SetComplete(false);
         objectivesInPause[currentSkippingObjective].SetComplete(false);
         lastSkipDay = System.DateTime.Now.DayOfYear;
@@ -641,7 +641,7 @@ public class ObjectivesController : MonoBehaviour
         StartCoroutine(UpdateProgreeBar());
     }
 
-    IEnumerator UpdateProgreeBar()
+    public IEnumerator UpdateProgreeBar()
     {
         int count = 0;
         for (int i = 0; i < currentObjectives.Length; i++)
@@ -657,19 +657,15 @@ public class ObjectivesController : MonoBehaviour
         {
             newMultiplierParticle.SetActive(true);
             currentMultiplier++;
-            AudioControllerScript.Instance.PlayMultiplier();
-            UIController.Instance.AddMultiplierToAnalytics(currentMultiplier);
+            AudioManager.i.PlaySound(SND_UI.MULTIPLIER);
+            ANALYTICS.Log(ANALYTICS.MULTIPL, null, currentMultiplier);
         }
-        // The outer loop runs just once, for i = count - 1. The inner loop waits up to 30 physics
-        // steps, and it waits none when canSkipScoreAnim is true.
+        // The outer loop runs just once, for i = count - 1. The inner loop waits 30 physics steps.
         for (int i = (count - 1); i < count; i++)
         {
             for (int j = 0; j < 30; j++)
             {
-                if (!UIController.Instance.canSkipScoreAnim)
-                {
-                    yield return new WaitForFixedUpdate();
-                }
+                yield return new WaitForFixedUpdate();
             }
         }
         yield return null;

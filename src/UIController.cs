@@ -2583,6 +2583,7 @@ public class UIController : MonoBehaviour
 
     public void SkipObjective()
     {
+        CloseSkipWindow();
         if (skipForAd.activeSelf)
         {
             _currentAd = ADS_REWARDS.SKIP;

@@ -865,13 +865,17 @@ public class UIManager : MonoBehaviour
 
     public void MenuSettingsOnLoginClicked()
     {
+        GPServices.i.Login(InitSettings, null);
     }
     public void MenuSettingsOnLogoutClicked()
     {
+        GPServices.i.Logout();
+        InitSettings();
     }
 
     public void MenuSettingsOnRestoreClicked()
     {
+        Billing.Store.Restore(null);
     }
 
     /// <summary>
@@ -1348,6 +1352,8 @@ public class UIManager : MonoBehaviour
     }
     public void MenuMainOnLeaderboardsClicked()
     {
+        AudioManager.i.PlaySound(SND_UI.BTN);
+        menuMainLeaderboardPanel.thisAnim.Show(0);
     }
     /// <summary>
     /// Closes the leaderboard panel with a button sound.
@@ -1586,8 +1592,8 @@ public class UIManager : MonoBehaviour
     }
     /// <summary>
     /// Marks the refund as taken in PlayerPrefs and saves immediately, credits the stored coin and
-    /// both gem amounts, starts the count-up tweens, and grants character 1 at level 1 if it is
-    /// still locked. The panel object is deactivated 0.16 s after its hide starts.
+    /// both gem amounts, starts the count-up tweens, and grants and saves character 1 at level 1
+    /// if it is still locked. The panel object is deactivated 0.16 s after its hide starts.
     /// </summary>
     public void CharsRemovedCollectAll()
     {
@@ -1601,6 +1607,7 @@ public class UIManager : MonoBehaviour
         {
             X.i.characters[1].unlocked = true;
             X.i.characters[1].upgLevel = 1;
+            X.i.SaveCharacters();
         }
 
         menuCharPanel.Hide(0);
@@ -1612,6 +1619,13 @@ public class UIManager : MonoBehaviour
 
     public void ShowSpecialOfferPanel()
     {
+        menuSpecialOfferPanel.gameObject.SetActive(true);
+        menuSpecialOfferPanel.Show(0);
+        menuSpecialOfferPanel.ShowAllChildren(0);
+    }
+    public void SpecialOfferBuyClicked()
+    {
+        Billing.Store.Purchase(PRODUCTS.MEGA_BUNDLE.ToString(), null);
     }
 
     /// <summary>
@@ -1823,6 +1837,7 @@ public class UIManager : MonoBehaviour
     }
     void MenuShopWatchUpgrade(int id)
     {
+        Ads.RewardedAds.Show("upgrade", watched => { if (!watched) return; MenuShopBuyUpgradeComplete(id); if (id == 1 || id == 2) AfterAdUpgrCheck(id == 1); });
     }
     /// <summary>
     /// true rechecks the magnet, false the shield; each is added to the spawn pool only when its
@@ -2007,6 +2022,8 @@ public class UIManager : MonoBehaviour
 
         btnMenuCharUnlock.transform.localScale = Vector2.zero;
         btnMenuCharUpgrade.transform.localScale = Vector2.zero;
+        // As in MenuCharRefreshInfo, the top level (5) has no upgrade button.
+        btnMenuCharUpgrade.gameObject.SetActive(tempCharacter.upgLevel < 5);
         btnMenuCharSelect.transform.localScale = Vector2.zero;
         btnMenuCharBuy.transform.localScale = Vector2.zero;
         btnMenuCharBuy.interactable = false;
@@ -3725,6 +3742,7 @@ public class UIManager : MonoBehaviour
             objGame.SetActive(false);
             AudioManager.i.StopRunning();
             if (chestPlace > -1) menuMainSingleChest[chestPlace].DropToPlace();
+            CheckRate();
         };
         gameOverPanel.Hide(temp2);
         objMainMenu.SetActive(true);

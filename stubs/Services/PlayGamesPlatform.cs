@@ -46,6 +46,12 @@ namespace GooglePlayGames
             callback?.Invoke(true);
         }
 
+        public void SignOut()
+        {
+            authenticated = false;
+            Console.WriteLine("[PlayGames] signed out");
+        }
+
         /// <summary>Keeps the player's best score on the board; fails when not signed in.</summary>
         public void ReportScore(long score, string leaderboardId, Action<bool> callback)
         {

@@ -108,7 +108,7 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++) Frame();
         }
 
-        /// One frame: Start, fixed steps as due, Start, Update, coroutines, tweens, LateUpdate, OnGUI, end of frame, destroys.
+        /// One frame: Start, fixed steps as due, Start, Update, coroutines, animators, tweens, LateUpdate, OnGUI, end of frame, destroys.
         public static void Frame()
         {
             Time.s_FrameCount++;
@@ -129,6 +129,7 @@ namespace UnityEngine
             StartPhase();
             Call("Update");
             Coroutines.Run(Coroutine.Wait.Frame);
+            foreach (var a in ActiveComponents<Animator>()) a.StandInUpdate(Time.s_FrameDelta);
             try { DG.Tweening.DOTween.StandInUpdate(Time.s_FrameDelta, FrameStep); } catch (Exception e) { LogException(e); }
             Call("LateUpdate");
             Call("OnGUI");

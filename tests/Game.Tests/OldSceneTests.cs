@@ -1,0 +1,169 @@
+using LocalNotifications;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The older front end's scene (`--scene old`), driven as the player would.</summary>
+public class OldSceneTests
+{
+    static UIController UI => UIController.Instance;
+
+    /// <summary>A new save with these coins, past the tutorial.</summary>
+    static string Start(int coins)
+    {
+        string prefs = Boot.NewPrefs();
+        EngineHost.PrefsPath = prefs;
+        PlayerPrefs.SetInt("TotalCoins", coins);
+        PlayerPrefs.SetInt("Tutorial", 0);
+        Restart(prefs);
+        return prefs;
+    }
+
+    static void Restart(string prefs)
+    {
+        Program.Start("old", prefs, 1);
+        Program.Wait(1f);
+    }
+
+    [Fact]
+    public void PanelsOpenOverTheMenuAndSlideOut()
+    {
+        Start(0);
+        Program.Command("click UIController.CloseCrossPromo");
+        Program.Wait(1f);
+        Assert.False(UI.crossPromoWindow.activeSelf);
+        Assert.Equal(100, CoinBarController.Instance.poolOfCoins.Length);
+        foreach (string panel in new[] { "Options", "Achievements", "Stats", "Informations", "About" })
+        {
+            Program.Command("click UIController." + panel + "On");
+            Assert.Contains("screen=" + panel.ToLower() + "Menu ", Program.Status());
+            UI._uiAnimator.ResetTrigger("MenuOut");
+            Program.Command("click UIController." + panel + "Off");
+            Assert.True(UI._uiAnimator.GetBool("MenuOut"));
+        }
+        Assert.Equal("Multiplier x1", UI.multiplierInStats.text);
+    }
+
+    [Fact]
+    public void MusicSliderSetsTheVolumeAndKeepsIt()
+    {
+        string prefs = Start(0);
+        Program.Command("click SliderScript[0].SliderDown");
+        Program.Command("swipe left");
+        Program.Command("click SliderScript[0].SliderUp");
+        Program.Wait(0.1f);
+        Assert.Equal(0.4995f, AudioControllerScript.Instance.mainMusicsource.volume, 3);
+        Assert.Equal(0.8f, AudioControllerScript.Instance.soundssource.volume, 3);
+        Program.Command("app quit");
+        Restart(prefs);
+        Assert.Equal(0.4995f, AudioControllerScript.Instance.musicVolume.range, 3);
+    }
+
+    [Fact]
+    public void StoreSellsUpgradesOutfitsCharacterAndWeatherAndRefusesShortCoins()
+    {
+        Start(40000);
+        foreach (string buy in new[] { "StoreOn", "UpgradeIdol", "UpgradeMagnet", "UpgradeInvulnerability", "UpgradeCoins", "BuyHeadstart", "BuyRessurection",
+            "SkinsMenu", "NextSkin", "BuySkin", "NextAsset", "BuyAsset", "SelectManCharater", "WeatherMenu", "SelectNightWeather" })
+            Program.Command("click UIController." + buy);
+        Assert.Equal(40000 - 250 - 350 - 450 - 500 - 5000 - 1500 - 7500 - 5000 - 10000, UI.totalCoins);
+        Assert.Equal("1000", UI.idolUpgradeCost.text);
+        Assert.True(GameController.HEADSTART_AVAILABLE && UI.ressurecionBoughtIcon.activeSelf);
+        Assert.False(UI.skinsBar.activeSelf || UI.assetsBar.activeSelf);
+        Assert.Equal(PLAYER_ABIL.GOLDEN_COINS, GameController.PLAYER_ABILITY);
+        Assert.True(UI.manSelected.activeSelf && UI.nightWeaterActivated.activeSelf);
+
+        Program.Command("click UIController.SelectRainyWeather");
+        Assert.Equal(9450, UI.totalCoins);
+        Assert.Equal(Color.red, UI.rainyCost.GetComponentInChildren<TMPro.TextMeshPro>().color);
+        Program.Wait(1f);
+        Assert.Equal(Color.white, UI.rainyCost.GetComponentInChildren<TMPro.TextMeshPro>().color);
+    }
+
+    [Fact]
+    public void DailyRewardRateUsCrossPromoAndQuit()
+    {
+        string prefs = Start(0);
+        NotificationCenter.CancelAll();
+        Program.Command("click UIController.InstallButtonCrossPromo");
+        Program.Wait(1f);
+        Assert.False(UI.crossPromoWindow.activeSelf || UI.canShowCrossPromo);
+        Program.Command("click UIController.DailyIn");
+        Program.Command("click UIController.DailyOut");
+        Program.Command("click UIController.DailyOut");
+        Assert.Equal(500, UI.totalCoins);
+        Assert.Single(NotificationCenter.scheduled);
+        Assert.Equal("Daily bonus", NotificationCenter.scheduled[0].title);
+        Program.Command("click UIController.OpenRateUs");
+        Program.Command("click UIController.OpenGPlay");
+        Assert.Equal(1, PlayerPrefs.GetInt("WasRated"));
+        bool quit = false;
+        System.Action onQuit = () => quit = true;
+        EngineHost.QuitRequested += onQuit;
+        Program.Command("click UIController.QuitGame");
+        EngineHost.QuitRequested -= onQuit;
+        Assert.True(quit);
+        Restart(prefs);
+        Assert.Equal(500, UI.totalCoins);
+    }
+
+    [Fact]
+    public void PlayPauseTheApeKillsReviveRefusedResultsAndBackToMenu()
+    {
+        Start(1000);
+        Program.Command("click UIController.CloseCrossPromo");
+        Program.Wait(1f);
+        Program.Command("click UIController.PlayGame");
+        Program.Wait(1f);
+        Assert.False(UI.cameraMovementScript.animator.enabled);
+        for (int n = 0; n < 11; n++) Program.Command("click CoinBarController.IncreaseCoinBar 1");
+        Assert.True(CoinBarController.Instance.idolForMovingFromBarToPlayer.activeSelf);
+        Program.Wait(1f);
+        Assert.False(CoinBarController.Instance.idolForMovingFromBarToPlayer.activeSelf);
+
+        Program.Command("click UIController.PauseMenuIn");
+        Assert.Equal(0f, Time.timeScale);
+        Program.Command("click UIController.PauseMenuOut");
+        Program.Wait(3.5f);
+        Assert.Equal(1f, Time.timeScale);
+        Program.Command("click UIController.PauseMenuIn");
+        Program.Command("click UIController.AreYouSureInNewGame");
+        Program.Command("click UIController.YesIAmSure");
+        Assert.Contains("player=TRIPPED", Program.Status());
+
+        Program.Command("click PlayerController_1.SwipeManager LEFT");
+        Program.Command("click PlayerController_1.SwipeManager RIGHT");
+        Program.Wait(2f);
+        Assert.StartsWith("coins=1000 screen=reviveScreen player=DEAD", Program.Status());
+        Assert.Equal("1500", UI.reviveCostText.text);
+        Program.Command("click UIController.RevivePlayerCoins");
+        Assert.Equal(Color.red, UI.totalCoinsInRevive.color);
+        Program.Command("click UIController.ReviveScreenOff");
+        Program.Wait(5f);
+        Assert.StartsWith("coins=1000 screen=scoreMenu", Program.Status());
+        Assert.Equal("0 m", UI.distanceInScore.text);
+        Assert.Equal(2, PlayerPrefs.GetInt("numberOfGames"));
+
+        Program.Command("click UIController.ScoreMenuOut");
+        Program.Command("click UIController.ReturnToMainMenu");
+        Program.Wait(1f);
+        Assert.Contains("player=IDLE", Program.Status());
+        Assert.True(UI.cameraMovementScript.animator.enabled && UI._uiAnimator.GetBool("MainMenuIn"));
+    }
+
+    [Fact]
+    public void ProgressIsSavedAndLoadedOnTheNextStart()
+    {
+        string prefs = Start(30000);
+        foreach (string buy in new[] { "StoreOn", "UpgradeMagnet", "NextSkin", "BuySkin", "NextAsset", "BuyAsset", "SelectManCharater", "SelectNightWeather", "StoreOff" })
+            Program.Command("click UIController." + buy);
+        Program.Command("app quit");
+
+        Restart(prefs);
+        Assert.Equal(30000 - 350 - 7500 - 5000 - 10000, UI.totalCoins);
+        Assert.Equal(1, UI.CurrentAndyAsset);
+        Assert.Equal(PLAYER_ABIL.GOLDEN_COINS, GameController.PLAYER_ABILITY);
+        Assert.Equal(0, GameController.CURRENT_PLAYER);
+        Assert.True(UI.nightWeaterActivated.activeSelf && UI.manSelected.activeSelf);
+        Assert.Equal(200, GameController.DISTANCE_WITH_MAGNET_STARTER);
+    }
+}

@@ -1,0 +1,34 @@
+using Xunit;
+
+/// <summary>The run as the example plays it: the menu tutorial is clicked through, then Play.</summary>
+public class RunTests
+{
+    static void StartRun()
+    {
+        Boot.ToMenu(Boot.NewPrefs());
+        for (int n = 0; n < 10; n++) Program.Command("click UIManager.ShowTutorialPhase");
+        Program.Command("click UIManager.MenuOnPlayClicked");
+    }
+
+    [Fact]
+    public void RunCollectsCoinsAndDiesOnTheSpikeWithoutAJump()
+    {
+        StartRun();
+        Program.Wait(7f);
+        Assert.Equal(PLAYER_MOVEMENT.DEAD, UIManager.i.player.playerMovementState);
+        Assert.Matches("running=False score=70 distance=50 runCoins=5$", Program.Status());
+    }
+
+    [Fact]
+    public void JumpClearsTheSpikeAndTwoTripsKill()
+    {
+        StartRun();
+        Program.Wait(4f);
+        Program.Command("swipe up");
+        Program.Wait(2f);
+        Assert.Contains("running=True", Program.Status());
+        Program.Command("swipe left");
+        Program.Command("swipe left");
+        Assert.Equal(PLAYER_MOVEMENT.DEAD, UIManager.i.player.playerMovementState);
+    }
+}
