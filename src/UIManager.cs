@@ -3755,6 +3755,7 @@ public class UIManager : MonoBehaviour
 
     public void GameReviveAd()
     {
+        Ads.RewardedAds.Show("revive", watched => { if (!watched) return; GamePlayerRevive(); ANALYTICS.Log(ANALYTICS.REV_VID); });
     }
     /// <summary>
     /// Charges the revive price and revives; the coin check happens in GameReviveShow, where the
@@ -3777,7 +3778,7 @@ public class UIManager : MonoBehaviour
     {
         Achievements.i.AddRevive();
         player.Revive(false);
-        gameRevivePanel.DOAnchorPosX(-canvasSizeDeltas.x, 0.35f).OnComplete(() => { REVIVE_VISIBLE = true; gameRevivePanel.anchoredPosition = Vector2.right * canvasSizeDeltas.x; GameStartRunning(false); StartResumingPlayer(true); });
+        gameRevivePanel.DOAnchorPosX(-canvasSizeDeltas.x, 0.35f).OnComplete(() => { REVIVE_VISIBLE = false; gameRevivePanel.anchoredPosition = Vector2.right * canvasSizeDeltas.x; GameStartRunning(false); StartResumingPlayer(true); });
     }
 
     public void GameOnOverlayClicked()
@@ -3808,8 +3809,16 @@ public class UIManager : MonoBehaviour
         Achievements.i.AddDistance((int)player.playerDistanceRan);
     }
 
+    /// <summary>
+    /// Saves the run as the results' tap does, then restarts as the pause's restart does.
+    /// </summary>
     public void GameResultOnRestartClicked()
     {
+        GameSaveProgress();
+        gameClearOverlay.SetActive(false);
+        gameOverPanel.Hide(null);
+        GAME_PAUSE_TO_MENU = false;
+        GamePauseSure();
     }
 
     public void GameResultChest()

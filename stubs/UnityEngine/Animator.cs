@@ -41,24 +41,7 @@ namespace UnityEngine
         /// <summary>Host: gives this animator its controller's parameters.</summary>
         internal void SetParameters(params AnimatorControllerParameter[] list) => _parameters = list ?? new AnimatorControllerParameter[0];
 
-        /// <summary>Host: placeholder clips as "Trigger:Event": setting the trigger plays a clip that,
-        /// half a second later (unscaled), sends its animation event to this object's scripts.</summary>
-        internal string[] clipEvents = new string[0];
-
-        public void SetTrigger(string name)
-        {
-            V.bools[name] = true;
-            foreach (string e in clipEvents)
-                if (e.StartsWith(name + ":") && GetComponent<MonoBehaviour>() is MonoBehaviour owner)
-                    Coroutines.Start(owner, Clip(e.Substring(name.Length + 1)));
-        }
-
-        System.Collections.IEnumerator Clip(string animationEvent)
-        {
-            yield return new WaitForSecondsRealtime(0.5f);
-            gameObject.SendMessageToScripts(animationEvent, null);
-        }
-
+        public void SetTrigger(string name) => V.bools[name] = true;
         public void ResetTrigger(string name) => V.bools[name] = false;
         public void SetBool(string name, bool value) => V.bools[name] = value;
         public bool GetBool(string name) => V.bools.TryGetValue(name, out var b) && b;

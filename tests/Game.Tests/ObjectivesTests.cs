@@ -151,6 +151,7 @@ public class ObjectivesTests
         Program.Command("app pause");
         Program.Command("app resume");
         Assert.True(UI.menuDealsSpecialGifts[1].LOCKED);
+        X.i.tutorialOn = false;
         Program.Command("click UIManager.MenuOnPlayClicked");
         Program.Wait(2f);
         EngineHost.SendApplicationFocus(false);
