@@ -82,8 +82,8 @@ public static class Program
             case "swipe": Swipe(w[1]); return "ok";
             case "key": EngineHost.PressKey(Enum.Parse<KeyCode>(w[1], true)); Wait(EngineHost.FrameStep); return "ok";
             case "app":
-                if (w[1] == "pause") EngineHost.SendApplicationPause(true);
-                else if (w[1] == "resume") EngineHost.SendApplicationPause(false);
+                if (w[1] == "pause") { EngineHost.SendApplicationFocus(false); EngineHost.SendApplicationPause(true); }
+                else if (w[1] == "resume") { EngineHost.SendApplicationPause(false); EngineHost.SendApplicationFocus(true); }
                 else EngineHost.SendApplicationQuit();
                 Wait(EngineHost.FrameStep);
                 return "ok";

@@ -154,8 +154,7 @@ public class ObjectivesTests
         X.i.tutorialOn = false;
         Program.Command("click UIManager.MenuOnPlayClicked");
         Program.Wait(2f);
-        EngineHost.SendApplicationFocus(false);
-        Program.Wait(0.1f);
+        Program.Command("app pause");
         Assert.Contains("running=False", Program.Status());
     }
 }
