@@ -25,10 +25,40 @@ public class RunTests
         StartRun();
         Program.Wait(4f);
         Program.Command("swipe up");
-        Program.Wait(2f);
+        Program.Wait(1.5f);
         Assert.Contains("running=True", Program.Status());
         Program.Command("swipe left");
         Program.Command("swipe left");
         Assert.Equal(PLAYER_MOVEMENT.DEAD, UIManager.i.player.playerMovementState);
+    }
+
+    [Fact]
+    public void TurnAtTheCornerKeepsTheRunGoing()
+    {
+        StartRun();
+        Program.Wait(4f);
+        Program.Command("swipe up");
+        Program.Wait(2.5f);
+        Program.Command("swipe left");
+        Program.Wait(3f);
+        Assert.Contains("running=True", Program.Status());
+    }
+
+    [Fact]
+    public void ShieldPickupMakesTripsHarmless()
+    {
+        Boot.ToMenu(Boot.NewPrefs());
+        for (int n = 0; n < 10; n++) Program.Command("click UIManager.ShowTutorialPhase");
+        Program.Command("click UIManager.MenuOnBottomButtonClicked 3");
+        Program.Wait(2f);
+        Program.Command("click UIManager.MenuShopShieldUpgradeAd");
+        Program.Command("click UIManager.MenuOnPlayClicked");
+        Program.Wait(4f);
+        Program.Command("swipe up");
+        Program.Wait(1.5f);
+        Assert.Equal(PLAYER_MOVEMENT.SPRINTING, UIManager.i.player.playerMovementState);
+        Program.Command("swipe right");
+        Program.Command("swipe right");
+        Assert.Contains("running=True", Program.Status());
     }
 }
