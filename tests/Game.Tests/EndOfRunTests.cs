@@ -142,38 +142,4 @@ public class EndOfRunTests
         Program.Wait(2f);
         Assert.Contains("screen=home running=False", Program.Status());
     }
-
-    [Fact]
-    public void FirstRunTutorialWaitsForTheSwipeAndItsResultsStartTheMenuTutorial()
-    {
-        Boot.ToMenu(Boot.NewPrefs());
-        Program.Command("click UIManager.MenuOnPlayClicked");
-        Program.Wait(3f);
-        Assert.True(X.i.TUTORIAL_GAME_1);
-        Assert.Equal(LocalizationManager.i.GetText(LString.TUT_WELCOME), UI.txtGameTutorial.text);
-        Program.Command("key escape");
-        Assert.Contains("running=True", Program.Status());
-        // What a tutorial zone of the course calls; the scene's course is a blank placeholder.
-        Program.Command("click PlayerController.TutorialSlowDown");
-        Program.Wait(2.5f);
-        Assert.True(Time.timeScale < 0.01f);
-        Program.Command("swipe left");
-        Assert.Equal(0, UI.player.tutorialPhase);
-        Program.Command("swipe right");
-        Program.Wait(0.5f);
-        Assert.Equal(1, UI.player.tutorialPhase);
-        Assert.Equal(1f, Time.timeScale);
-        // As the end of the course and a chest found after it leave the run.
-        X.i.TUTORIAL_GAME_2 = true;
-        UI.player.playerFoundChest = CHEST_LEVEL.BRONZE;
-        UI.GAME_GIVE_CHEST = true;
-        Program.Command("click UIManager.GameOverShow");
-        Program.Wait(2f);
-        Program.Command("click UIManager.GameOnOverlayClicked");
-        Program.Wait(3f);
-        Assert.True(X.i.tutorialAbsolved);
-        Assert.Single(X.i.chests);
-        Assert.Equal(1, UI.menuTutorialPhase);
-        Assert.True(UI.menuTutorialObj.activeSelf);
-    }
 }

@@ -3,9 +3,10 @@ using Xunit;
 /// <summary>The run as the example plays it: the menu tutorial is clicked through, then Play.</summary>
 public class RunTests
 {
-    static void StartRun()
+    static void StartRun(int seed = 1)
     {
-        Boot.ToMenu(Boot.NewPrefs());
+        Program.Start("game", Boot.NewPrefs(), seed);
+        Program.Wait(10f);
         for (int n = 0; n < 10; n++) Program.Command("click UIManager.ShowTutorialPhase");
         Program.Command("click UIManager.MenuOnPlayClicked");
     }
@@ -30,6 +31,20 @@ public class RunTests
         Program.Command("swipe left");
         Program.Command("swipe left");
         Assert.Equal(PLAYER_MOVEMENT.DEAD, UIManager.i.player.playerMovementState);
+    }
+
+    [Fact]
+    public void SlidePassesUnderTheCornersSlideObstacle()
+    {
+        StartRun(97958030);
+        Program.Wait(4f);
+        Program.Command("swipe up");
+        Program.Wait(1.5f);
+        Assert.Equal(OBSTACLE_TYPE.SLIDE, UIManager.i.player.currPlatf.patternAttached.attachedObstacles[0].GetComponent<ObstacleScript>().obstacleType);
+        Program.Command("swipe down");
+        Program.Wait(1f);
+        Assert.Contains("running=True", Program.Status());
+        Assert.True(UIManager.i.player.playerDistanceRan > 72f);
     }
 
     [Fact]
