@@ -18,8 +18,6 @@ public static class SceneBuilder
     static readonly Assembly[] assemblies = { typeof(X).Assembly, typeof(GameObject).Assembly };
     static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
 
-    /// <summary>The scene's root objects, prefabs included, for the host's look-ups.</summary>
-    public static List<GameObject> roots = new List<GameObject>();
     static Dictionary<string, GameObject> named;
     static Dictionary<Type, Component> shared;
     static List<(object target, GameObject owner, int depth)> toFill;
@@ -39,7 +37,6 @@ public static class SceneBuilder
     public static void Build(string file)
     {
         JsonElement root = JsonDocument.Parse(File.ReadAllText(file)).RootElement;
-        roots = new List<GameObject>();
         named = new Dictionary<string, GameObject>();
         shared = new Dictionary<Type, Component>();
         toFill = new List<(object, GameObject, int)>();
@@ -49,9 +46,9 @@ public static class SceneBuilder
 
         EngineHost.BeginScene();
         foreach (JsonProperty o in root.GetProperty("objects").EnumerateObject())
-            roots.Add(Create(o.Name, o.Value, null, specs, false));
+            Create(o.Name, o.Value, null, specs, false);
         foreach (JsonProperty o in root.GetProperty("prefabs").EnumerateObject())
-            roots.Add(Create(o.Name, o.Value, null, specs, true));
+            Create(o.Name, o.Value, null, specs, true);
         // Values after every object exists, so that "@Name" references resolve.
         foreach (var (go, spec) in specs) ApplyComponents(go, spec);
         for (int n = 0; n < toFill.Count; n++) Fill(toFill[n].target, toFill[n].owner, toFill[n].depth);
@@ -261,12 +258,12 @@ public static class SceneBuilder
         }
     }
 
-    /// <summary>Every component of type t in the scene, inactive ones included, in creation order.</summary>
+    /// <summary>Every component of type t in the scene, inactive and spawned ones included, in creation order.</summary>
     public static List<Component> FindAll(Type t)
     {
         var list = new List<Component>();
-        foreach (GameObject r in roots)
-            if (r != null) list.AddRange(r.GetComponentsInChildren<Component>(true).Where(c => t.IsInstanceOfType(c)));
+        foreach (GameObject go in EngineHost.s_GameObjects)
+            if (go.IsLive) list.AddRange(go.m_Components.Where(c => t.IsInstanceOfType(c)));
         return list;
     }
 }
