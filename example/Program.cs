@@ -15,7 +15,7 @@ public static class Program
 
     public static int Main(string[] args)
     {
-        string prefs = "player.prefs", scene = "game", input = null;
+        string prefs = null, scene = "game", input = null;
         int seed = 1;
         for (int n = 0; n < args.Length; n++)
         {
@@ -24,7 +24,8 @@ public static class Program
             else if (args[n] == "--scene") scene = args[++n];
             else input = args[n];
         }
-        Start(scene, prefs, seed);
+        // Each scene keeps its own saves unless told otherwise: X.LoadOld would migrate the older front end's.
+        Start(scene, prefs ?? (scene == "game" ? "player.prefs" : scene + ".prefs"), seed);
         TextReader reader = input == null ? Console.In : new StreamReader(input);
         string line;
         while (!quit && (line = reader.ReadLine()) != null)
