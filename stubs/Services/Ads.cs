@@ -5,7 +5,7 @@ namespace Ads
 {
     public static class RewardedAds
     {
-        /// <summary>How many ads have been played, for the host's status.</summary>
+        /// <summary>How many ads have been played (the tests read it to see an ad was shown).</summary>
         public static int played;
 
         public static void Show(string placement, Action<bool> onFinished)
