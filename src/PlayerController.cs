@@ -296,6 +296,7 @@ public class PlayerController : MonoBehaviour {
         tutorialTween = null;
         objShadow.SetActive(true);
         GetComponentInChildren<PlayerTriggerScript>().lastSpawnFrom = -1;
+        GetComponentInChildren<PlayerTriggerScript>().passedPlatf = null;
         RenderSettings.fogColor = fogNormal;
 
         X.i.CURRENT_ENVIRONMENT = 1;
@@ -1371,6 +1372,7 @@ public class PlayerController : MonoBehaviour {
             // mirroring (the scale x sign); on other platforms it is random.
             currPath = currPlatf.platformPath.mainPart;
             trParent.position = currPlatf.rotatePosColliders[0].transform.position - currPlatf.rotatePosColliders[0].transform.forward * 2;
+            playerPrevPos = trParent.position;
 
             if (currPlatf.platformType == PlatformType.RIGHT)
             {

@@ -15,6 +15,11 @@ public class PlayerTriggerScript : MonoBehaviour
     /// </summary>
     public int lastSpawnFrom = -1;
 
+    /// <summary>
+    /// The piece the player left last, despawned when the next one is left; null after a reset.
+    /// </summary>
+    public PlatformScript passedPlatf;
+
     private PlayerController player;
 
     const string strSil = "SilverCoin";
@@ -155,7 +160,11 @@ public class PlayerTriggerScript : MonoBehaviour
         }
         else if (Array.IndexOf(platform.rotatePosColliders, obj) >= 0)
         {
-            player.CAN_SWIPE_ROTATE = true;
+            // A sprinting player takes the turn by itself, the way Revive takes a missed one: a
+            // corner's mirrored side, either side of a T.
+            if (player.playerMovementState != PLAYER_MOVEMENT.SPRINTING) player.CAN_SWIPE_ROTATE = true;
+            else if (platform.platformType == PlatformType.RIGHT ? platform.transform.localScale.x > 0 : UnityEngine.Random.value > 0.5f) platform.platformPath.TurnRight();
+            else platform.platformPath.TurnLeft();
         }
         else
         {
@@ -168,6 +177,13 @@ public class PlayerTriggerScript : MonoBehaviour
 
             obj.SetActive(false);
             player.ROTATION_DEATH = false;
+            if (platform != player.currPlatf)
+            {
+                // The piece before the one being left is behind the camera, out of sight: it goes
+                // back to its pool with its pattern and power-up.
+                if (passedPlatf != null && passedPlatf != platform) passedPlatf.DespawnPlatform();
+                passedPlatf = player.currPlatf;
+            }
             player.currPlatf = platform;
             player.PathChanged(part);
             // Reaching a piece past the tutorial course after its last step ends the first

@@ -3810,11 +3810,24 @@ public class UIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Saves the run as the results' tap does, then restarts as the pause's restart does.
+    /// Saves the run as the results' tap does, hands a found chest to a free slot as on the way to
+    /// the menu, then restarts as the pause's restart does.
     /// </summary>
     public void GameResultOnRestartClicked()
     {
         GameSaveProgress();
+        if (player.playerFoundChest != CHEST_LEVEL.NONE && GAME_GIVE_CHEST)
+        {
+            GAME_GIVE_CHEST = false;
+            SingleChest chest = new SingleChest(player.playerFoundChest);
+            if (GetFreeChestSlot() != -1)
+            {
+                chest.PlaceChestIntoPlace(GetFreeChestSlot());
+                X.i.chests.Add(chest);
+                X.i.SaveChests();
+                InitChests();
+            }
+        }
         gameClearOverlay.SetActive(false);
         gameOverPanel.Hide(null);
         GAME_PAUSE_TO_MENU = false;

@@ -773,6 +773,8 @@ public class X : MonoBehaviour
         this.statMostCoins = statMostCoins;
         this.statBestDistance = statBestDistance;
         this.statBestScore = (int)statBestScore;
+        // SaveStats saves the objectives too, so they are loaded first.
+        ObjectivesController.i.Init();
         SaveStats();
 
         currentCoinCount = consumablesMoney;

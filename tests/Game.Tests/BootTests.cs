@@ -31,6 +31,8 @@ public class BootTests
         PlayerPrefs.SetInt("IdolUpgrade", 2);
         PlayerPrefs.SetInt("HeadStartAvailable", 3);
         PlayerPrefs.SetFloat("BestDistance", 812f);
+        PlayerPrefs.SetInt("MultiplierNEW", 3);
+        PlayerPrefs.SetFloat("Objective2", 1f);
 
         Boot.ToMenu(prefs);
         Assert.Equal(1234, X.i.currentCoinCount);
@@ -38,6 +40,8 @@ public class BootTests
         Assert.Equal(1, X.i.upgrades[4].upgLevel);
         Assert.Equal(812f, X.i.statBestDistance);
         Assert.False(PlayerPrefs.HasKey("AndyTexture"));
+        Assert.Equal(3, ObjectivesController.i.currentMultiplier);
+        Assert.Equal(1f, ObjectivesController.i.currentObjectives[1].current);
 
         X.i.currentCoinCount = 10;
         Boot.ToMenu(prefs);

@@ -56,6 +56,22 @@ public class EndOfRunTests
     }
 
     [Fact]
+    public void ReviveAfterAMissedTurnDoesNotCountTheMoveBack()
+    {
+        StartRun();
+        Program.Wait(4f);
+        Program.Command("swipe up");
+        Program.Wait(4f);
+        Assert.True(UI.player.ROTATION_DEATH);
+        float died = UI.player.playerDistanceRan;
+        Program.Command("click UIManager.GameReviveAd");
+        Vector3 back = UI.player.trParent.position;
+        Program.Wait(3.6f);
+        float ran = Vector3.Distance(back, UI.player.trParent.position);
+        Assert.InRange(UI.player.playerDistanceRan - died, ran - 0.5f, ran + 0.5f);
+    }
+
+    [Fact]
     public void AdReviveRunsOn()
     {
         DieOnTheSpike();
@@ -96,6 +112,20 @@ public class EndOfRunTests
         Assert.False(UI.gameOverPanel.thisAnim.visible);
         Assert.Equal(70, X.i.statBestScore);
         Assert.Matches("running=True score=\\d+ distance=1\\d ", Program.Status());
+    }
+
+    [Fact]
+    public void RestartFromTheResultsKeepsTheFoundChest()
+    {
+        DieOnTheSpike();
+        UI.player.playerFoundChest = CHEST_LEVEL.GOLD;
+        UI.GAME_GIVE_CHEST = true;
+        Program.Command("click UIManager.GameReviveHide");
+        Program.Wait(2f);
+        Program.Command("click UIManager.GameResultOnRestartClicked");
+        Program.Wait(2f);
+        Assert.False(UI.GAME_GIVE_CHEST);
+        Assert.Equal(CHEST_LEVEL.GOLD, Assert.Single(X.i.chests).level);
     }
 
     [Fact]

@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 
 /// <summary>The run as the example plays it: the menu tutorial is clicked through, then Play.</summary>
@@ -57,6 +58,52 @@ public class RunTests
         Program.Command("swipe left");
         Program.Wait(3f);
         Assert.Contains("running=True", Program.Status());
+    }
+
+    /// <summary>Plays a frame step as a player would: slides or jumps the corner's obstacle, jumps the spike, takes the turn.</summary>
+    static void Step(PlayerController p)
+    {
+        Program.Wait(0.05f);
+        float along = Vector3.Distance(p.trParent.position, p.currPlatf.transform.position);
+        PatternController pattern = p.currPlatf.patternAttached;
+        if (pattern != null && pattern.obstacleSpikePositions.Length > 0 && along > 13.5f && along < 14.2f) Program.Command("swipe up");
+        else if (p.currPlatf.platformType == PlatformType.RIGHT && pattern != null && pattern.attachedObstacles.Count > 0 && along > 8.8f && along < 10f && p.playerState == PLAYER_STATE.NONE)
+            Program.Command(pattern.attachedObstacles[0].GetComponent<ObstacleScript>().obstacleType == OBSTACLE_TYPE.SLIDE ? "swipe down" : "swipe up");
+        else if (p.CAN_SWIPE_ROTATE && along > 12f) Program.Command(p.currPlatf.transform.localScale.x < 0 ? "swipe left" : "swipe right");
+    }
+
+    [Fact]
+    public void ALongRunKeepsMeetingCornersOnItsPoolsAndPowerUpsComeAgain()
+    {
+        StartRun();
+        PlayerController p = UIManager.i.player;
+        SpawningController sc = SpawningController.i;
+        int corners = 0, powerUpsBack = 0;
+        PlatformScript last = null;
+        bool free = true;
+        while (p.playerDistanceRan < 1500 && p.playerMovementState != PLAYER_MOVEMENT.DEAD)
+        {
+            Step(p);
+            if (p.currPlatf != last && (last = p.currPlatf).platformType == PlatformType.RIGHT) corners++;
+            if (!free && sc.availablePowerUps.Count > 0) powerUpsBack++;
+            free = sc.availablePowerUps.Count > 0;
+        }
+        Assert.True(p.playerDistanceRan >= 1500);
+        Assert.True(corners >= 10);
+        Assert.True(powerUpsBack >= 2);
+        Assert.InRange(sc.poolOfTempleSimple.Count + sc.poolOfSimpleRoads.Count + sc.poolOfSimpleSpikeObstacles.Count, 3, 9);
+    }
+
+    [Fact]
+    public void AHeadStartSprintsThroughTheCorners()
+    {
+        Boot.ToMenu(Boot.NewPrefs());
+        X.i.tutorialOn = false;
+        X.i.upgrades[4].upgLevel = 1;
+        Program.Command("click UIManager.MenuOnPlayClicked");
+        Program.Wait(20f);
+        Assert.Equal(PLAYER_MOVEMENT.SPRINTING, UIManager.i.player.playerMovementState);
+        Assert.True(UIManager.i.player.playerDistanceRan > 250f);
     }
 
     [Fact]
