@@ -1,4 +1,4 @@
-// Stand-in for Unity's Camera (UnityEngine): a simple perspective model on a 1080x1920 screen, no rendering.
+// Stand-in for Unity's Camera (UnityEngine): a simple perspective or orthographic model on a 1080x1920 screen, no rendering.
 namespace UnityEngine
 {
     public class Camera : Behaviour
@@ -8,6 +8,8 @@ namespace UnityEngine
         public float fieldOfView { get; set; } = 60f;
         public RenderingPath renderingPath { get; set; } = RenderingPath.UsePlayerSettings;
         public RenderTexture targetTexture { get; set; }
+        public bool orthographic { get; set; }
+        public float orthographicSize { get; set; } = 5f;
 
         /// <summary>The first enabled camera on an active object tagged "MainCamera".</summary>
         public static Camera main
@@ -21,12 +23,14 @@ namespace UnityEngine
         }
 
         float TanHalf => (float)System.Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+        /// <summary>Half the view's height at distance z: orthographicSize, or the frustum's (0 at the camera).</summary>
+        float HalfHeight(float z) => orthographic ? orthographicSize : TanHalf * z;
 
         /// <summary>Screen pixels plus z, the distance in front of the camera, to a world point.</summary>
         public Vector3 ScreenToWorldPoint(Vector3 p)
         {
-            float t = TanHalf;
-            var local = new Vector3((p.x / ScreenW * 2f - 1f) * t * (ScreenW / ScreenH) * p.z, (p.y / ScreenH * 2f - 1f) * t * p.z, p.z);
+            float h = HalfHeight(p.z);
+            var local = new Vector3((p.x / ScreenW * 2f - 1f) * h * (ScreenW / ScreenH), (p.y / ScreenH * 2f - 1f) * h, p.z);
             return transform.position + transform.rotation * local;
         }
 
@@ -41,9 +45,9 @@ namespace UnityEngine
         public Vector3 WorldToViewportPoint(Vector3 p)
         {
             var local = Quaternion.Inverse(transform.rotation) * (p - transform.position);
-            float t = TanHalf, z = local.z;
+            float z = local.z;
             if (z == 0f) z = 1e-5f;
-            return new Vector3((local.x / (z * t * (ScreenW / ScreenH)) + 1f) * 0.5f, (local.y / (z * t) + 1f) * 0.5f, local.z);
+            return new Vector3((local.x / (HalfHeight(z) * (ScreenW / ScreenH)) + 1f) * 0.5f, (local.y / HalfHeight(z) + 1f) * 0.5f, local.z);
         }
     }
 }

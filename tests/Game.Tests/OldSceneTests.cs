@@ -44,18 +44,22 @@ public class OldSceneTests
     }
 
     [Fact]
-    public void MusicSliderSetsTheVolumeAndKeepsIt()
+    public void SlidersFollowTheDragAndKeepTheVolume()
     {
         string prefs = Start(0);
         Program.Command("click SliderScript[0].SliderDown");
         Program.Command("swipe left");
         Program.Command("click SliderScript[0].SliderUp");
+        Program.Command("click SliderScript[1].SliderDown");
+        Program.Command("swipe right");
+        Program.Command("click SliderScript[1].SliderUp");
         Program.Wait(0.1f);
-        Assert.Equal(0.4995f, AudioControllerScript.Instance.mainMusicsource.volume, 3);
-        Assert.Equal(0.8f, AudioControllerScript.Instance.soundssource.volume, 3);
+        Assert.Equal(0f, AudioControllerScript.Instance.mainMusicsource.volume, 3);
+        Assert.Equal(0.999f, AudioControllerScript.Instance.soundssource.volume, 3);
         Program.Command("app quit");
         Restart(prefs);
-        Assert.Equal(0.4995f, AudioControllerScript.Instance.musicVolume.range, 3);
+        Assert.Equal(0f, AudioControllerScript.Instance.musicVolume.range, 3);
+        Assert.Equal(0.999f, AudioControllerScript.Instance.soundVolume.range, 3);
     }
 
     [Fact]
