@@ -2022,6 +2022,7 @@ public class UIController : MonoBehaviour
         {
             PlayerPrefs.SetInt("HeadStartAvailable", 0);
         }
+        PlayerPrefs.SetInt("RessurectionAvailable", ressurecionBoughtIcon.activeSelf ? 1 : 0);
 
         // Bought skins are stored as 0, so ownership survives restarts.
         string skinCostString = skinsCostValues[0].ToString();

@@ -157,8 +157,8 @@ public class OldSceneTests
     [Fact]
     public void ProgressIsSavedAndLoadedOnTheNextStart()
     {
-        string prefs = Start(30000);
-        foreach (string buy in new[] { "StoreOn", "UpgradeMagnet", "NextSkin", "BuySkin", "NextAsset", "BuyAsset", "SelectManCharater", "SelectNightWeather", "StoreOff" })
+        string prefs = Start(31500);
+        foreach (string buy in new[] { "StoreOn", "UpgradeMagnet", "BuyRessurection", "NextSkin", "BuySkin", "NextAsset", "BuyAsset", "SelectManCharater", "SelectNightWeather", "StoreOff" })
             Program.Command("click UIController." + buy);
         Program.Command("app quit");
 
@@ -169,5 +169,6 @@ public class OldSceneTests
         Assert.Equal(0, GameController.CURRENT_PLAYER);
         Assert.True(UI.nightWeaterActivated.activeSelf && UI.manSelected.activeSelf);
         Assert.Equal(200, GameController.DISTANCE_WITH_MAGNET_STARTER);
+        Assert.True(UI.ressurecionBoughtIcon.activeSelf);
     }
 }
