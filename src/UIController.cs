@@ -1259,6 +1259,7 @@ public class UIController : MonoBehaviour
         _fLifetimeBestDistance = PlayerPrefs.GetFloat("BestDistance", 0);
         _fLifetimeBestScore = PlayerPrefs.GetFloat("BestScore", 0);
         totalCoins = PlayerPrefs.GetInt("TotalCoins", 0);
+        ObjectivesController.i.Init();
 
         // Invulnerability lasts 100 + 50 × level. For example, level 3 gives 250.
         GameController.DISTANCE_WITH_INVULNERABILITY_STARTER = (100 + _iLevelUpgradeOfInvulnerability * 50);

@@ -111,9 +111,9 @@ public class OldSceneTests
     }
 
     [Fact]
-    public void PlayPauseTheApeKillsReviveRefusedResultsAndBackToMenu()
+    public void PlayPauseTheApeKillsReviveRefusedResultsBackToMenuAndStatsKept()
     {
-        Start(1000);
+        string prefs = Start(1000);
         Program.Command("click UIController.CloseCrossPromo");
         Program.Wait(1f);
         Program.Command("click UIController.PlayGame");
@@ -152,6 +152,10 @@ public class OldSceneTests
         Program.Wait(1f);
         Assert.Contains("player=IDLE", Program.Status());
         Assert.True(UI.cameraMovementScript.animator.enabled && UI._uiAnimator.GetBool("MainMenuIn"));
+
+        Restart(prefs);
+        Program.Command("click UIController.StatsOn");
+        Assert.Equal("2", UI.totalGamesInStats.text);
     }
 
     [Fact]
