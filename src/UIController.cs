@@ -1259,6 +1259,7 @@ public class UIController : MonoBehaviour
         _fLifetimeBestDistance = PlayerPrefs.GetFloat("BestDistance", 0);
         _fLifetimeBestScore = PlayerPrefs.GetFloat("BestScore", 0);
         totalCoins = PlayerPrefs.GetInt("TotalCoins", 0);
+        ObjectivesController.i.Init();
 
         // Invulnerability lasts 100 + 50 × level. For example, level 3 gives 250.
         GameController.DISTANCE_WITH_INVULNERABILITY_STARTER = (100 + _iLevelUpgradeOfInvulnerability * 50);
@@ -2022,6 +2023,7 @@ public class UIController : MonoBehaviour
         {
             PlayerPrefs.SetInt("HeadStartAvailable", 0);
         }
+        PlayerPrefs.SetInt("RessurectionAvailable", ressurecionBoughtIcon.activeSelf ? 1 : 0);
 
         // Bought skins are stored as 0, so ownership survives restarts.
         string skinCostString = skinsCostValues[0].ToString();

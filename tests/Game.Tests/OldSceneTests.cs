@@ -44,18 +44,22 @@ public class OldSceneTests
     }
 
     [Fact]
-    public void MusicSliderSetsTheVolumeAndKeepsIt()
+    public void SlidersFollowTheDragAndKeepTheVolume()
     {
         string prefs = Start(0);
         Program.Command("click SliderScript[0].SliderDown");
         Program.Command("swipe left");
         Program.Command("click SliderScript[0].SliderUp");
+        Program.Command("click SliderScript[1].SliderDown");
+        Program.Command("swipe right");
+        Program.Command("click SliderScript[1].SliderUp");
         Program.Wait(0.1f);
-        Assert.Equal(0.4995f, AudioControllerScript.Instance.mainMusicsource.volume, 3);
-        Assert.Equal(0.8f, AudioControllerScript.Instance.soundssource.volume, 3);
+        Assert.Equal(0f, AudioControllerScript.Instance.mainMusicsource.volume, 3);
+        Assert.Equal(0.999f, AudioControllerScript.Instance.soundssource.volume, 3);
         Program.Command("app quit");
         Restart(prefs);
-        Assert.Equal(0.4995f, AudioControllerScript.Instance.musicVolume.range, 3);
+        Assert.Equal(0f, AudioControllerScript.Instance.musicVolume.range, 3);
+        Assert.Equal(0.999f, AudioControllerScript.Instance.soundVolume.range, 3);
     }
 
     [Fact]
@@ -107,9 +111,9 @@ public class OldSceneTests
     }
 
     [Fact]
-    public void PlayPauseTheApeKillsReviveRefusedResultsAndBackToMenu()
+    public void PlayPauseTheApeKillsReviveRefusedResultsBackToMenuAndStatsKept()
     {
-        Start(1000);
+        string prefs = Start(1000);
         Program.Command("click UIController.CloseCrossPromo");
         Program.Wait(1f);
         Program.Command("click UIController.PlayGame");
@@ -148,13 +152,17 @@ public class OldSceneTests
         Program.Wait(1f);
         Assert.Contains("player=IDLE", Program.Status());
         Assert.True(UI.cameraMovementScript.animator.enabled && UI._uiAnimator.GetBool("MainMenuIn"));
+
+        Restart(prefs);
+        Program.Command("click UIController.StatsOn");
+        Assert.Equal("2", UI.totalGamesInStats.text);
     }
 
     [Fact]
     public void ProgressIsSavedAndLoadedOnTheNextStart()
     {
-        string prefs = Start(30000);
-        foreach (string buy in new[] { "StoreOn", "UpgradeMagnet", "NextSkin", "BuySkin", "NextAsset", "BuyAsset", "SelectManCharater", "SelectNightWeather", "StoreOff" })
+        string prefs = Start(31500);
+        foreach (string buy in new[] { "StoreOn", "UpgradeMagnet", "BuyRessurection", "NextSkin", "BuySkin", "NextAsset", "BuyAsset", "SelectManCharater", "SelectNightWeather", "StoreOff" })
             Program.Command("click UIController." + buy);
         Program.Command("app quit");
 
@@ -165,5 +173,6 @@ public class OldSceneTests
         Assert.Equal(0, GameController.CURRENT_PLAYER);
         Assert.True(UI.nightWeaterActivated.activeSelf && UI.manSelected.activeSelf);
         Assert.Equal(200, GameController.DISTANCE_WITH_MAGNET_STARTER);
+        Assert.True(UI.ressurecionBoughtIcon.activeSelf);
     }
 }
