@@ -122,6 +122,18 @@ public class ChestsTests
     }
 
     [Fact]
+    public void FirstRunShufflesEveryArtifactOnceIntoTheSavedChestOrder()
+    {
+        string prefs = Boot.NewPrefs();
+        Boot.ToMenu(prefs);
+        var order = X.i.possibleArtifacts.ToList();
+        Assert.Equal(Enumerable.Range(0, 11), order.OrderBy(a => a));
+
+        Boot.ToMenu(prefs);
+        Assert.Equal(order, X.i.possibleArtifacts);
+    }
+
+    [Fact]
     public void CompleteArtifactIsShownAndSoldForItsGems()
     {
         string prefs = Boot.NewPrefs();

@@ -30,6 +30,21 @@ public class MainMenuTests
     }
 
     [Fact]
+    public void SwipesInARunLeaveTheMenuPagesAlone()
+    {
+        Boot.ToMenu(Boot.NewPrefs());
+        for (int n = 0; n < 10; n++) Program.Command("click UIManager.ShowTutorialPhase");
+        Program.Command("click UIManager.MenuOnPlayClicked");
+        Program.Wait(1f);
+        Program.Command("swipe left");
+        Program.Command("swipe right");
+        Program.Command("swipe right");
+        Program.Wait(0.5f);
+        Assert.Equal(2, UI.activeScreen);
+        Assert.Equal(2, UI.menuScrollMain.CurrentPage);
+    }
+
+    [Fact]
     public void SettingsReachTheAudioAndNotificationsAndAreReadBackNextStart()
     {
         string prefs = Boot.NewPrefs();
