@@ -1,6 +1,6 @@
 // The start's scene: builds what Unity's scene file would hold. The objects, their components and
 // their inspector values come from the data file src/Scene/<scene>.json; every other empty
-// serialized reference gets a blank placeholder object (missing art), as DESIGN.md sets out.
+// serialized reference gets a blank placeholder object (missing art), since Unity never leaves one null.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -95,9 +95,6 @@ namespace GooglePlayGames
             callback?.Invoke(true);
         }
 
-        /// <summary>The progress kept so far, one entry per achievement that got steps.</summary>
-        public List<PlayGamesAchievement> LoadAchievements() { return achievements.Values.ToList(); }
-
         /// <summary>Stands in for the achievements screen: prints every achievement's progress.</summary>
         public void ShowAchievementsUI()
         {

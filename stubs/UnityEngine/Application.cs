@@ -10,7 +10,6 @@ namespace UnityEngine
 
         public static void OpenURL(string url)
         {
-            Console.WriteLine("OpenURL: " + url);
             EngineHost.RaiseUrlOpened(url);
         }
 

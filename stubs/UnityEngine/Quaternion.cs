@@ -63,42 +63,6 @@ namespace UnityEngine
             return a >= 360f ? a - 360f : a + 0f; // + 0f turns -0 into 0
         }
 
-        public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
-
-        public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
-        {
-            Vector3 f = Vector3.Normalize(forward);
-            if (f == Vector3.zero) return identity;
-            Vector3 r = Vector3.Cross(upwards, f);
-            if (r.sqrMagnitude < 1E-10f)
-            {
-                // Up is parallel to forward: the shortest rotation from +z to forward.
-                if (f.z < -0.999999f) return new Quaternion(0f, 1f, 0f, 0f);
-                return Normalize(new Quaternion(-f.y, f.x, 0f, 1f + f.z));
-            }
-            r = Vector3.Normalize(r);
-            Vector3 u = Vector3.Cross(f, r);
-            float m00 = r.x, m01 = u.x, m02 = f.x, m10 = r.y, m11 = u.y, m12 = f.y, m20 = r.z, m21 = u.z, m22 = f.z;
-            float tr = m00 + m11 + m22, s;
-            if (tr > 0f)
-            {
-                s = (float)Math.Sqrt(tr + 1f) * 2f;
-                return new Quaternion((m21 - m12) / s, (m02 - m20) / s, (m10 - m01) / s, 0.25f * s);
-            }
-            if (m00 > m11 && m00 > m22)
-            {
-                s = (float)Math.Sqrt(1f + m00 - m11 - m22) * 2f;
-                return new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s);
-            }
-            if (m11 > m22)
-            {
-                s = (float)Math.Sqrt(1f + m11 - m00 - m22) * 2f;
-                return new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s);
-            }
-            s = (float)Math.Sqrt(1f + m22 - m00 - m11) * 2f;
-            return new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s);
-        }
-
         public static Quaternion Inverse(Quaternion q)
         {
             float n = Dot(q, q);
@@ -106,12 +70,6 @@ namespace UnityEngine
         }
 
         public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float dot = Math.Min(Math.Abs(Dot(a, b)), 1f);
-            return dot > 0.999999f ? 0f : (float)Math.Acos(dot) * 2f * Mathf.Rad2Deg;
-        }
 
         static Quaternion Normalize(Quaternion q)
         {
