@@ -3819,9 +3819,9 @@ public class UIManager : MonoBehaviour
         if (player.playerFoundChest != CHEST_LEVEL.NONE && GAME_GIVE_CHEST)
         {
             GAME_GIVE_CHEST = false;
-            SingleChest chest = new SingleChest(player.playerFoundChest);
             if (GetFreeChestSlot() != -1)
             {
+                SingleChest chest = new SingleChest(player.playerFoundChest);
                 chest.PlaceChestIntoPlace(GetFreeChestSlot());
                 X.i.chests.Add(chest);
                 X.i.SaveChests();
