@@ -181,7 +181,7 @@ public class PlayerTriggerScript : MonoBehaviour
             {
                 // The piece before the one being left is behind the camera, out of sight: it goes
                 // back to its pool with its pattern and power-up.
-                if (passedPlatf != null && passedPlatf != platform) passedPlatf.DespawnPlatform();
+                if (passedPlatf != null) passedPlatf.DespawnPlatform();
                 passedPlatf = player.currPlatf;
             }
             player.currPlatf = platform;
