@@ -561,13 +561,14 @@ public class ObjectivesController : MonoBehaviour
         AddBoughtOutfits(false);
     }
     /// <summary>
-    /// Marks the given view complete and shows the bottom goal banner. The caller must mark the
+    /// Marks the given view complete and, in the game's scene, shows the bottom goal banner. The caller must mark the
     /// other views and set isCompleted itself.
     /// </summary>
     public void ObjectiveCompleted(ObjectiveData objective)
     {
         objective.SetComplete(false);
-        UIManager.i.GameShowBottomObjectives(0f, 2);
+        if (UIManager.i != null)
+            UIManager.i.GameShowBottomObjectives(0f, 2);
     }
 
     public void UpdateProgressValues(int index, float progress)

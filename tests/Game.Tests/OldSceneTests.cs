@@ -114,9 +114,16 @@ public class OldSceneTests
     public void PlayPauseTheApeKillsReviveRefusedResultsBackToMenuAndStatsKept()
     {
         string prefs = Start(1000);
+        // The first pack's third goal, play three games, one game short.
+        for (int n = 0; n < 3; n++) PlayerPrefs.SetInt("Objective" + (n + 1) + "Type", n);
+        PlayerPrefs.SetFloat("Objective3", 2);
+        Restart(prefs);
         Program.Command("click UIController.CloseCrossPromo");
         Program.Wait(1f);
+        UI.playerController.collidersInChildren[0].enabled = false;
         Program.Command("click UIController.PlayGame");
+        Assert.True(UI.playerController.collidersInChildren[0].enabled);
+        Assert.True(ObjectivesController.i.currentObjectives[2].isCompleted);
         Program.Wait(1f);
         Assert.False(UI.cameraMovementScript.animator.enabled);
         for (int n = 0; n < 11; n++) Program.Command("click CoinBarController.IncreaseCoinBar 1");
@@ -156,6 +163,7 @@ public class OldSceneTests
         Restart(prefs);
         Program.Command("click UIController.StatsOn");
         Assert.Equal("2", UI.totalGamesInStats.text);
+        Assert.Equal(1, PlayerPrefs.GetInt("Objective3Completed"));
     }
 
     [Fact]
