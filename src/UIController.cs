@@ -764,6 +764,8 @@ public class UIController : MonoBehaviour
     {
         print("toto sa dajak spustilo?");
         canSkipScoreAnim = false;
+        // Computed with the same formula as the pause screen, before the bonuses below add to it.
+        score = ((int)(distanceRun * (ObjectivesController.i.currentMultiplier))) + ((coinsCollected * 4) * ObjectivesController.i.currentMultiplier);
         // Accessory bonuses by index: 1 gives +10% score, 2 gives +10% coins, 4 gives +5% of both,
         // 5 gives +10% of both, 6 gives +15% of both; 0 and 3 give nothing. For example, with
         // accessory 6, 200 coins become 230, truncated by the int cast.
@@ -814,9 +816,6 @@ public class UIController : MonoBehaviour
     IEnumerator NewResultTimingCoroutine()
     {
         print("Ideme do coroutiny na score");
-        // Recomputed from distance and the already-boosted coin count with the same formula as the
-        // pause screen.
-        score = ((int)(distanceRun * (ObjectivesController.i.currentMultiplier))) + ((coinsCollected * 4) * ObjectivesController.i.currentMultiplier);
         ObjectivesController.i.ObjectivesInScoreStarter();
         scoreItemsPosition.localPosition = new Vector3(2.5f, 6.23f, 0f);
         distanceInScore.text = "0 m";

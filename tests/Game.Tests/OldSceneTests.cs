@@ -117,6 +117,7 @@ public class OldSceneTests
         // The first pack's third goal, play three games, one game short.
         for (int n = 0; n < 3; n++) PlayerPrefs.SetInt("Objective" + (n + 1) + "Type", n);
         PlayerPrefs.SetFloat("Objective3", 2);
+        PlayerPrefs.SetInt("AndyAsset", 1);
         Restart(prefs);
         Program.Command("click UIController.CloseCrossPromo");
         Program.Wait(1f);
@@ -140,6 +141,7 @@ public class OldSceneTests
         Program.Command("click UIController.AreYouSureInNewGame");
         Program.Command("click UIController.YesIAmSure");
         Assert.Contains("player=TRIPPED", Program.Status());
+        UI.distanceRun = 100; // this front end counts no distance itself
 
         Program.Command("click PlayerController_1.SwipeManager LEFT");
         Program.Command("click PlayerController_1.SwipeManager RIGHT");
@@ -151,7 +153,8 @@ public class OldSceneTests
         Program.Command("click UIController.ReviveScreenOff");
         Program.Wait(5f);
         Assert.StartsWith("coins=1000 screen=scoreMenu", Program.Status());
-        Assert.Equal("0 m", UI.distanceInScore.text);
+        Assert.Equal("100 m", UI.distanceInScore.text);
+        Assert.Equal("110", UI.scoreInScore.text);
         Assert.Equal(2, PlayerPrefs.GetInt("numberOfGames"));
 
         Program.Command("click UIController.ScoreMenuOut");
