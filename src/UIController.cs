@@ -1733,12 +1733,13 @@ public class UIController : MonoBehaviour
             if (totalCoins >= upgradeCostMagnetValues[_iLevelUpgradeOfMagnet])
             {
                 totalCoins -= upgradeCostMagnetValues[_iLevelUpgradeOfMagnet];
-                // Branches use the level before the increment: 0 adds the magnet to the pool, 1
-                // and 3 add 50 distance, 2 and 4 raise the coin bonus to 2 and 3.
+                // Branches use the level before the increment, matching LoadSavedProgress's table: 0
+                // adds the magnet to the pool at 200, each later level adds 50 distance, and 2 and 4
+                // also raise the coin bonus to 2 and 3.
                 if (_iLevelUpgradeOfMagnet == 0)
                 {
                     SpawningController.i.AddMagnetToSpawnPool();
-                    GameController.DISTANCE_WITH_MAGNET_STARTER = 150;
+                    GameController.DISTANCE_WITH_MAGNET_STARTER = 200;
                 }
                 else if (_iLevelUpgradeOfMagnet != 2 && _iLevelUpgradeOfMagnet != 4)
                 {
@@ -1747,11 +1748,13 @@ public class UIController : MonoBehaviour
                 }
                 else if (_iLevelUpgradeOfMagnet == 2)
                 {
+                    GameController.DISTANCE_WITH_MAGNET_STARTER += 50;
                     currentBonusToCoinValue = 2;
 
                 }
                 else
                 {
+                    GameController.DISTANCE_WITH_MAGNET_STARTER += 50;
                     currentBonusToCoinValue = 3;
                 }
 
