@@ -1781,11 +1781,12 @@ public class UIController : MonoBehaviour
             {
 
                 totalCoins -= upgradeCostInvulnerabilityValues[_iLevelUpgradeOfInvulnerability];
-                // Level 0 enters the spawn pool at 100; each later level adds 50.
+                // Level 0 enters the spawn pool at 150, as 100 + 50 × level in LoadSavedProgress;
+                // each later level adds 50.
                 if (_iLevelUpgradeOfInvulnerability == 0)
                 {
                     SpawningController.i.AddInvulnerabilityToSpawnPool();
-                    GameController.DISTANCE_WITH_INVULNERABILITY_STARTER = 100;
+                    GameController.DISTANCE_WITH_INVULNERABILITY_STARTER = 150;
                 }
                 else
                 {

@@ -72,6 +72,7 @@ public class OldSceneTests
         Assert.Equal(40000 - 250 - 350 - 450 - 500 - 5000 - 1500 - 7500 - 5000 - 10000, UI.totalCoins);
         Assert.Equal("1000", UI.idolUpgradeCost.text);
         Assert.Equal(200, GameController.DISTANCE_WITH_MAGNET_STARTER);
+        Assert.Equal(150, GameController.DISTANCE_WITH_INVULNERABILITY_STARTER);
         Assert.True(GameController.HEADSTART_AVAILABLE && UI.ressurecionBoughtIcon.activeSelf);
         Assert.False(UI.skinsBar.activeSelf || UI.assetsBar.activeSelf);
         Assert.Equal(PLAYER_ABIL.GOLDEN_COINS, GameController.PLAYER_ABILITY);
