@@ -79,6 +79,7 @@ public class CoinBarController : MonoBehaviour
         }
         fullBarEffektParticle.SetActive(false);
         _bIsFull = false;
+        _bDecreasing = false;
     }
 
     public void EmptyCoinBar(Vector3 starterPos)
