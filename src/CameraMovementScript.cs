@@ -2,8 +2,8 @@
  * Triggers the camera rig's animator when a game starts, and shakes the player camera by setting
  * its local position to random offsets for a short time. PlayGame and MainMenuIn hand progress
  * saving and menu work to UIController. MainMenuIn also asks CoinBarController to build its coin
- * pool. When a shake coroutine finishes, it puts back the local position the camera had when the
- * shake started.
+ * pool. When the last running shake finishes, it puts back the local position the camera had
+ * before the first of them started.
  */
 using System.Collections;
 using UnityEngine;
@@ -43,6 +43,10 @@ public class CameraMovementScript : MonoBehaviour
 	private bool _bMoveCameraDown;
 
 	private Quaternion _qStarterRotation;
+
+	private Vector3 _v3ShakeStarterPos;
+
+	private int _iShakesRunning;
 
 	public void TurnOffAnimator()
 	{
@@ -88,7 +92,7 @@ public class CameraMovementScript : MonoBehaviour
 	/// </summary>
 	private IEnumerator Shake(float duration, float magnitude)
 	{
-		Vector3 starterPos = playerCamera.transform.localPosition;
+		if (_iShakesRunning++ == 0) _v3ShakeStarterPos = playerCamera.transform.localPosition;
 		float elapsed = 0f;
 		while (elapsed < duration)
 		{
@@ -99,7 +103,7 @@ public class CameraMovementScript : MonoBehaviour
 			elapsed += Time.fixedDeltaTime;
 			yield return null;
 		}
-		playerCamera.transform.localPosition = starterPos;
+		if (--_iShakesRunning == 0) playerCamera.transform.localPosition = _v3ShakeStarterPos;
 	}
 
 	private float DampingCurve(float x, float dampingPercent)
