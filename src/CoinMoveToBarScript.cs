@@ -47,7 +47,7 @@ public class CoinMoveToBarScript : MonoBehaviour
                         transform.Translate(Vector3.left * 0.1f);
                         break;
                     case 3:
-                        transform.Translate(Vector3.left * 0.1f);
+                        transform.Translate(Vector3.right * 0.1f);
                         break;
                     case 4:
                         transform.Translate(Vector3.left * 0.1f);
