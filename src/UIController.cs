@@ -884,10 +884,11 @@ public class UIController : MonoBehaviour
         {   
 
             // The rate prompt appears only on a new best score, not on the first day, and only if
-            // the player has not rated yet.
+            // the player has not rated yet; once shown, not again until a later day's start.
             if (canShowRateUs && !playForFirstDay && !wasRated)
             {
                 OpenRateUs();
+                canShowRateUs = false;
             }
 
             // A stored 0 marks the first day. Writing today's day makes later launches treat the
