@@ -764,6 +764,8 @@ public class UIController : MonoBehaviour
     {
         print("toto sa dajak spustilo?");
         canSkipScoreAnim = false;
+        // Computed with the same formula as the pause screen, before the bonuses below add to it.
+        score = ((int)(distanceRun * (ObjectivesController.i.currentMultiplier))) + ((coinsCollected * 4) * ObjectivesController.i.currentMultiplier);
         // Accessory bonuses by index: 1 gives +10% score, 2 gives +10% coins, 4 gives +5% of both,
         // 5 gives +10% of both, 6 gives +15% of both; 0 and 3 give nothing. For example, with
         // accessory 6, 200 coins become 230, truncated by the int cast.
@@ -814,9 +816,6 @@ public class UIController : MonoBehaviour
     IEnumerator NewResultTimingCoroutine()
     {
         print("Ideme do coroutiny na score");
-        // Recomputed from distance and the already-boosted coin count with the same formula as the
-        // pause screen.
-        score = ((int)(distanceRun * (ObjectivesController.i.currentMultiplier))) + ((coinsCollected * 4) * ObjectivesController.i.currentMultiplier);
         ObjectivesController.i.ObjectivesInScoreStarter();
         scoreItemsPosition.localPosition = new Vector3(2.5f, 6.23f, 0f);
         distanceInScore.text = "0 m";
@@ -885,10 +884,11 @@ public class UIController : MonoBehaviour
         {   
 
             // The rate prompt appears only on a new best score, not on the first day, and only if
-            // the player has not rated yet.
+            // the player has not rated yet; once shown, not again until a later day's start.
             if (canShowRateUs && !playForFirstDay && !wasRated)
             {
                 OpenRateUs();
+                canShowRateUs = false;
             }
 
             // A stored 0 marks the first day. Writing today's day makes later launches treat the
@@ -1734,12 +1734,13 @@ public class UIController : MonoBehaviour
             if (totalCoins >= upgradeCostMagnetValues[_iLevelUpgradeOfMagnet])
             {
                 totalCoins -= upgradeCostMagnetValues[_iLevelUpgradeOfMagnet];
-                // Branches use the level before the increment: 0 adds the magnet to the pool, 1
-                // and 3 add 50 distance, 2 and 4 raise the coin bonus to 2 and 3.
+                // Branches use the level before the increment, matching LoadSavedProgress's table: 0
+                // adds the magnet to the pool at 200, each later level adds 50 distance, and 2 and 4
+                // also raise the coin bonus to 2 and 3.
                 if (_iLevelUpgradeOfMagnet == 0)
                 {
                     SpawningController.i.AddMagnetToSpawnPool();
-                    GameController.DISTANCE_WITH_MAGNET_STARTER = 150;
+                    GameController.DISTANCE_WITH_MAGNET_STARTER = 200;
                 }
                 else if (_iLevelUpgradeOfMagnet != 2 && _iLevelUpgradeOfMagnet != 4)
                 {
@@ -1748,11 +1749,13 @@ public class UIController : MonoBehaviour
                 }
                 else if (_iLevelUpgradeOfMagnet == 2)
                 {
+                    GameController.DISTANCE_WITH_MAGNET_STARTER += 50;
                     currentBonusToCoinValue = 2;
 
                 }
                 else
                 {
+                    GameController.DISTANCE_WITH_MAGNET_STARTER += 50;
                     currentBonusToCoinValue = 3;
                 }
 
@@ -1779,11 +1782,12 @@ public class UIController : MonoBehaviour
             {
 
                 totalCoins -= upgradeCostInvulnerabilityValues[_iLevelUpgradeOfInvulnerability];
-                // Level 0 enters the spawn pool at 100; each later level adds 50.
+                // Level 0 enters the spawn pool at 150, as 100 + 50 × level in LoadSavedProgress;
+                // each later level adds 50.
                 if (_iLevelUpgradeOfInvulnerability == 0)
                 {
                     SpawningController.i.AddInvulnerabilityToSpawnPool();
-                    GameController.DISTANCE_WITH_INVULNERABILITY_STARTER = 100;
+                    GameController.DISTANCE_WITH_INVULNERABILITY_STARTER = 150;
                 }
                 else
                 {
