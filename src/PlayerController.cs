@@ -897,7 +897,7 @@ public class PlayerController : MonoBehaviour {
         // Cancels any tutorial slow-down so the death plays at normal speed.
         if (Time.timeScale != 1)
         {
-            DOTween.Kill(Time.timeScale);
+            tutorialTween.Kill();
             Time.timeScale = 1;
         }
 

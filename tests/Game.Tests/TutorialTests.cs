@@ -52,4 +52,18 @@ public class TutorialTests
         Assert.True(UIManager.i.menuTutorialObj.activeSelf);
         Assert.Equal(1f, Time.timeScale);
     }
+
+    [Fact]
+    public void ADeathWhileAZoneSlowsTimeDownBringsBackNormalTime()
+    {
+        Boot.ToMenu(Boot.NewPrefs());
+        Program.Command("click UIManager.MenuOnPlayClicked");
+        PlayerController p = UIManager.i.player;
+        for (int n = 0; n < 100 && !p.SLOWING_DOWN; n++) Program.Wait(0.1f);
+        Program.Wait(0.2f);
+        // An obstacle's hit while the zone's slow-down is still going.
+        p.DieSpecially(false);
+        Program.Wait(3f);
+        Assert.Equal(1f, Time.timeScale);
+    }
 }
