@@ -772,7 +772,7 @@ public class PlayerController : MonoBehaviour {
             
             Sequence seq = DOTween.Sequence();
             seq.AppendCallback(() => {
-                if (playerMovementState != PLAYER_MOVEMENT.DEAD && playerMovementState != PLAYER_MOVEMENT.SPRINTING)
+                if (playerMovementState != PLAYER_MOVEMENT.DEAD && playerMovementState != PLAYER_MOVEMENT.SPRINTING && playerMovementState != PLAYER_MOVEMENT.BURNED)
                 {
                     playerMovementState = PLAYER_MOVEMENT.SLOW_RUN;
                 }

@@ -35,6 +35,20 @@ public class RunTests
     }
 
     [Fact]
+    public void FireJustAfterATripLeavesThePlayerBurned()
+    {
+        StartRun();
+        Program.Wait(4f);
+        Program.Command("swipe up");
+        Program.Wait(1.5f);
+        Program.Command("swipe left");
+        // The fire's trigger burns the player before the trip's slow run begins.
+        UIManager.i.player.PlayerBurn();
+        Program.Wait(0.6f);
+        Assert.Equal(PLAYER_MOVEMENT.BURNED, UIManager.i.player.playerMovementState);
+    }
+
+    [Fact]
     public void SlidePassesUnderTheCornersSlideObstacle()
     {
         StartRun(97958030);
