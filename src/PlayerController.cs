@@ -1205,7 +1205,7 @@ public class PlayerController : MonoBehaviour {
         if (playerMovementState == PLAYER_MOVEMENT.SPRINTING)
         {
             animPlayer.SetFloat("RunningSpeed", speedMultiplier * X.i.playerSprintMultiplier);
-        } else if (playerMovementState == PLAYER_MOVEMENT.SLOW_RUN || playerMovementState == PLAYER_MOVEMENT.SLOW_RUN)
+        } else if (playerMovementState == PLAYER_MOVEMENT.SLOW_RUN || playerMovementState == PLAYER_MOVEMENT.TRIPPED)
         {
             animPlayer.SetFloat("RunningSpeed", speedMultiplier * X.i.playerSlowMultiplier);
         } else
@@ -1234,7 +1234,7 @@ public class PlayerController : MonoBehaviour {
         if (playerMovementState == PLAYER_MOVEMENT.SPRINTING)
         {
             activeTween.timeScale = X.i.playerSprintMultiplier;
-        } else if (playerMovementState == PLAYER_MOVEMENT.SLOW_RUN || playerMovementState == PLAYER_MOVEMENT.SLOW_RUN)
+        } else if (playerMovementState == PLAYER_MOVEMENT.SLOW_RUN || playerMovementState == PLAYER_MOVEMENT.TRIPPED)
         {
             activeTween.timeScale = X.i.playerSlowMultiplier;
         } else
