@@ -1298,8 +1298,8 @@ public class PlayerController_1 : MonoBehaviour
     {
         yield return new WaitForSeconds(0.5f);
 
-        // A death or an invulnerability during the wait must not be overwritten.
-        if(PLAYER_MOVEMENT_VAR != PLAYER_MOVEMENT.DEAD && PLAYER_MOVEMENT_VAR != PLAYER_MOVEMENT.SPRINTING)
+        // A death, a burn or an invulnerability during the wait must not be overwritten.
+        if(PLAYER_MOVEMENT_VAR != PLAYER_MOVEMENT.DEAD && PLAYER_MOVEMENT_VAR != PLAYER_MOVEMENT.SPRINTING && PLAYER_MOVEMENT_VAR != PLAYER_MOVEMENT.BURNED)
         {
             PLAYER_MOVEMENT_VAR = PLAYER_MOVEMENT.SLOW_RUN;
         }
@@ -1331,7 +1331,7 @@ public class PlayerController_1 : MonoBehaviour
         // Set to null before the end, so a new trip can start a fresh recovery.
         refreshAfterTripping = null;
 
-        if (PLAYER_MOVEMENT_VAR != PLAYER_MOVEMENT.DEAD && PLAYER_MOVEMENT_VAR != PLAYER_MOVEMENT.SPRINTING)
+        if (PLAYER_MOVEMENT_VAR != PLAYER_MOVEMENT.DEAD && PLAYER_MOVEMENT_VAR != PLAYER_MOVEMENT.SPRINTING && PLAYER_MOVEMENT_VAR != PLAYER_MOVEMENT.BURNED)
         {
             PLAYER_MOVEMENT_VAR = PLAYER_MOVEMENT.RUNNING;
         }

@@ -167,6 +167,22 @@ public class OldSceneTests
     }
 
     [Fact]
+    public void FireDuringTheTripRecoveryLeavesThePlayerBurned()
+    {
+        Start(0);
+        Program.Command("click UIController.CloseCrossPromo");
+        Program.Wait(1f);
+        Program.Command("click UIController.PlayGame");
+        Program.Wait(1f);
+        Program.Command("click UIController.PauseMenuIn");
+        Program.Command("click UIController.AreYouSureInNewGame");
+        Program.Command("click UIController.YesIAmSure");
+        Program.Command("click PlayerController_1.PlayerBurn");
+        Program.Wait(5f);
+        Assert.Contains("player=BURNED", Program.Status());
+    }
+
+    [Fact]
     public void ProgressIsSavedAndLoadedOnTheNextStart()
     {
         string prefs = Start(31500);
