@@ -1375,6 +1375,7 @@ public class PlayerController_1 : MonoBehaviour
     {
         print("jump ended");
 
+        playerState = PLAYER_STATE.NONE;
         jumpDust.Play();  //playong of a dust effect thata is on effect
     }
 

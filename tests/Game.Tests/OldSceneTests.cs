@@ -140,6 +140,10 @@ public class OldSceneTests
         Program.Command("click UIController.AreYouSureInNewGame");
         Program.Command("click UIController.YesIAmSure");
         Assert.Contains("player=TRIPPED", Program.Status());
+        // The jump clip's end event lands the jump.
+        Program.Command("click PlayerController_1.SwipeManager UP");
+        Program.Command("click PlayerController_1.JumpEndedEvent");
+        Assert.Equal(PLAYER_STATE.NONE, UI.playerController.playerState);
 
         Program.Command("click PlayerController_1.SwipeManager LEFT");
         Program.Command("click PlayerController_1.SwipeManager RIGHT");
