@@ -294,6 +294,7 @@ public class PlayerController : MonoBehaviour {
 
         tutorialPhase = 0;
         tutorialTween = null;
+        SLOWING_DOWN = false;
         objShadow.SetActive(true);
         GetComponentInChildren<PlayerTriggerScript>().lastSpawnFrom = -1;
         GetComponentInChildren<PlayerTriggerScript>().passedPlatf = null;

@@ -54,7 +54,7 @@ public class TutorialTests
     }
 
     [Fact]
-    public void ADeathWhileAZoneSlowsTimeDownBringsBackNormalTime()
+    public void ADeathWhileAZoneSlowsTimeDownBringsBackNormalTimeAndTheReplaySlowsDownAgain()
     {
         Boot.ToMenu(Boot.NewPrefs());
         Program.Command("click UIManager.MenuOnPlayClicked");
@@ -65,5 +65,14 @@ public class TutorialTests
         p.DieSpecially(false);
         Program.Wait(3f);
         Assert.Equal(1f, Time.timeScale);
+        // The tutorial game is played again, and its first zone slows down again.
+        Program.Command("key escape");
+        Program.Wait(2f);
+        Program.Command("click UIManager.GameOnOverlayClicked");
+        Program.Wait(3f);
+        Program.Command("click UIManager.MenuOnPlayClicked");
+        for (int n = 0; n < 100 && !p.SLOWING_DOWN; n++) Program.Wait(0.1f);
+        Program.Wait(2f);
+        Assert.True(Time.timeScale < 0.01f);
     }
 }
