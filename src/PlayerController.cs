@@ -294,6 +294,7 @@ public class PlayerController : MonoBehaviour {
 
         tutorialPhase = 0;
         tutorialTween = null;
+        SLOWING_DOWN = false;
         objShadow.SetActive(true);
         GetComponentInChildren<PlayerTriggerScript>().lastSpawnFrom = -1;
         GetComponentInChildren<PlayerTriggerScript>().passedPlatf = null;
@@ -772,7 +773,7 @@ public class PlayerController : MonoBehaviour {
             
             Sequence seq = DOTween.Sequence();
             seq.AppendCallback(() => {
-                if (playerMovementState != PLAYER_MOVEMENT.DEAD && playerMovementState != PLAYER_MOVEMENT.SPRINTING)
+                if (playerMovementState != PLAYER_MOVEMENT.DEAD && playerMovementState != PLAYER_MOVEMENT.SPRINTING && playerMovementState != PLAYER_MOVEMENT.BURNED)
                 {
                     playerMovementState = PLAYER_MOVEMENT.SLOW_RUN;
                 }
@@ -897,7 +898,7 @@ public class PlayerController : MonoBehaviour {
         // Cancels any tutorial slow-down so the death plays at normal speed.
         if (Time.timeScale != 1)
         {
-            DOTween.Kill(Time.timeScale);
+            tutorialTween.Kill();
             Time.timeScale = 1;
         }
 
@@ -1205,7 +1206,7 @@ public class PlayerController : MonoBehaviour {
         if (playerMovementState == PLAYER_MOVEMENT.SPRINTING)
         {
             animPlayer.SetFloat("RunningSpeed", speedMultiplier * X.i.playerSprintMultiplier);
-        } else if (playerMovementState == PLAYER_MOVEMENT.SLOW_RUN || playerMovementState == PLAYER_MOVEMENT.SLOW_RUN)
+        } else if (playerMovementState == PLAYER_MOVEMENT.SLOW_RUN || playerMovementState == PLAYER_MOVEMENT.TRIPPED)
         {
             animPlayer.SetFloat("RunningSpeed", speedMultiplier * X.i.playerSlowMultiplier);
         } else
@@ -1234,7 +1235,7 @@ public class PlayerController : MonoBehaviour {
         if (playerMovementState == PLAYER_MOVEMENT.SPRINTING)
         {
             activeTween.timeScale = X.i.playerSprintMultiplier;
-        } else if (playerMovementState == PLAYER_MOVEMENT.SLOW_RUN || playerMovementState == PLAYER_MOVEMENT.SLOW_RUN)
+        } else if (playerMovementState == PLAYER_MOVEMENT.SLOW_RUN || playerMovementState == PLAYER_MOVEMENT.TRIPPED)
         {
             activeTween.timeScale = X.i.playerSlowMultiplier;
         } else

@@ -143,6 +143,10 @@ public class OldSceneTests
         Program.Command("click UIController.AreYouSureInNewGame");
         Program.Command("click UIController.YesIAmSure");
         Assert.Contains("player=TRIPPED", Program.Status());
+        // The jump clip's end event lands the jump.
+        Program.Command("click PlayerController_1.SwipeManager UP");
+        Program.Command("click PlayerController_1.JumpEndedEvent");
+        Assert.Equal(PLAYER_STATE.NONE, UI.playerController.playerState);
         UI.distanceRun = 100; // this front end counts no distance itself
 
         Program.Command("click PlayerController_1.SwipeManager LEFT");
@@ -169,6 +173,22 @@ public class OldSceneTests
         Program.Command("click UIController.StatsOn");
         Assert.Equal("2", UI.totalGamesInStats.text);
         Assert.Equal(1, PlayerPrefs.GetInt("Objective3Completed"));
+    }
+
+    [Fact]
+    public void FireDuringTheTripRecoveryLeavesThePlayerBurned()
+    {
+        Start(0);
+        Program.Command("click UIController.CloseCrossPromo");
+        Program.Wait(1f);
+        Program.Command("click UIController.PlayGame");
+        Program.Wait(1f);
+        Program.Command("click UIController.PauseMenuIn");
+        Program.Command("click UIController.AreYouSureInNewGame");
+        Program.Command("click UIController.YesIAmSure");
+        Program.Command("click PlayerController_1.PlayerBurn");
+        Program.Wait(5f);
+        Assert.Contains("player=BURNED", Program.Status());
     }
 
     [Fact]
