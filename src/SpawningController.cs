@@ -277,6 +277,9 @@ public class SpawningController: MonoBehaviour{
         // Reparenting happens before the world position and rotation are set, so the parent's
         // transform does not move the piece afterwards.
         yield return new WaitForEndOfFrame();
+        // A chosen piece stays free until it is active, so a second request waits until the
+        // piece of the first one is placed.
+        while (_objPlacing != null) yield return new WaitForEndOfFrame();
         GameObject objectToSpawn = null;
         // Both counters increase before the choice, so the first segment after a reset counts as
         // 1.
@@ -471,6 +474,7 @@ public class SpawningController: MonoBehaviour{
             }
             
             
+            _objPlacing = objectToSpawn;
             yield return new WaitForEndOfFrame();
             objectToSpawn.transform.SetParent(trActivePath);
             
@@ -481,6 +485,7 @@ public class SpawningController: MonoBehaviour{
             objectToSpawn.transform.rotation = positionForSpawn.rotation;
             yield return new WaitForEndOfFrame();
             objectToSpawn.SetActive(true);
+            _objPlacing = null;
             yield return new WaitForEndOfFrame();
             // The path is reset only after activation, so it starts from the new position and
             // rotation.
@@ -498,6 +503,8 @@ public class SpawningController: MonoBehaviour{
     public SpawnedPlatforms spawnedPlatformsOnScene;
 
     private int _iCounterForThemeChange;
+
+    private GameObject _objPlacing;
 
     
 

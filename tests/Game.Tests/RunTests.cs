@@ -95,6 +95,24 @@ public class RunTests
     }
 
     [Fact]
+    public void PiecesAskedForInOneFrameAreEachPlaced()
+    {
+        StartRun();
+        Program.Wait(1f);
+        SpawningController sc = SpawningController.i;
+        Transform[] ends = new Transform[5];
+        for (int n = 0; n < ends.Length; n++)
+        {
+            ends[n] = new GameObject("End " + n).transform;
+            ends[n].position = new Vector3(500 + 100 * n, 0, 0);
+            sc.SpawnNextPlatform(ends[n], false);
+        }
+        Program.Wait(1f);
+        foreach (Transform end in ends)
+            Assert.Contains(sc.trActivePath.GetComponentsInChildren<PlatformScript>(false), x => x.transform.position == end.position);
+    }
+
+    [Fact]
     public void AHeadStartSprintsThroughTheCorners()
     {
         Boot.ToMenu(Boot.NewPrefs());
