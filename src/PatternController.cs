@@ -88,6 +88,8 @@ public class PatternController : MonoBehaviour
             }
         }
         attachedDecors.Clear();
+        // A disable stops the spawning coroutine, so its handle is cleared for the reuse.
+        spawningCoroutineVar = null;
 
     }
 

@@ -39,7 +39,7 @@ public class PlatformScript : MonoBehaviour {
                 Log.Game("Piece spawned: " + this.gameObject.name);
                 spawningObjectOnEnable = SpawningObjectsCoroutine();
                 // Starter pieces create the coroutine but never run it, so they never get a
-                // pattern and the field stays non-null.
+                // pattern and the field stays non-null until the piece is disabled.
                 if (starter == false) {
                     StartCoroutine(spawningObjectOnEnable);
                 }
@@ -99,6 +99,8 @@ public class PlatformScript : MonoBehaviour {
             SpawningController.i.sprintingRoads.Remove(sprintingRoad);
         }
 
+        // A disable stops the spawning coroutine, so a reused piece spawns a pattern again.
+        spawningObjectOnEnable = null;
     }
     IEnumerator SpawningObjectsCoroutine() {
 

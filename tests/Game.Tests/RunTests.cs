@@ -95,6 +95,31 @@ public class RunTests
     }
 
     [Fact]
+    public void ARestartRightAfterAPieceIsShownLeavesEveryPieceItsPattern()
+    {
+        StartRun();
+        PlayerController p = UIManager.i.player;
+        SpawningController sc = SpawningController.i;
+        int shown = sc.trActivePath.GetComponentsInChildren<PlatformScript>(false).Length;
+        while (sc.trActivePath.GetComponentsInChildren<PlatformScript>(false).Length == shown) Program.Wait(EngineHost.FrameStep);
+        // The piece and its pattern are hidden while they still spawn.
+        Program.Command("click UIManager.GamePauseGame");
+        Program.Command("click UIManager.GamePauseRestartGame");
+        Program.Command("click UIManager.GamePauseSure");
+        PlatformScript last = p.currPlatf;
+        for (int pieces = 0; pieces < 10 && p.playerMovementState != PLAYER_MOVEMENT.DEAD; )
+        {
+            Step(p);
+            if (p.currPlatf == last) continue;
+            last = p.currPlatf;
+            pieces++;
+            Assert.NotNull(last.patternAttached);
+            Assert.NotEmpty(last.patternAttached.attachedCoins);
+        }
+        Assert.Contains("running=True", Program.Status());
+    }
+
+    [Fact]
     public void PiecesAskedForInOneFrameAreEachPlaced()
     {
         StartRun();
