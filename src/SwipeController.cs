@@ -120,9 +120,9 @@ public class SwipeController : MonoBehaviour
             // Unscaled time keeps recognition working while the game time scale is slowed or zero.
             _fTimer += Time.unscaledDeltaTime;
 
-            // Once the duration passes, the swipe is classified by direction alone, however short
-            // the movement.
-            if (_fTimer > durationOfSwipe)
+            // Once the duration passes, the swipe is classified by direction alone; with
+            // recognizeOnMinimalLength only once the finger has moved the minimal length.
+            if (_fTimer > durationOfSwipe && (!recognizeOnMinimalLength || Vector3.Distance(Input.mousePosition, _v3StarterMouseButtonPos) > _fMinLength))
             {
                 SwipeAfterTime();
             }
@@ -215,7 +215,7 @@ public class SwipeController : MonoBehaviour
                 FINGER_SWIPE_DELEGATE(SWIPE.RIGHT);
                 EndSwipe();
             }
-            else
+            else if (horDirection < 0f)
             {
                 FINGER_SWIPE_DELEGATE(SWIPE.LEFT);
                 EndSwipe();

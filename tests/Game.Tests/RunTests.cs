@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -135,6 +137,40 @@ public class RunTests
         Program.Wait(1f);
         foreach (Transform end in ends)
             Assert.Contains(sc.trActivePath.GetComponentsInChildren<PlatformScript>(false), x => x.transform.position == end.position);
+    }
+
+    /// <summary>A finger pressed, moved by that much, held a few frames and lifted.</summary>
+    static void Press(Vector3 move)
+    {
+        Vector3 at = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+        EngineHost.SetMouse(at, true);
+        Program.Wait(EngineHost.FrameStep);
+        for (int n = 0; n < 4; n++)
+        {
+            EngineHost.SetMouse(at + move, true);
+            Program.Wait(EngineHost.FrameStep);
+        }
+        EngineHost.SetMouse(at + move, false);
+        Program.Wait(2 * EngineHost.FrameStep);
+    }
+
+    [Fact]
+    public void TapsAndAShortDragAreNoSwipes()
+    {
+        StartRun();
+        Program.Wait(2f);
+        Press(Vector3.up * (Screen.height * 0.05f));
+        Assert.Equal(PLAYER_STATE.NONE, UIManager.i.player.playerState);
+        Press(Vector3.zero);
+        Press(Vector3.zero);
+        Assert.Contains("running=True", Program.Status());
+        // Recognized after the swipe's duration instead of its length, a tap still has no direction.
+        typeof(SwipeController).GetField("recognizeOnMinimalLength", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(SceneBuilder.FindAll(typeof(SwipeController)).Single(), false);
+        Press(Vector3.zero);
+        Press(Vector3.zero);
+        Assert.Contains("running=True", Program.Status());
+        Program.Command("swipe up");
+        Assert.Equal(PLAYER_STATE.JUMPING, UIManager.i.player.playerState);
     }
 
     [Fact]
