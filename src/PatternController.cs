@@ -58,7 +58,7 @@ public class PatternController : MonoBehaviour
         if (attachedAbility != null)
         {
             // Skipped when the power-up is already back in the available list, so it is never
-            // added twice.
+            // added twice; the reference is dropped either way.
             if (!SpawningController.i.availablePowerUps.Contains(attachedAbility))
             {
                 Log.State("Despawning ability " + attachedAbility.name);
@@ -74,9 +74,9 @@ public class PatternController : MonoBehaviour
                 }
 
                 attachedAbility.SetActive(false);
-                attachedAbility = null;
 
             }
+            attachedAbility = null;
         }
 
         for (int i = 0; i < attachedDecors.Count; i++)
