@@ -68,6 +68,7 @@ public class PathPart : MonoBehaviour {
                 return PathPart.GetShortPath(p, pos);
             } else {
                 p.pathPoints[0] = p.pathPoints[1];
+                return p;
             }
         }
         // Example: dir (0,0,1), start (0,0,0), pos (3,0,4) gives dist 4 and a new start of
