@@ -2233,10 +2233,12 @@ public class SpawningController: MonoBehaviour{
         print("velkost poolu slide " + list.Count);
         int x = UnityEngine.Random.Range(0, list.Count);
 
+        // A tunnel pattern grows the tunnel pool, since it only takes tunnel obstacles.
         if (list.Count == 0){
-            GameObject tempGameObject = Instantiate(simpleSlideObstacles[0]);
+            bool tunel = patternType == PatternType.TUNEL || patternType == PatternType.TUNEL_STARTER;
+            GameObject tempGameObject = Instantiate(tunel ? tunelSlideObstacles[0] : simpleSlideObstacles[0]);
             tempGameObject.SetActive(false);
-            poolOfSimpleSlideObstacles.Add(tempGameObject);
+            (tunel ? poolOfTunelSlideObstacles : poolOfSimpleSlideObstacles).Add(tempGameObject);
             return tempGameObject;
         }
 
