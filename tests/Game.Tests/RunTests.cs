@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -106,6 +108,83 @@ public class RunTests
         Assert.True(corners >= 10);
         Assert.True(powerUpsBack >= 2);
         Assert.InRange(sc.poolOfTempleSimple.Count + sc.poolOfSimpleRoads.Count + sc.poolOfSimpleSpikeObstacles.Count, 3, 9);
+    }
+
+    [Fact]
+    public void ARestartRightAfterAPieceIsShownLeavesEveryPieceItsPattern()
+    {
+        StartRun();
+        PlayerController p = UIManager.i.player;
+        SpawningController sc = SpawningController.i;
+        int shown = sc.trActivePath.GetComponentsInChildren<PlatformScript>(false).Length;
+        while (sc.trActivePath.GetComponentsInChildren<PlatformScript>(false).Length == shown) Program.Wait(EngineHost.FrameStep);
+        // The piece and its pattern are hidden while they still spawn.
+        Program.Command("click UIManager.GamePauseGame");
+        Program.Command("click UIManager.GamePauseRestartGame");
+        Program.Command("click UIManager.GamePauseSure");
+        PlatformScript last = p.currPlatf;
+        for (int pieces = 0; pieces < 10 && p.playerMovementState != PLAYER_MOVEMENT.DEAD; )
+        {
+            Step(p);
+            if (p.currPlatf == last) continue;
+            last = p.currPlatf;
+            pieces++;
+            Assert.NotNull(last.patternAttached);
+            Assert.NotEmpty(last.patternAttached.attachedCoins);
+        }
+        Assert.Contains("running=True", Program.Status());
+    }
+
+    [Fact]
+    public void PiecesAskedForInOneFrameAreEachPlaced()
+    {
+        StartRun();
+        Program.Wait(1f);
+        SpawningController sc = SpawningController.i;
+        Transform[] ends = new Transform[5];
+        for (int n = 0; n < ends.Length; n++)
+        {
+            ends[n] = new GameObject("End " + n).transform;
+            ends[n].position = new Vector3(500 + 100 * n, 0, 0);
+            sc.SpawnNextPlatform(ends[n], false);
+        }
+        Program.Wait(1f);
+        foreach (Transform end in ends)
+            Assert.Contains(sc.trActivePath.GetComponentsInChildren<PlatformScript>(false), x => x.transform.position == end.position);
+    }
+
+    /// <summary>A finger pressed, moved by that much, held a few frames and lifted.</summary>
+    static void Press(Vector3 move)
+    {
+        Vector3 at = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+        EngineHost.SetMouse(at, true);
+        Program.Wait(EngineHost.FrameStep);
+        for (int n = 0; n < 4; n++)
+        {
+            EngineHost.SetMouse(at + move, true);
+            Program.Wait(EngineHost.FrameStep);
+        }
+        EngineHost.SetMouse(at + move, false);
+        Program.Wait(2 * EngineHost.FrameStep);
+    }
+
+    [Fact]
+    public void TapsAndAShortDragAreNoSwipes()
+    {
+        StartRun();
+        Program.Wait(2f);
+        Press(Vector3.up * (Screen.height * 0.05f));
+        Assert.Equal(PLAYER_STATE.NONE, UIManager.i.player.playerState);
+        Press(Vector3.zero);
+        Press(Vector3.zero);
+        Assert.Contains("running=True", Program.Status());
+        // Recognized after the swipe's duration instead of its length, a tap still has no direction.
+        typeof(SwipeController).GetField("recognizeOnMinimalLength", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(SceneBuilder.FindAll(typeof(SwipeController)).Single(), false);
+        Press(Vector3.zero);
+        Press(Vector3.zero);
+        Assert.Contains("running=True", Program.Status());
+        Program.Command("swipe up");
+        Assert.Equal(PLAYER_STATE.JUMPING, UIManager.i.player.playerState);
     }
 
     [Fact]
