@@ -129,7 +129,7 @@ public class SingleChest
                     cards.Add(new Card(CARD_TYPE.RUNNER, tempArrSilver[tempCardID], cardAmmount));
                     // Every weighted copy of the chosen runner is removed, so the second runner
                     // stack is a different character.
-                    tempArrSilver.RemoveAll(id => id == tempArrSilver[tempCardID]);
+                    tempArrSilver.RemoveAll(id => id == cards[cards.Count - 1].cardID);
                 }    
                 else
                 {
@@ -173,7 +173,7 @@ public class SingleChest
                 {
                     int tempCardID = UnityEngine.Random.Range(0, tempArr.Count);
                     cards.Add(new Card(CARD_TYPE.RUNNER, tempArr[tempCardID], cardAmmount));
-                    tempArr.RemoveAll(id => id == tempArr[tempCardID]);
+                    tempArr.RemoveAll(id => id == cards[cards.Count - 1].cardID);
                 }
                 else
                 {
@@ -190,7 +190,7 @@ public class SingleChest
                 {
                     int tempCardID = UnityEngine.Random.Range(0, tempArr.Count);
                     cards.Add(new Card(CARD_TYPE.RUNNER, tempArr[tempCardID], cardAmmount));
-                    tempArr.RemoveAll(id => id == tempArr[tempCardID]);
+                    tempArr.RemoveAll(id => id == cards[cards.Count - 1].cardID);
                 }
                 else
                 {

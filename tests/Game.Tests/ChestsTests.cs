@@ -60,6 +60,19 @@ public class ChestsTests
         Assert.Null(Slot(0).chest);
     }
 
+    /// <summary>With the seeded Random, 300 rolls of each tier pick the first stack's runner again.</summary>
+    [Fact]
+    public void RunnerStacksOfOneChestAreDifferentCharacters()
+    {
+        Boot.ToMenu(Boot.NewPrefs());
+        for (int n = 0; n < 300; n++)
+            foreach (CHEST_LEVEL level in new[] { CHEST_LEVEL.SILVER, CHEST_LEVEL.GOLD })
+            {
+                var runners = new SingleChest(level).cards.Where(c => c.type == CARD_TYPE.RUNNER).Select(c => c.cardID).ToList();
+                Assert.Equal(runners.Distinct().Count(), runners.Count);
+            }
+    }
+
     [Fact]
     public void OpenNowIsRefusedWithoutGemsAndPaidWithThem()
     {
