@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
@@ -156,9 +157,9 @@ public class MenuSingleSpecialDeal : MonoBehaviour
 
         timeFinished = DateTime.Now.Add(timeToUnlock);
 
-        // Stored in the local culture format and read back with DateTime.Parse in CheckTime, so
-        // both must use the same culture.
-        PlayerPrefs.SetString(strId + "_t", timeFinished.ToString());
+        // Stored in the invariant culture's format and read back with it in CheckTime, so a change
+        // of the device's language or region does not break the parse.
+        PlayerPrefs.SetString(strId + "_t", timeFinished.ToString(CultureInfo.InvariantCulture));
 
         if (gameObject.activeInHierarchy)
         {
@@ -281,7 +282,7 @@ public class MenuSingleSpecialDeal : MonoBehaviour
             return;
         }
 
-        timeFinished = DateTime.Parse(PlayerPrefs.GetString(strId + "_t"));
+        timeFinished = DateTime.Parse(PlayerPrefs.GetString(strId + "_t"), CultureInfo.InvariantCulture);
 
         // Time is measured against the saved end, so offline time counts.
         float remainTime = (float)(timeFinished.Subtract(DateTime.Now).TotalSeconds);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -600,9 +601,9 @@ public class SingleChest
         }
         PlayerPrefsX.SetStringArray(chestID + "_2", strArr.ToArray());
         List<string> strArr2 = new List<string>();
-        // DateTime.ToString uses the current culture, and Load parses with the current culture
-        // too, so both must run under the same culture.
-        strArr2.Add(this.timeStarted.ToString());
+        // Written in the invariant culture's format, which Load parses, so a change of the
+        // device's language or region does not break the load.
+        strArr2.Add(this.timeStarted.ToString(CultureInfo.InvariantCulture));
         strArr2.Add(this.timeToUnlock.ToString());
         PlayerPrefsX.SetStringArray(chestID + "_3", strArr2.ToArray());
         List<int> intArr = new List<int>();
@@ -629,7 +630,7 @@ public class SingleChest
             chest.cards.Add(new Card(s));
         }
         string[] strArr2 = PlayerPrefsX.GetStringArray(hash + "_3");
-        chest.timeStarted = DateTime.Parse(strArr2[0]);
+        chest.timeStarted = DateTime.Parse(strArr2[0], CultureInfo.InvariantCulture);
         chest.timeToUnlock = TimeSpan.Parse(strArr2[1]);
         int[] intArr = PlayerPrefsX.GetIntArray(hash + "_4");
         chest.isUnlocking = intArr[0] == 1 ? true : false;

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -37,7 +38,9 @@ public class ChestsTests
         SingleChest chest = Slot(0).chest;
         chest.timeStarted -= chest.timeToUnlock;
         X.i.SaveChests();
-        Boot.ToMenu(prefs);
+        // The next start runs under another region's dates and calendar.
+        CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+        try { Boot.ToMenu(prefs); } finally { CultureInfo.CurrentCulture = CultureInfo.InvariantCulture; }
         chest = Slot(0).chest;
         Assert.True(chest.isUnlocked);
         Assert.True(Slot(1).chest.timeToUnlock.TotalHours > 0 && !Slot(1).chest.isUnlocking);

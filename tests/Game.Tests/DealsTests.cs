@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -27,8 +28,12 @@ public class DealsTests
         ClaimWhenDue(0);
         Assert.StartsWith("coins=1500 gems=0", Program.Status());
         Assert.True(Gift(1).OPENING);
+        DateTime due = Gift(1).timeFinished;
 
-        Boot.ToMenu(prefs);
+        // The next start runs under another region's dates and calendar.
+        CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+        try { Boot.ToMenu(prefs); } finally { CultureInfo.CurrentCulture = CultureInfo.InvariantCulture; }
+        Assert.Equal(due.ToString("s"), Gift(1).timeFinished.ToString("s"));
         Assert.True(Gift(0).OPEN);
         Assert.True(Gift(1).OPENING);
         Assert.True(Gift(2).LOCKED);
