@@ -96,17 +96,20 @@ public class MenuSingleChallenge : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns the start of the next week: the first weekday of the year plus (weekNum + 1) × 7
-    /// days. Monday to Wednesday are moved forward 3 days before the ISO week number is taken.
+    /// Returns the start of the next ISO week: the Monday that starts the year's first week plus
+    /// weekNum × 7 days. Monday to Wednesday are moved forward 3 days before the ISO week number is
+    /// taken, and the year is the one that holds this week's Thursday.
     /// </summary>
     DateTime LastDayOfWeek()
     {
-        var year = DateTime.Now.Year;
+        var year = DateTime.Now.AddDays(3 - ((int)DateTime.Now.DayOfWeek + 6) % 7).Year;
         DateTime now = DateTime.Now;
         var day = CultureInfo.InvariantCulture.Calendar.GetDayOfWeek(now);
         if ((int)day >= (int)DayOfWeek.Monday && (int)day <= (int)DayOfWeek.Wednesday) now = now.AddDays(3);
         var weekNum = CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(now, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
-        CultureInfo ci = CultureInfo.CurrentCulture;
+        CultureInfo ci = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        ci.DateTimeFormat.FirstDayOfWeek = DayOfWeek.Monday;
+        ci.DateTimeFormat.CalendarWeekRule = CalendarWeekRule.FirstFourDayWeek;
         DateTime firstDayInWeek = new DateTime(year, 1, 1);
         int num = (int)ci.DateTimeFormat.FirstDayOfWeek - (int)firstDayInWeek.DayOfWeek;
         DateTime firstWeekDay = firstDayInWeek.AddDays(num);

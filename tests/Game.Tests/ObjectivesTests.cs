@@ -67,6 +67,7 @@ public class ObjectivesTests
         Program.Command("click UIManager.MenuOnChallengesClicked");
         Program.Wait(1f);
         Assert.Matches(@"^\d+:\d\d:\d\d$", UI.menuMainSingleChallenge[0].txtRemainingTime.text);
+        Assert.Matches(@"^[0-6]d:\d\d:\d\d$", UI.menuMainSingleChallenge[1].txtRemainingTime.text);
         Assert.Matches(@"^\d+d:\d\d:\d\d$", UI.menuMainSingleChallenge[2].txtRemainingTime.text);
         Program.Command("click UIManager.MenuOnChallengesClosedClicked");
         Program.Wait(1f);
