@@ -302,6 +302,8 @@ public class MenuSingleCharacter : MonoBehaviour
     public void DeselectCharacter(bool immediate = false)
     {
         isSelected = false;
+        // A pending open sequence is killed so it cannot grow the card back and select it.
+        DOTween.Kill(this);
         // Puts the card back in its original place in the layout order, undoing the
         // SetAsLastSibling used to draw it on top while open.
         tr.SetSiblingIndex(siblingIndex);
@@ -356,7 +358,7 @@ public class MenuSingleCharacter : MonoBehaviour
         // the grow animation begins.
         yield return new WaitForEndOfFrame();
 
-        var seq = DOTween.Sequence();
+        var seq = DOTween.Sequence().SetTarget(this);
 
         seq.AppendInterval(.05f);
         seq.AppendCallback(() =>

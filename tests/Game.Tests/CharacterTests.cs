@@ -31,6 +31,15 @@ public class CharacterTests
         Program.Command("click UIManager.MenuCharHideInfo");
         Program.Wait(1f);
         Assert.False(ui.menuCharInfoPanel.visible);
+
+        // A second card tapped while the first one is still opening: only the second stays open.
+        Program.Command("click MenuSingleCharacter[2].OnCharacterClicked");
+        Program.Wait(0.02f);
+        Program.Command("click MenuSingleCharacter[3].OnCharacterClicked");
+        Program.Wait(1f);
+        Assert.Equal(0.92f, ui.menuShopCharacters[2].tr.localScale.x, 3);
+        Assert.False(ui.menuShopCharacters[2].btnUnlock.gameObject.activeSelf);
+        Assert.Equal(1f, ui.menuShopCharacters[3].tr.localScale.x, 3);
     }
 
     [Fact]
