@@ -50,6 +50,11 @@ public class MainMenuTests
         string prefs = Boot.NewPrefs();
         Boot.ToMenu(prefs);
         Program.Command("click UIManager.MenuOnSettingsClicked");
+        GameObject sound = SceneBuilder.FindAll(typeof(AutosetAudioVolume))[0].gameObject;
+        UI.menuSettingsSoundSlider.value = 0f;
+        Program.Command("click UIManager.MenuSettingsSoundVolumeChanged");
+        sound.SetActive(false);
+        sound.SetActive(true);
         UI.menuSettingsMusicSlider.value = 0.3f;
         Program.Command("click UIManager.MenuSettingsMusicVolumeChanged");
         UI.menuSettingsSoundSlider.value = 0.4f;
@@ -61,10 +66,10 @@ public class MainMenuTests
         Program.Command("click UIManager.MenuSettingsOnNotifClicked");
         Assert.Equal(0.3f, AudioManager.i.musicSource.volume);
         Assert.Empty(NotificationCenter.scheduled);
-        GameObject sound = SceneBuilder.FindAll(typeof(AutosetAudioVolume))[0].gameObject;
         sound.SetActive(false);
         sound.SetActive(true);
         Assert.Equal(0.4f, sound.GetComponent<AudioSource>().volume);
+        Assert.False(sound.GetComponent<AudioSource>().mute);
 
         Boot.ToMenu(prefs);
         Assert.Equal(0.3f, UI.menuSettingsMusicSlider.value);
