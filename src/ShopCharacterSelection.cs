@@ -54,10 +54,10 @@ public class ShopCharacterSelection : MonoBehaviour {
         } else { // male
             camCharCamera.fieldOfView = 60;
             animMales.enabled = true;
-            // Male ids map by (id - 1) / 4, so 1 and 5 give indexes 0 and 1; C# integer division
-            // truncates, so 0 and 2 also give 0.
-            objMales[(id - 1) / 4].SetActive(true);
-            if (unlocked) { animMales.SetTrigger(trigMale[(id - 1) / 4]); }
+            // Male ids map by id / 4, the group of four ids they are in, so 1 and 5 give indexes 0
+            // and 1; 0 and 2 also give 0, and 4 gives 1.
+            objMales[id / 4].SetActive(true);
+            if (unlocked) { animMales.SetTrigger(trigMale[id / 4]); }
             else { animMales.SetTrigger(trigIdle); }
         }
     }
@@ -71,7 +71,7 @@ public class ShopCharacterSelection : MonoBehaviour {
         } else if ((tempCharacter + 1) % 4 == 0) { // female
             animFemales.SetTrigger(trigFemale[(tempCharacter - 3) / 4]);
         } else { // male
-            animMales.SetTrigger(trigMale[(tempCharacter - 1) / 4]);
+            animMales.SetTrigger(trigMale[tempCharacter / 4]);
         }
     }
 
