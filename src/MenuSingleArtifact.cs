@@ -45,6 +45,7 @@ public class MenuSingleArtifact : MonoBehaviour
         {
             InitHidden();
             HAS_ARTIF = false;
+            artNameID = artDescID = null;
             return;
         }
         gameObject.SetActive(true);
@@ -76,10 +77,11 @@ public class MenuSingleArtifact : MonoBehaviour
             {
                 countCurrCollected = 0;
             }
-            txtArtifactProgress.text = countCurrCollected + "/" + countNeeded;
-            // Integer counts are cast to float first, so 3 of 4 gives 0.75 rather than 0.
-            progProgress.percProgress = (float)countCollected / countNeeded;
         }
+        // The text and bar are set for every relic, also one whose count equals the old counter.
+        txtArtifactProgress.text = countCurrCollected + "/" + countNeeded;
+        // Integer counts are cast to float first, so 3 of 4 gives 0.75 rather than 0.
+        progProgress.percProgress = (float)countCollected / countNeeded;
 
         thisAnim.ResetEvents();
         progProgress.ResetEvents();
