@@ -420,7 +420,7 @@ public class X : MonoBehaviour
             for (int j = 0; j < artifacts.Count; j++)
                 if (artifacts[j].sprID == artifactsInChests[i].sprID && artifactsInChests[i].collected != (artifacts[j].collected + artifactsInCards))
                 {
-                    Log.Error("There is problem with artifact " + j + ", " + artifacts[j].strName + ". Difference between collected ammounts: " + (artifactsInChests[i].collected - artifacts[j].collected + artifactsInCards));
+                    Log.Error("There is problem with artifact " + j + ", " + artifacts[j].strName + ". Difference between collected ammounts: " + (artifactsInChests[i].collected - artifacts[j].collected - artifactsInCards));
                     artifactsInChests[i].collected = artifacts[j].collected + artifactsInCards;
                     positionsFine = false;
                 }
