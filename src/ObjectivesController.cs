@@ -689,9 +689,8 @@ public class ObjectivesController : MonoBehaviour
 
             if (currentObjectives[0].current >= currentObjectives[0].requested)
             {
-                // Here the ratio is requested/current, which is at most 1. For example, requested
-                // 2 with current 4 gives a bar of 0.5.
-                UpdateProgressValues(0, currentObjectives[0].requested / currentObjectives[0].current);
+                // The ratio is current/requested, at least 1 here, so every bar shows full.
+                UpdateProgressValues(0, currentObjectives[0].current / currentObjectives[0].requested);
                 currentObjectives[0].isCompleted = true;
                 ObjectiveCompleted(objectivesInPause[0]);
                 objectivesInObjectivesInGameWindow[0].SetComplete(false);
@@ -704,7 +703,7 @@ public class ObjectivesController : MonoBehaviour
 
             if (currentObjectives[1].current >= currentObjectives[1].requested)
             {
-                UpdateProgressValues(1, currentObjectives[1].requested / currentObjectives[1].current);
+                UpdateProgressValues(1, currentObjectives[1].current / currentObjectives[1].requested);
                 currentObjectives[1].isCompleted = true;
                 ObjectiveCompleted(objectivesInPause[1]);
                 objectivesInObjectivesInGameWindow[1].SetComplete(false);
@@ -718,7 +717,7 @@ public class ObjectivesController : MonoBehaviour
             if (currentObjectives[2].current >= currentObjectives[2].requested)
             {
                 currentObjectives[2].isCompleted = true;
-                UpdateProgressValues(2, currentObjectives[2].requested / currentObjectives[2].current);
+                UpdateProgressValues(2, currentObjectives[2].current / currentObjectives[2].requested);
                 objectivesInObjectivesInGameWindow[2].SetComplete(false);
                 ObjectiveCompleted(objectivesInPause[2]);
             }
