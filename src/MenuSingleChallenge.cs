@@ -40,6 +40,10 @@ public class MenuSingleChallenge : MonoBehaviour
         {
             progressBar.onShowAnimationEnd = () => { btnClaim.Show(0); };
         }
+        else
+        {
+            progressBar.onShowAnimationEnd = null;
+        }
 
         animThis.onShowAnimationEnd = () => { progressBar.Show(0); };
         animThis.Show(delay);
@@ -47,8 +51,8 @@ public class MenuSingleChallenge : MonoBehaviour
     public void InitChallenge()
     {
 
-        // A new countdown coroutine starts on every call. Each one stops only when the object goes
-        // inactive.
+        // The countdown of an earlier call is stopped, so one coroutine keeps the text.
+        StopAllCoroutines();
         StartCoroutine(CountTime());
         txtCurrentObjective.text = "Play 4 games";
         txtDiamondReward.text = $"{objectiveReward}";
