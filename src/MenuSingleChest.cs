@@ -198,6 +198,7 @@ public class MenuSingleChest : MonoBehaviour
     public void DropToPlace()
     {
         Log.State("Dropping down");
+        goinToDrop = false;
         Log.State("Old position: " + sprChest.rectTransform.anchoredPosition + " " + sprChest.rectTransform.localScale);
 
         sprChest.rectTransform.DOAnchorPosY(20f, 0.15f)
@@ -386,9 +387,9 @@ public class MenuSingleChest : MonoBehaviour
 
         ChangeText(1);
         sprChest.rectTransform.DOAnchorPosY(30f, 0.15f);
-        // This pulse loops with SetLoops and is not stored in iconTween, so Init cannot kill it
-        // through that field.
-        sprChest.rectTransform.DOScale(0.31f, 2.0f)
+        // This pulse loops with SetLoops and is stored in iconTween, so Init does not start a
+        // second one and can kill it through that field.
+        iconTween = sprChest.rectTransform.DOScale(0.31f, 2.0f)
             .SetEase(Ease.InOutFlash, 2f)
             .SetLoops(-1);
         psGlow.Play();
