@@ -19,6 +19,7 @@ public class SingleChest
     public bool isUnlocking, isUnlocked;
     public string chestID;
     public int menuChestPlace;
+    static long lastIDTicks;
 
     /// <summary>
     /// Blank chest used by Load before the stored fields are filled in.
@@ -52,8 +53,9 @@ public class SingleChest
         cards.Add(GetArtifact(4, 8, out a, -1));
         cards.Add(new Card(CARD_TYPE.RUNNER, 7, 18));
         timeToUnlock = TimeSpan.FromHours(3);
-        // Ticks in hex make the ID, which also prefixes every preference key this chest writes.
-        chestID = DateTime.Now.Ticks.ToString("x");
+        // Ticks in hex make the ID, which also prefixes every preference key this chest writes; a
+        // chest made in the same tick as the last one takes the next tick, so IDs stay unique.
+        chestID = (lastIDTicks = Math.Max(DateTime.Now.Ticks, lastIDTicks + 1)).ToString("x");
     }
 
     /// <summary>
@@ -233,7 +235,7 @@ public class SingleChest
                 Log.Error("It's fucking VIBRANIUM, it doesn't exist");
                 break;
         }
-        chestID = DateTime.Now.Ticks.ToString("x");
+        chestID = (lastIDTicks = Math.Max(DateTime.Now.Ticks, lastIDTicks + 1)).ToString("x");
     }
 
     /// <summary>
