@@ -40,6 +40,10 @@ public class MenuSingleChallenge : MonoBehaviour
         {
             progressBar.onShowAnimationEnd = () => { btnClaim.Show(0); };
         }
+        else
+        {
+            progressBar.onShowAnimationEnd = null;
+        }
 
         animThis.onShowAnimationEnd = () => { progressBar.Show(0); };
         animThis.Show(delay);
@@ -47,8 +51,8 @@ public class MenuSingleChallenge : MonoBehaviour
     public void InitChallenge()
     {
 
-        // A new countdown coroutine starts on every call. Each one stops only when the object goes
-        // inactive.
+        // The countdown of an earlier call is stopped, so one coroutine keeps the text.
+        StopAllCoroutines();
         StartCoroutine(CountTime());
         txtCurrentObjective.text = "Play 4 games";
         txtDiamondReward.text = $"{objectiveReward}";
@@ -96,17 +100,20 @@ public class MenuSingleChallenge : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns the start of the next week: the first weekday of the year plus (weekNum + 1) × 7
-    /// days. Monday to Wednesday are moved forward 3 days before the ISO week number is taken.
+    /// Returns the start of the next ISO week: the Monday that starts the year's first week plus
+    /// weekNum × 7 days. Monday to Wednesday are moved forward 3 days before the ISO week number is
+    /// taken, and the year is the one that holds this week's Thursday.
     /// </summary>
     DateTime LastDayOfWeek()
     {
-        var year = DateTime.Now.Year;
+        var year = DateTime.Now.AddDays(3 - ((int)DateTime.Now.DayOfWeek + 6) % 7).Year;
         DateTime now = DateTime.Now;
         var day = CultureInfo.InvariantCulture.Calendar.GetDayOfWeek(now);
         if ((int)day >= (int)DayOfWeek.Monday && (int)day <= (int)DayOfWeek.Wednesday) now = now.AddDays(3);
         var weekNum = CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(now, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
-        CultureInfo ci = CultureInfo.CurrentCulture;
+        CultureInfo ci = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        ci.DateTimeFormat.FirstDayOfWeek = DayOfWeek.Monday;
+        ci.DateTimeFormat.CalendarWeekRule = CalendarWeekRule.FirstFourDayWeek;
         DateTime firstDayInWeek = new DateTime(year, 1, 1);
         int num = (int)ci.DateTimeFormat.FirstDayOfWeek - (int)firstDayInWeek.DayOfWeek;
         DateTime firstWeekDay = firstDayInWeek.AddDays(num);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -18,6 +19,7 @@ public class SingleChest
     public bool isUnlocking, isUnlocked;
     public string chestID;
     public int menuChestPlace;
+    static long lastIDTicks;
 
     /// <summary>
     /// Blank chest used by Load before the stored fields are filled in.
@@ -51,8 +53,9 @@ public class SingleChest
         cards.Add(GetArtifact(4, 8, out a, -1));
         cards.Add(new Card(CARD_TYPE.RUNNER, 7, 18));
         timeToUnlock = TimeSpan.FromHours(3);
-        // Ticks in hex make the ID, which also prefixes every preference key this chest writes.
-        chestID = DateTime.Now.Ticks.ToString("x");
+        // Ticks in hex make the ID, which also prefixes every preference key this chest writes; a
+        // chest made in the same tick as the last one takes the next tick, so IDs stay unique.
+        chestID = (lastIDTicks = Math.Max(DateTime.Now.Ticks, lastIDTicks + 1)).ToString("x");
     }
 
     /// <summary>
@@ -129,7 +132,7 @@ public class SingleChest
                     cards.Add(new Card(CARD_TYPE.RUNNER, tempArrSilver[tempCardID], cardAmmount));
                     // Every weighted copy of the chosen runner is removed, so the second runner
                     // stack is a different character.
-                    tempArrSilver.RemoveAll(id => id == tempArrSilver[tempCardID]);
+                    tempArrSilver.RemoveAll(id => id == cards[cards.Count - 1].cardID);
                 }    
                 else
                 {
@@ -173,7 +176,7 @@ public class SingleChest
                 {
                     int tempCardID = UnityEngine.Random.Range(0, tempArr.Count);
                     cards.Add(new Card(CARD_TYPE.RUNNER, tempArr[tempCardID], cardAmmount));
-                    tempArr.RemoveAll(id => id == tempArr[tempCardID]);
+                    tempArr.RemoveAll(id => id == cards[cards.Count - 1].cardID);
                 }
                 else
                 {
@@ -190,7 +193,7 @@ public class SingleChest
                 {
                     int tempCardID = UnityEngine.Random.Range(0, tempArr.Count);
                     cards.Add(new Card(CARD_TYPE.RUNNER, tempArr[tempCardID], cardAmmount));
-                    tempArr.RemoveAll(id => id == tempArr[tempCardID]);
+                    tempArr.RemoveAll(id => id == cards[cards.Count - 1].cardID);
                 }
                 else
                 {
@@ -232,7 +235,7 @@ public class SingleChest
                 Log.Error("It's fucking VIBRANIUM, it doesn't exist");
                 break;
         }
-        chestID = DateTime.Now.Ticks.ToString("x");
+        chestID = (lastIDTicks = Math.Max(DateTime.Now.Ticks, lastIDTicks + 1)).ToString("x");
     }
 
     /// <summary>
@@ -600,9 +603,9 @@ public class SingleChest
         }
         PlayerPrefsX.SetStringArray(chestID + "_2", strArr.ToArray());
         List<string> strArr2 = new List<string>();
-        // DateTime.ToString uses the current culture, and Load parses with the current culture
-        // too, so both must run under the same culture.
-        strArr2.Add(this.timeStarted.ToString());
+        // Written in the invariant culture's format, which Load parses, so a change of the
+        // device's language or region does not break the load.
+        strArr2.Add(this.timeStarted.ToString(CultureInfo.InvariantCulture));
         strArr2.Add(this.timeToUnlock.ToString());
         PlayerPrefsX.SetStringArray(chestID + "_3", strArr2.ToArray());
         List<int> intArr = new List<int>();
@@ -629,7 +632,7 @@ public class SingleChest
             chest.cards.Add(new Card(s));
         }
         string[] strArr2 = PlayerPrefsX.GetStringArray(hash + "_3");
-        chest.timeStarted = DateTime.Parse(strArr2[0]);
+        chest.timeStarted = DateTime.Parse(strArr2[0], CultureInfo.InvariantCulture);
         chest.timeToUnlock = TimeSpan.Parse(strArr2[1]);
         int[] intArr = PlayerPrefsX.GetIntArray(hash + "_4");
         chest.isUnlocking = intArr[0] == 1 ? true : false;

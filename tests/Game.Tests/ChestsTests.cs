@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -37,7 +38,9 @@ public class ChestsTests
         SingleChest chest = Slot(0).chest;
         chest.timeStarted -= chest.timeToUnlock;
         X.i.SaveChests();
-        Boot.ToMenu(prefs);
+        // The next start runs under another region's dates and calendar.
+        CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+        try { Boot.ToMenu(prefs); } finally { CultureInfo.CurrentCulture = CultureInfo.InvariantCulture; }
         chest = Slot(0).chest;
         Assert.True(chest.isUnlocked);
         Assert.True(Slot(1).chest.timeToUnlock.TotalHours > 0 && !Slot(1).chest.isUnlocking);
@@ -58,6 +61,19 @@ public class ChestsTests
         Assert.Equal(pieces, X.i.artifacts.Sum(a => a.collected));
         Assert.Single(X.i.chests);
         Assert.Null(Slot(0).chest);
+    }
+
+    /// <summary>With the seeded Random, 300 rolls of each tier pick the first stack's runner again.</summary>
+    [Fact]
+    public void RunnerStacksOfOneChestAreDifferentCharacters()
+    {
+        Boot.ToMenu(Boot.NewPrefs());
+        for (int n = 0; n < 300; n++)
+            foreach (CHEST_LEVEL level in new[] { CHEST_LEVEL.SILVER, CHEST_LEVEL.GOLD })
+            {
+                var runners = new SingleChest(level).cards.Where(c => c.type == CARD_TYPE.RUNNER).Select(c => c.cardID).ToList();
+                Assert.Equal(runners.Distinct().Count(), runners.Count);
+            }
     }
 
     [Fact]
