@@ -157,9 +157,9 @@ public class MenuSingleSpecialDeal : MonoBehaviour
 
         timeFinished = DateTime.Now.Add(timeToUnlock);
 
-        // Stored in the invariant culture's format and read back with it in CheckTime, so a change
+        // Stored in the invariant round-trip format and read back with it in CheckTime, so a change
         // of the device's language or region does not break the parse.
-        PlayerPrefs.SetString(strId + "_t", timeFinished.ToString(CultureInfo.InvariantCulture));
+        PlayerPrefs.SetString(strId + "_t", timeFinished.ToString("o", CultureInfo.InvariantCulture));
 
         if (gameObject.activeInHierarchy)
         {
@@ -282,7 +282,9 @@ public class MenuSingleSpecialDeal : MonoBehaviour
             return;
         }
 
-        timeFinished = DateTime.Parse(PlayerPrefs.GetString(strId + "_t"), CultureInfo.InvariantCulture);
+        // A time saved before in the device's own culture is still read with that culture.
+        if (!DateTime.TryParseExact(PlayerPrefs.GetString(strId + "_t"), "o", CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out timeFinished))
+            timeFinished = DateTime.Parse(PlayerPrefs.GetString(strId + "_t"));
 
         // Time is measured against the saved end, so offline time counts.
         float remainTime = (float)(timeFinished.Subtract(DateTime.Now).TotalSeconds);

@@ -603,9 +603,9 @@ public class SingleChest
         }
         PlayerPrefsX.SetStringArray(chestID + "_2", strArr.ToArray());
         List<string> strArr2 = new List<string>();
-        // Written in the invariant culture's format, which Load parses, so a change of the
+        // Written in the invariant round-trip format, which Load parses, so a change of the
         // device's language or region does not break the load.
-        strArr2.Add(this.timeStarted.ToString(CultureInfo.InvariantCulture));
+        strArr2.Add(this.timeStarted.ToString("o", CultureInfo.InvariantCulture));
         strArr2.Add(this.timeToUnlock.ToString());
         PlayerPrefsX.SetStringArray(chestID + "_3", strArr2.ToArray());
         List<int> intArr = new List<int>();
@@ -632,7 +632,9 @@ public class SingleChest
             chest.cards.Add(new Card(s));
         }
         string[] strArr2 = PlayerPrefsX.GetStringArray(hash + "_3");
-        chest.timeStarted = DateTime.Parse(strArr2[0], CultureInfo.InvariantCulture);
+        // A time saved before in the device's own culture is still read with that culture.
+        if (!DateTime.TryParseExact(strArr2[0], "o", CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out chest.timeStarted))
+            chest.timeStarted = DateTime.Parse(strArr2[0]);
         chest.timeToUnlock = TimeSpan.Parse(strArr2[1]);
         int[] intArr = PlayerPrefsX.GetIntArray(hash + "_4");
         chest.isUnlocking = intArr[0] == 1 ? true : false;

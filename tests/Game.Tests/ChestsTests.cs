@@ -1,3 +1,4 @@
+using System;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
@@ -38,10 +39,15 @@ public class ChestsTests
         SingleChest chest = Slot(0).chest;
         chest.timeStarted -= chest.timeToUnlock;
         X.i.SaveChests();
+        // Its time is saved as an earlier build did, in the device's own culture, on a day that reads as a month too.
+        CultureInfo thai = new CultureInfo("th-TH");
+        DateTime started = new DateTime(2026, 12, 5, 10, 0, 0);
+        PlayerPrefsX.SetStringArray(chest.chestID + "_3", new[] { started.ToString(thai), chest.timeToUnlock.ToString() });
         // The next start runs under another region's dates and calendar.
         CultureInfo.CurrentCulture = new CultureInfo("th-TH");
         try { Boot.ToMenu(prefs); } finally { CultureInfo.CurrentCulture = CultureInfo.InvariantCulture; }
         chest = Slot(0).chest;
+        Assert.Equal(started, chest.timeStarted);
         Assert.True(chest.isUnlocked);
         Assert.True(Slot(1).chest.timeToUnlock.TotalHours > 0 && !Slot(1).chest.isUnlocking);
 
