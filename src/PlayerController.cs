@@ -475,8 +475,8 @@ public class PlayerController : MonoBehaviour {
         UIManager.i.GameTutorialStopSwiping();
         SLOWING_DOWN = false;
 
-        // tutorialTween must be non-null here. Callers use this only while SLOWING_DOWN, before
-        // the slow-down tween clears itself.
+        // tutorialTween is null once the slow-down tween has completed and cleared itself; DOTween's
+        // Pause and Complete then do nothing.
         tutorialTween.Pause();
         tutorialTween.Complete();
         tutorialTween = null;
