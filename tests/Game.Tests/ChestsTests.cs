@@ -44,7 +44,7 @@ public class ChestsTests
         DateTime started = new DateTime(2026, 12, 5, 10, 0, 0);
         PlayerPrefsX.SetStringArray(chest.chestID + "_3", new[] { started.ToString(thai), chest.timeToUnlock.ToString() });
         // The next start runs under another region's dates and calendar.
-        CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+        CultureInfo.CurrentCulture = thai;
         try { Boot.ToMenu(prefs); } finally { CultureInfo.CurrentCulture = CultureInfo.InvariantCulture; }
         chest = Slot(0).chest;
         Assert.Equal(started, chest.timeStarted);
