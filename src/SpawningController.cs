@@ -1748,7 +1748,7 @@ public class SpawningController: MonoBehaviour{
         // The first chest can appear only between 250 and 600 of distance, and only when no chest
         // has been found or spawned yet in this run. CHEST_SPAWNED = 1 makes sure it is offered
         // only once.
-        if (player.playerDistanceRan > 250 && player.playerDistanceRan <= 600 && (int) player.playerFoundChest == 0 && player.CHEST_SPAWNED == 0){ 
+        if (player.playerDistanceRan > 250 && player.playerDistanceRan <= 600 && player.playerFoundChest == CHEST_LEVEL.NONE && player.CHEST_SPAWNED == 0){ 
             // Chests are held back only during the first tutorial game, that is while tutorialOn
             // and TUTORIAL_GAME_1 are true and TUTORIAL_GAME_2 is false.
             if (!X.i.tutorialOn || !X.i.TUTORIAL_GAME_1 || X.i.TUTORIAL_GAME_2){
@@ -1768,11 +1768,11 @@ public class SpawningController: MonoBehaviour{
                 
                 // Chest odds: value <= 0.35 gives bronze (35%), <= 0.75 gives silver (40%), and
                 // the rest gives golden (25%).
-                float i = Random.value;
-                if (i <= 0.35f){
+                float roll = Random.value;
+                if (roll <= 0.35f){
                     return availableChests[0];
                 }
-                else if(i <= 0.75f){
+                else if(roll <= 0.75f){
                     return availableChests[1];
                 }
                 else{
@@ -1785,7 +1785,7 @@ public class SpawningController: MonoBehaviour{
         // The second chest comes after 600 of distance and only while none of the three chest
         // objects is active. There is only one instance of each, so an active chest cannot be
         // handed out again.
-        if (player.playerDistanceRan > 600 && (int) player.playerFoundChest == 0){
+        if (player.playerDistanceRan > 600 && player.playerFoundChest == CHEST_LEVEL.NONE){
             if (!X.i.tutorialOn || !X.i.TUTORIAL_GAME_1 || X.i.TUTORIAL_GAME_2){
                 if (!availableChests[0].activeInHierarchy && !availableChests[1].activeInHierarchy && !availableChests[2].activeInHierarchy){
                     if (player.CHEST_SPAWNED == 0 || player.CHEST_SPAWNED == 1){
@@ -1801,11 +1801,11 @@ public class SpawningController: MonoBehaviour{
                             }
                         }
                         
-                        float i = Random.value;
-                        if (i <= 0.35f){
+                        float roll = Random.value;
+                        if (roll <= 0.35f){
                             return availableChests[0];
                         }
-                        else if(i <= 0.75f){
+                        else if(roll <= 0.75f){
                             return availableChests[1];
                         }
                         else{
@@ -2252,7 +2252,7 @@ public class SpawningController: MonoBehaviour{
             if (!poolOfSimpleTripObstacles[i].activeSelf){
                 // Obstacles whose names contain "Bomberman" are skipped before 1500 of distance,
                 // or when noBomb is set.
-                if (!(player.playerDistanceRan < 1500 | noBomb) || !poolOfSimpleTripObstacles[i].name.Contains("Bomberman")){
+                if (!(player.playerDistanceRan < 1500 || noBomb) || !poolOfSimpleTripObstacles[i].name.Contains("Bomberman")){
                     list.Add(poolOfSimpleTripObstacles[i]);
                 }
             }
@@ -2640,10 +2640,10 @@ public class SpawningController: MonoBehaviour{
                 return list[x];
             }
 
-            GameObject obj1 = Instantiate(tunelGoldCornerDecors[Random.Range(0, tunelGoldCornerDecors.Length)]);
-            obj1.SetActive(false);
-            poolOfGoldTunelCorner.Add(obj1);
-            return obj1;
+            GameObject goldDecor = Instantiate(tunelGoldCornerDecors[Random.Range(0, tunelGoldCornerDecors.Length)]);
+            goldDecor.SetActive(false);
+            poolOfGoldTunelCorner.Add(goldDecor);
+            return goldDecor;
         }
         
         //Normal tunel
@@ -2683,10 +2683,10 @@ public class SpawningController: MonoBehaviour{
                 return list[x];
             }
 
-            GameObject obj1 = Instantiate(tunelGoldTDecors[Random.Range(0, tunelGoldTDecors.Length)]);
-            obj1.SetActive(false);
-            poolOfGoldTunelT.Add(obj1);
-            return obj1;
+            GameObject goldDecor = Instantiate(tunelGoldTDecors[Random.Range(0, tunelGoldTDecors.Length)]);
+            goldDecor.SetActive(false);
+            poolOfGoldTunelT.Add(goldDecor);
+            return goldDecor;
         }
 
         for (var i = 0; i < poolOfTunelT.Count; i++){
