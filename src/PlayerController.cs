@@ -435,22 +435,22 @@ public class PlayerController : MonoBehaviour {
 
         SLOWING_DOWN = true;
 
-        float sp = 1.2f;
+        float slowDownTime = 1.2f;
 
         if (tutorialPhase == 0 || tutorialPhase == 4)
         {
-            sp = 2f;
+            slowDownTime = 2f;
         }
         if (tutorialPhase == 7)
         {
-            sp = 0.6f;
+            slowDownTime = 0.6f;
         }
 
         Log.Var("Slowing from here");
 
         // Time scale is eased almost to zero. SetUpdate(true) keeps this tween on unscaled time so
         // it can still finish.
-        tutorialTween = DOTween.To(() => Time.timeScale, x => Time.timeScale = x, 0.001f, sp).SetUpdate(true);
+        tutorialTween = DOTween.To(() => Time.timeScale, x => Time.timeScale = x, 0.001f, slowDownTime).SetUpdate(true);
 
         // Phase 6 has no swipe, so it resumes on its own and moves on to phase 7.
         if (tutorialPhase == 6)
@@ -1456,7 +1456,7 @@ public class PlayerController : MonoBehaviour {
         abilShieldDistance = (int) playerDistanceRan + distance;
         var mainModule1 = psShield[0].main;
         var mainModule2 = psShield[1].main;
-        var tempGrad = new ParticleSystem.MinMaxGradient((Color32) new Color32(27, 116, 120, 45));
+        var tempGrad = new ParticleSystem.MinMaxGradient(new Color32(27, 116, 120, 45));
         mainModule1.startColor = tempGrad;
         mainModule2.startColor = tempGrad;
 
@@ -1469,7 +1469,7 @@ public class PlayerController : MonoBehaviour {
         // sequence is the wind-down.
         AudioManager.i.PlayLoopingSound(SND_GM.SHIELD, 1f);
         Sequence seq = DOTween.Sequence();
-        seq.Append(matInvulnerability.DOColor((Color32)new Color32(27, 116, 120, 45), "_TintColor", 0));
+        seq.Append(matInvulnerability.DOColor(new Color32(27, 116, 120, 45), "_TintColor", 0));
         seq.AppendCallback(() => {
             RefreshInvulnerabilityRoads();
         });
@@ -1543,7 +1543,7 @@ public class PlayerController : MonoBehaviour {
         abilShieldDistance = (int)playerDistanceRan + distance;
         var mainModule1 = psShield[0].main;
         var mainModule2 = psShield[1].main;
-        var tempGrad = new ParticleSystem.MinMaxGradient((Color32)new Color32(27, 116, 120, 45));
+        var tempGrad = new ParticleSystem.MinMaxGradient(new Color32(27, 116, 120, 45));
         mainModule1.startColor = tempGrad;
         mainModule2.startColor = tempGrad;
 
@@ -1553,7 +1553,7 @@ public class PlayerController : MonoBehaviour {
 
         AudioManager.i.PlayLoopingSound(SND_GM.SHIELD, 1f);
         Sequence seq = DOTween.Sequence();
-        seq.Append(matInvulnerability.DOColor((Color32)new Color32(27, 116, 120, 45), "_TintColor", 0));
+        seq.Append(matInvulnerability.DOColor(new Color32(27, 116, 120, 45), "_TintColor", 0));
         seq.AppendCallback(() => {
             RefreshInvulnerabilityRoads();
         });
@@ -1609,14 +1609,14 @@ public class PlayerController : MonoBehaviour {
 
     private void StopKingKong()
     {
-        Vector3 temp = trKingKong.position;
+        Vector3 kingKongPosition = trKingKong.position;
         float tempF = 0;
 
         // A dummy 0.5 s tween pins the monster in place, then hides it. Any moves still running
         // are overridden every tick.
         DOTween.To(() => { return tempF; }, x => { tempF = x; }, 1, 0.5f).SetEase(Ease.Linear).OnUpdate(() =>
         {
-            trKingKong.position = temp;
+            trKingKong.position = kingKongPosition;
         }).OnComplete(() =>
         {
             trKingKong.gameObject.SetActive(false);
@@ -1802,8 +1802,8 @@ public class PlayerController : MonoBehaviour {
         }
 
         abilCoinsDistance = (int)playerDistanceRan + distance;
-        var a = psAbilityCoinsRevive.main;
-        a.startColor = new ParticleSystem.MinMaxGradient(Color.HSVToRGB(44.0f / 255.0f, 0.79f, 0.84f));
+        var mainModule = psAbilityCoinsRevive.main;
+        mainModule.startColor = new ParticleSystem.MinMaxGradient(Color.HSVToRGB(44.0f / 255.0f, 0.79f, 0.84f));
 
         Sequence seq = DOTween.Sequence();
 
@@ -1860,8 +1860,8 @@ public class PlayerController : MonoBehaviour {
         }
 
         abilReviveDistance = (int)playerDistanceRan + distance;
-        var a = psAbilityCoinsRevive.main;
-        a.startColor = new ParticleSystem.MinMaxGradient(Color.HSVToRGB(10.0f / 255.0f, 0.86f, 0.91f));
+        var mainModule = psAbilityCoinsRevive.main;
+        mainModule.startColor = new ParticleSystem.MinMaxGradient(Color.HSVToRGB(10.0f / 255.0f, 0.86f, 0.91f));
 
         Sequence seq = DOTween.Sequence();
 
