@@ -340,21 +340,21 @@ public class PatternController : MonoBehaviour
         // environment branches and leave CURRENT_PATTERN_TYPE unchanged.
         if (patternShape == PatternShape.STAIRS_UP)
         {
-            GameObject seaTDecor = SpawningController.i.GetJungleStairsUpDecor();
-            seaTDecor.transform.position = new Vector3(transform.position.x, transform.position.y - 1f, transform.position.z);
-            seaTDecor.transform.rotation = transform.rotation;
-            seaTDecor.transform.localScale = transform.localScale;
-            seaTDecor.SetActive(true);
-            attachedDecors.Add(seaTDecor);
+            GameObject stairsUpDecor = SpawningController.i.GetJungleStairsUpDecor();
+            stairsUpDecor.transform.position = new Vector3(transform.position.x, transform.position.y - 1f, transform.position.z);
+            stairsUpDecor.transform.rotation = transform.rotation;
+            stairsUpDecor.transform.localScale = transform.localScale;
+            stairsUpDecor.SetActive(true);
+            attachedDecors.Add(stairsUpDecor);
         }
         else if (patternShape == PatternShape.STAIRS_DOWN)
         {
-            GameObject seaTDecor = SpawningController.i.GetJungleStairsDownDecor();
-            seaTDecor.transform.position = new Vector3(transform.position.x, transform.position.y - 1f, transform.position.z);
-            seaTDecor.transform.rotation = transform.rotation;
-            seaTDecor.transform.localScale = transform.localScale;
-            seaTDecor.SetActive(true);
-            attachedDecors.Add(seaTDecor);
+            GameObject stairsDownDecor = SpawningController.i.GetJungleStairsDownDecor();
+            stairsDownDecor.transform.position = new Vector3(transform.position.x, transform.position.y - 1f, transform.position.z);
+            stairsDownDecor.transform.rotation = transform.rotation;
+            stairsDownDecor.transform.localScale = transform.localScale;
+            stairsDownDecor.SetActive(true);
+            attachedDecors.Add(stairsDownDecor);
         }
         else if (patternShape == PatternShape.ZIGURAT)
         {
@@ -667,17 +667,17 @@ public class PatternController : MonoBehaviour
         // Also guards direct calls; a null from GetRandomAbility leaves attachedAbility unset.
         if (positionsForAbility.Length < 1) return;
 
-        GameObject rand = SpawningController.i.GetRandomAbility();
-        if (rand != null)
+        GameObject ability = SpawningController.i.GetRandomAbility();
+        if (ability != null)
         {
             int whichPosition = UnityEngine.Random.Range(0, positionsForAbility.Length);
 
-            rand.transform.position = positionsForAbility[whichPosition].transform.position;
-            rand.gameObject.SetActive(true);
+            ability.transform.position = positionsForAbility[whichPosition].transform.position;
+            ability.gameObject.SetActive(true);
 
-            attachedAbility = rand;
+            attachedAbility = ability;
             // Marks the power-up as in use so it is not handed out again while on this segment.
-            rand.GetComponentInChildren<PowerUpsRotation>().canBeSpawned = false;
+            ability.GetComponentInChildren<PowerUpsRotation>().canBeSpawned = false;
         }
     }
 
