@@ -13,7 +13,7 @@ public class CoinRotation : MonoBehaviour
 
     private int currCoin = -1;
     private Transform tr;
-    private float step, r;
+    private float step, pullProgress;
     private bool MAGNET;
 
     private bool _bCanChange = true;
@@ -47,7 +47,7 @@ public class CoinRotation : MonoBehaviour
         if (!X.i.isInitialized)
             return;
         tr.localScale = new Vector3(1, 1, 1);
-        r = 0;
+        pullProgress = 0;
         _bCanChange = true;
         // Tutorial coins spin about another axis, each offset by 15 degrees per unit of local z.
         if (X.i.TUTORIAL_GAME_1 && !X.i.TUTORIAL_GAME_2 && transform.parent.tag.Equals(strTut))
@@ -134,13 +134,13 @@ public class CoinRotation : MonoBehaviour
             if (UIManager.i.player.MAGNET_ACTIVE || (GameController.PLAYER_ABILITY_ACTIVE && GameController.PLAYER_ABILITY == PLAYER_ABIL.MAGNET))
                 if (Vector3.Distance(transform.position, playerPosition.position + Vector3.up * .6f) < 3f)
                 {
-                    // r grows every frame, so the lerp speeds up; after about seven frames at
-                    // 0.06, r reaches 0.4 and the coin counts as collected.
-                    r += step;
-                    transform.position = Vector3.Lerp(transform.position, playerPosition.position + Vector3.up * .6f, r);
+                    // pullProgress grows every frame, so the lerp speeds up; after about seven
+                    // frames at 0.06, pullProgress reaches 0.4 and the coin counts as collected.
+                    pullProgress += step;
+                    transform.position = Vector3.Lerp(transform.position, playerPosition.position + Vector3.up * .6f, pullProgress);
                     // The target is 0.6 above the player's origin, and only coins within 3 units
                     // are pulled.
-                    if (r >= .4f)
+                    if (pullProgress >= .4f)
                         playerPosition.GetComponent<PlayerTriggerScript>().ExternalTriggerCall(gameObject);
                 }
     }
