@@ -7,6 +7,6 @@ public class FishRotate : MonoBehaviour
 {
 	private void FixedUpdate()
 	{
-		base.transform.Rotate(0f, 0f, -3f);
+		transform.Rotate(0f, 0f, -3f);
 	}
 }
