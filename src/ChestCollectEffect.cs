@@ -34,7 +34,7 @@ public class ChestCollectEffect : MonoBehaviour
         seq.InsertCallback(0, psSparks.Play);
     }
 
-    private void Hide()
+    private void gl()
     {
         gameObject.SetActive(false);
     }
