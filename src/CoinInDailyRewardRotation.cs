@@ -7,6 +7,6 @@ public class CoinInDailyRewardRotation : MonoBehaviour
 {
 	private void Update()
 	{
-		base.transform.Rotate(Vector3.up * 8f);
+		transform.Rotate(Vector3.up * 8f);
 	}
 }
