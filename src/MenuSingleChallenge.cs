@@ -114,13 +114,13 @@ public class MenuSingleChallenge : MonoBehaviour
         CultureInfo ci = (CultureInfo)CultureInfo.InvariantCulture.Clone();
         ci.DateTimeFormat.FirstDayOfWeek = DayOfWeek.Monday;
         ci.DateTimeFormat.CalendarWeekRule = CalendarWeekRule.FirstFourDayWeek;
-        DateTime firstDayInWeek = new DateTime(year, 1, 1);
-        int num = (int)ci.DateTimeFormat.FirstDayOfWeek - (int)firstDayInWeek.DayOfWeek;
-        DateTime firstWeekDay = firstDayInWeek.AddDays(num);
-        int weekOfYear = ci.Calendar.GetWeekOfYear(firstDayInWeek, ci.DateTimeFormat.CalendarWeekRule, ci.DateTimeFormat.FirstDayOfWeek);
+        DateTime firstDayOfYear = new DateTime(year, 1, 1);
+        int daysOffset = (int)ci.DateTimeFormat.FirstDayOfWeek - (int)firstDayOfYear.DayOfWeek;
+        DateTime firstWeekDay = firstDayOfYear.AddDays(daysOffset);
+        int weekOfYear = ci.Calendar.GetWeekOfYear(firstDayOfYear, ci.DateTimeFormat.CalendarWeekRule, ci.DateTimeFormat.FirstDayOfWeek);
         if (weekOfYear <= 1 || weekOfYear >= 52)
         {
-            if (num >= -3)
+            if (daysOffset >= -3)
                 weekNum =weekNum - 1;
         }
         return firstWeekDay.AddDays(weekNum * 7).AddDays(7);
