@@ -126,12 +126,12 @@ public class MenuVideoRewardPanel : MonoBehaviour
             {
                 activeObjs[i].SetActive(false);
                 checks[i].SetActive(false);
-                VidReward r = currentRewards[i]._reward;
-                if (r == VidReward.GEMS || r == VidReward.COINS)
+                VidReward reward = currentRewards[i]._reward;
+                if (reward == VidReward.GEMS || reward == VidReward.COINS)
                 {
                     sprCardPrizes[i].gameObject.SetActive(false);
                     txtPrizes[i].gameObject.SetActive(true);
-                    txtPrizes[i].text = (r == VidReward.GEMS ? strGems : strCoins) + " " + currentRewards[i].ammount;                   
+                    txtPrizes[i].text = (reward == VidReward.GEMS ? strGems : strCoins) + " " + currentRewards[i].ammount;                   
                 }
                 else //CARDS                
                 {
@@ -139,9 +139,9 @@ public class MenuVideoRewardPanel : MonoBehaviour
                     sprCardPrizes[i].gameObject.SetActive(true);
                     // Card reward values are offset by 3 to index characterColors, so this assumes
                     // card enum values start at 3 and follow the order of the colours.
-                    sprCardPrizes[i].color = X.i.characterColors[(int)r - 3];
+                    sprCardPrizes[i].color = X.i.characterColors[(int)reward - 3];
                     txtCardPrizes[i].text = currentRewards[i].ammount + "x";
-                    txtCardPrizes[i].color = X.i.characterColors[(int)r - 3];
+                    txtCardPrizes[i].color = X.i.characterColors[(int)reward - 3];
                 }                                
             }
         }
