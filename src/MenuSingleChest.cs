@@ -34,8 +34,8 @@ public class MenuSingleChest : MonoBehaviour
 
     private Tween iconTween;
     private bool goinToDrop;
-    private float t;
-    private float tempClockMaxTime;
+    private float refreshTimer;
+    private float clockMaxTime;
 
     void Awake()
     {
@@ -246,20 +246,20 @@ public class MenuSingleChest : MonoBehaviour
         timeToFinish = chest.timeStarted.Add(chest.timeToUnlock).Subtract(DateTime.Now);
 
         // For generic clock countdown
-        t = 1f;
+        refreshTimer = 1f;
         // Full-dial times are 1, 2 and 3 hours; another level keeps the previous value, and an
         // unset zero would make the hand angle divide by zero.
         if (chest.level == CHEST_LEVEL.BRONZE)
         {
-            tempClockMaxTime = 3600f;
+            clockMaxTime = 3600f;
         }
         else if (chest.level == CHEST_LEVEL.SILVER)
         {
-            tempClockMaxTime = 7200f;
+            clockMaxTime = 7200f;
         }
         else if (chest.level == CHEST_LEVEL.GOLD)
         {
-            tempClockMaxTime = 10800f;
+            clockMaxTime = 10800f;
         }
         ChangeText(0);
 
@@ -273,9 +273,9 @@ public class MenuSingleChest : MonoBehaviour
     {
         if (counting)
         {
-            // The refresh runs every frame once t passes 0.15, because t is never reset after
+            // The refresh runs every frame once refreshTimer passes 0.15, because it is never reset after
             // being set to 1.
-            if (t > 0.15f)
+            if (refreshTimer > 0.15f)
             {
                 timeToFinish = chest.timeStarted.Add(chest.timeToUnlock).Subtract(DateTime.Now);
 
@@ -313,11 +313,11 @@ public class MenuSingleChest : MonoBehaviour
 
                 // The hand angle is the fraction of the full dial left: 1800 of 3600 seconds gives
                 // 180 degrees.
-                trClockHand.localRotation = Quaternion.Euler(Vector3.forward * (float)(timeToFinish.TotalSeconds / tempClockMaxTime) * 360f);
+                trClockHand.localRotation = Quaternion.Euler(Vector3.forward * (float)(timeToFinish.TotalSeconds / clockMaxTime) * 360f);
             }
 
             // Unscaled time keeps the clock moving when the time scale is paused.
-            t += Time.unscaledDeltaTime;
+            refreshTimer += Time.unscaledDeltaTime;
         }
     }
 
@@ -338,7 +338,7 @@ public class MenuSingleChest : MonoBehaviour
     /// </summary>
     public void InstantUpdate()
     {
-        t = 1f;
+        refreshTimer = 1f;
     }
 
     /// <summary>
