@@ -49,8 +49,8 @@ public class SingleChest
         gemsAmm = 8;
         cards = new List<Card>();
         cards.Add(new Card(CARD_TYPE.RUNNER, 3, 16));
-        int a;
-        cards.Add(GetArtifact(4, 8, out a, -1));
+        int artifactAmmount;
+        cards.Add(GetArtifact(4, 8, out artifactAmmount, -1));
         cards.Add(new Card(CARD_TYPE.RUNNER, 7, 18));
         timeToUnlock = TimeSpan.FromHours(3);
         // Ticks in hex make the ID, which also prefixes every preference key this chest writes; a
@@ -460,10 +460,10 @@ public class SingleChest
         // exclude this loop never ends.
         do
         {
-            float seed = UnityEngine.Random.value;
-            if (seed <= .5f)
+            float roll = UnityEngine.Random.value;
+            if (roll <= .5f)
                 artID = X.i.possibleArtifacts[0];
-            else if (seed <= .85f)
+            else if (roll <= .85f)
                 artID = X.i.possibleArtifacts[1];
             else
                 artID = X.i.possibleArtifacts[2];
@@ -472,11 +472,11 @@ public class SingleChest
 
         SingleArtifact sa = new SingleArtifact(artID);
 
-        int[] t = X.i.GetArtifactInChestCount(artID);
+        int[] inChestCount = X.i.GetArtifactInChestCount(artID);
 
         // Nothing collected yet: cap the max at the artifact's required count, and if min exceeds
         // max both become max.
-        if (t[0] == 0 && t[1] == 0)
+        if (inChestCount[0] == 0 && inChestCount[1] == 0)
         {
             maxAmmount = (sa.requierd < maxAmmount) ? sa.requierd : maxAmmount;
             minAmmount = (minAmmount > maxAmmount) ? maxAmmount : minAmmount;
@@ -486,7 +486,7 @@ public class SingleChest
         }
         else
         {
-            int remainingArtifacts = sa.requierd - t[0];
+            int remainingArtifacts = sa.requierd - inChestCount[0];
             // Five or fewer still missing: grant exactly the rest to complete the artifact.
             if (remainingArtifacts <= 5)
             {
@@ -508,7 +508,7 @@ public class SingleChest
             }
         }
 
-        sa.collected = t[0] + ammount;
+        sa.collected = inChestCount[0] + ammount;
 
         bool addNew = true;
         for (int i = 0; i < X.i.artifactsInChests.Count; i++)
