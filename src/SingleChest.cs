@@ -619,28 +619,28 @@ public class SingleChest
     /// Assumes all four keys exist with their full arrays; missing data makes the index reads
     /// throw.
     /// </summary>
-    public static SingleChest Load(string hash)
+    public static SingleChest Load(string chestID)
     {
         SingleChest chest = new SingleChest();
-        int[] tempArr = PlayerPrefsX.GetIntArray(hash + "_1");
+        int[] tempArr = PlayerPrefsX.GetIntArray(chestID + "_1");
         chest.level = (CHEST_LEVEL)tempArr[0];
         chest.coinAmm = tempArr[1];
         chest.gemsAmm = tempArr[2];
-        string[] strArr = PlayerPrefsX.GetStringArray(hash + "_2");
+        string[] strArr = PlayerPrefsX.GetStringArray(chestID + "_2");
         foreach (string s in strArr)
         {
             chest.cards.Add(new Card(s));
         }
-        string[] strArr2 = PlayerPrefsX.GetStringArray(hash + "_3");
+        string[] strArr2 = PlayerPrefsX.GetStringArray(chestID + "_3");
         // A time saved before in the device's own culture is still read with that culture.
         if (!DateTime.TryParseExact(strArr2[0], "o", CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out chest.timeStarted))
             chest.timeStarted = DateTime.Parse(strArr2[0]);
         chest.timeToUnlock = TimeSpan.Parse(strArr2[1]);
-        int[] intArr = PlayerPrefsX.GetIntArray(hash + "_4");
+        int[] intArr = PlayerPrefsX.GetIntArray(chestID + "_4");
         chest.isUnlocking = intArr[0] == 1 ? true : false;
         chest.isUnlocked = intArr[1] == 1 ? true : false;
         chest.menuChestPlace = intArr[2];
-        chest.chestID = hash;
+        chest.chestID = chestID;
         List<int> idList = new List<int>();
         for (int i = 0; i < chest.cards.Count; i++)
         {
