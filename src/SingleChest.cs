@@ -128,8 +128,8 @@ public class SingleChest
                 exclude = -1;
                 if (UnityEngine.Random.value <= .7f)
                 {
-                    int tempCardID = UnityEngine.Random.Range(0, tempArrSilver.Count);
-                    cards.Add(new Card(CARD_TYPE.RUNNER, tempArrSilver[tempCardID], cardAmmount));
+                    int cardIndex = UnityEngine.Random.Range(0, tempArrSilver.Count);
+                    cards.Add(new Card(CARD_TYPE.RUNNER, tempArrSilver[cardIndex], cardAmmount));
                     // Every weighted copy of the chosen runner is removed, so the second runner
                     // stack is a different character.
                     tempArrSilver.RemoveAll(id => id == cards[cards.Count - 1].cardID);
@@ -146,8 +146,8 @@ public class SingleChest
 
                 if (UnityEngine.Random.value <= .7f)
                 {
-                    int id = UnityEngine.Random.Range(0, tempArrSilver.Count);
-                    cards.Add(new Card(CARD_TYPE.RUNNER, tempArrSilver[id], totalCardAmmount));
+                    int cardIndex = UnityEngine.Random.Range(0, tempArrSilver.Count);
+                    cards.Add(new Card(CARD_TYPE.RUNNER, tempArrSilver[cardIndex], totalCardAmmount));
                 }
                 else
                 {
@@ -174,8 +174,8 @@ public class SingleChest
 
                 if (UnityEngine.Random.value <= .8f)
                 {
-                    int tempCardID = UnityEngine.Random.Range(0, tempArr.Count);
-                    cards.Add(new Card(CARD_TYPE.RUNNER, tempArr[tempCardID], cardAmmount));
+                    int cardIndex = UnityEngine.Random.Range(0, tempArr.Count);
+                    cards.Add(new Card(CARD_TYPE.RUNNER, tempArr[cardIndex], cardAmmount));
                     tempArr.RemoveAll(id => id == cards[cards.Count - 1].cardID);
                 }
                 else
@@ -191,8 +191,8 @@ public class SingleChest
 
                 if (UnityEngine.Random.value <= .8f)
                 {
-                    int tempCardID = UnityEngine.Random.Range(0, tempArr.Count);
-                    cards.Add(new Card(CARD_TYPE.RUNNER, tempArr[tempCardID], cardAmmount));
+                    int cardIndex = UnityEngine.Random.Range(0, tempArr.Count);
+                    cards.Add(new Card(CARD_TYPE.RUNNER, tempArr[cardIndex], cardAmmount));
                     tempArr.RemoveAll(id => id == cards[cards.Count - 1].cardID);
                 }
                 else
@@ -215,8 +215,8 @@ public class SingleChest
                 {
                     if (UnityEngine.Random.value <= .8f)
                     {
-                        int id = UnityEngine.Random.Range(0, tempArr.Count);
-                        cards.Add(new Card(CARD_TYPE.RUNNER, tempArr[id], totalCardAmmount));
+                        int cardIndex = UnityEngine.Random.Range(0, tempArr.Count);
+                        cards.Add(new Card(CARD_TYPE.RUNNER, tempArr[cardIndex], totalCardAmmount));
                     }
                     else
                     {
