@@ -10,7 +10,7 @@ using UnityEngine.UI;
 /// </summary>
 public class MenuSingleUpgrade : MonoBehaviour
 {
-    private string spr = "<sprite index=1>";
+    private string strCoins = "<sprite index=1>";
     [Header("Objects")]
     public TextMeshProUGUI txtUpgradeDescription;
     public RectTransform[] activeUpgradeLevels;
@@ -66,7 +66,7 @@ public class MenuSingleUpgrade : MonoBehaviour
         {
             txtUpgradePrice.gameObject.SetActive(true);
             btnUpgrade.gameObject.SetActive(true);            
-            txtUpgradePrice.text = spr + " " + upgradePrices[upgradeLevel];
+            txtUpgradePrice.text = strCoins + " " + upgradePrices[upgradeLevel];
             // Affordability is checked only here, in PlusOne and in RefreshBtn; call RefreshBtn
             // after the coin count changes elsewhere.
             btnUpgrade.interactable = X.i.currentCoinCount >= upgradePrices[upgradeLevel];
@@ -240,7 +240,7 @@ public class MenuSingleUpgrade : MonoBehaviour
         {
             txtUpgradePrice.gameObject.SetActive(true);
             btnUpgrade.gameObject.SetActive(true);
-            txtUpgradePrice.text = spr + " " + upgradePrices[upgradeLevel];
+            txtUpgradePrice.text = strCoins + " " + upgradePrices[upgradeLevel];
             btnUpgrade.interactable = X.i.currentCoinCount >= upgradePrices[upgradeLevel];
         }
 
