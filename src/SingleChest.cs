@@ -49,8 +49,8 @@ public class SingleChest
         gemsAmm = 8;
         cards = new List<Card>();
         cards.Add(new Card(CARD_TYPE.RUNNER, 3, 16));
-        int a;
-        cards.Add(GetArtifact(4, 8, out a, -1));
+        int artifactAmmount;
+        cards.Add(GetArtifact(4, 8, out artifactAmmount, -1));
         cards.Add(new Card(CARD_TYPE.RUNNER, 7, 18));
         timeToUnlock = TimeSpan.FromHours(3);
         // Ticks in hex make the ID, which also prefixes every preference key this chest writes; a
@@ -128,8 +128,8 @@ public class SingleChest
                 exclude = -1;
                 if (UnityEngine.Random.value <= .7f)
                 {
-                    int tempCardID = UnityEngine.Random.Range(0, tempArrSilver.Count);
-                    cards.Add(new Card(CARD_TYPE.RUNNER, tempArrSilver[tempCardID], cardAmmount));
+                    int cardIndex = UnityEngine.Random.Range(0, tempArrSilver.Count);
+                    cards.Add(new Card(CARD_TYPE.RUNNER, tempArrSilver[cardIndex], cardAmmount));
                     // Every weighted copy of the chosen runner is removed, so the second runner
                     // stack is a different character.
                     tempArrSilver.RemoveAll(id => id == cards[cards.Count - 1].cardID);
@@ -146,8 +146,8 @@ public class SingleChest
 
                 if (UnityEngine.Random.value <= .7f)
                 {
-                    int id = UnityEngine.Random.Range(0, tempArrSilver.Count);
-                    cards.Add(new Card(CARD_TYPE.RUNNER, tempArrSilver[id], totalCardAmmount));
+                    int cardIndex = UnityEngine.Random.Range(0, tempArrSilver.Count);
+                    cards.Add(new Card(CARD_TYPE.RUNNER, tempArrSilver[cardIndex], totalCardAmmount));
                 }
                 else
                 {
@@ -174,8 +174,8 @@ public class SingleChest
 
                 if (UnityEngine.Random.value <= .8f)
                 {
-                    int tempCardID = UnityEngine.Random.Range(0, tempArr.Count);
-                    cards.Add(new Card(CARD_TYPE.RUNNER, tempArr[tempCardID], cardAmmount));
+                    int cardIndex = UnityEngine.Random.Range(0, tempArr.Count);
+                    cards.Add(new Card(CARD_TYPE.RUNNER, tempArr[cardIndex], cardAmmount));
                     tempArr.RemoveAll(id => id == cards[cards.Count - 1].cardID);
                 }
                 else
@@ -191,8 +191,8 @@ public class SingleChest
 
                 if (UnityEngine.Random.value <= .8f)
                 {
-                    int tempCardID = UnityEngine.Random.Range(0, tempArr.Count);
-                    cards.Add(new Card(CARD_TYPE.RUNNER, tempArr[tempCardID], cardAmmount));
+                    int cardIndex = UnityEngine.Random.Range(0, tempArr.Count);
+                    cards.Add(new Card(CARD_TYPE.RUNNER, tempArr[cardIndex], cardAmmount));
                     tempArr.RemoveAll(id => id == cards[cards.Count - 1].cardID);
                 }
                 else
@@ -215,8 +215,8 @@ public class SingleChest
                 {
                     if (UnityEngine.Random.value <= .8f)
                     {
-                        int id = UnityEngine.Random.Range(0, tempArr.Count);
-                        cards.Add(new Card(CARD_TYPE.RUNNER, tempArr[id], totalCardAmmount));
+                        int cardIndex = UnityEngine.Random.Range(0, tempArr.Count);
+                        cards.Add(new Card(CARD_TYPE.RUNNER, tempArr[cardIndex], totalCardAmmount));
                     }
                     else
                     {
@@ -460,10 +460,10 @@ public class SingleChest
         // exclude this loop never ends.
         do
         {
-            float seed = UnityEngine.Random.value;
-            if (seed <= .5f)
+            float roll = UnityEngine.Random.value;
+            if (roll <= .5f)
                 artID = X.i.possibleArtifacts[0];
-            else if (seed <= .85f)
+            else if (roll <= .85f)
                 artID = X.i.possibleArtifacts[1];
             else
                 artID = X.i.possibleArtifacts[2];
@@ -472,11 +472,11 @@ public class SingleChest
 
         SingleArtifact sa = new SingleArtifact(artID);
 
-        int[] t = X.i.GetArtifactInChestCount(artID);
+        int[] inChestCount = X.i.GetArtifactInChestCount(artID);
 
         // Nothing collected yet: cap the max at the artifact's required count, and if min exceeds
         // max both become max.
-        if (t[0] == 0 && t[1] == 0)
+        if (inChestCount[0] == 0 && inChestCount[1] == 0)
         {
             maxAmmount = (sa.requierd < maxAmmount) ? sa.requierd : maxAmmount;
             minAmmount = (minAmmount > maxAmmount) ? maxAmmount : minAmmount;
@@ -486,7 +486,7 @@ public class SingleChest
         }
         else
         {
-            int remainingArtifacts = sa.requierd - t[0];
+            int remainingArtifacts = sa.requierd - inChestCount[0];
             // Five or fewer still missing: grant exactly the rest to complete the artifact.
             if (remainingArtifacts <= 5)
             {
@@ -508,7 +508,7 @@ public class SingleChest
             }
         }
 
-        sa.collected = t[0] + ammount;
+        sa.collected = inChestCount[0] + ammount;
 
         bool addNew = true;
         for (int i = 0; i < X.i.artifactsInChests.Count; i++)
@@ -619,28 +619,28 @@ public class SingleChest
     /// Assumes all four keys exist with their full arrays; missing data makes the index reads
     /// throw.
     /// </summary>
-    public static SingleChest Load(string hash)
+    public static SingleChest Load(string chestID)
     {
         SingleChest chest = new SingleChest();
-        int[] tempArr = PlayerPrefsX.GetIntArray(hash + "_1");
+        int[] tempArr = PlayerPrefsX.GetIntArray(chestID + "_1");
         chest.level = (CHEST_LEVEL)tempArr[0];
         chest.coinAmm = tempArr[1];
         chest.gemsAmm = tempArr[2];
-        string[] strArr = PlayerPrefsX.GetStringArray(hash + "_2");
+        string[] strArr = PlayerPrefsX.GetStringArray(chestID + "_2");
         foreach (string s in strArr)
         {
             chest.cards.Add(new Card(s));
         }
-        string[] strArr2 = PlayerPrefsX.GetStringArray(hash + "_3");
+        string[] strArr2 = PlayerPrefsX.GetStringArray(chestID + "_3");
         // A time saved before in the device's own culture is still read with that culture.
         if (!DateTime.TryParseExact(strArr2[0], "o", CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out chest.timeStarted))
             chest.timeStarted = DateTime.Parse(strArr2[0]);
         chest.timeToUnlock = TimeSpan.Parse(strArr2[1]);
-        int[] intArr = PlayerPrefsX.GetIntArray(hash + "_4");
+        int[] intArr = PlayerPrefsX.GetIntArray(chestID + "_4");
         chest.isUnlocking = intArr[0] == 1 ? true : false;
         chest.isUnlocked = intArr[1] == 1 ? true : false;
         chest.menuChestPlace = intArr[2];
-        chest.chestID = hash;
+        chest.chestID = chestID;
         List<int> idList = new List<int>();
         for (int i = 0; i < chest.cards.Count; i++)
         {
