@@ -459,9 +459,9 @@ public class X : MonoBehaviour
                 }
                 while (availableNew.Count > 0)
                 {
-                    int num = UnityEngine.Random.Range(0, availableNew.Count);
-                    newArtifacts.Add(availableNew[num]);
-                    availableNew.RemoveAt(num);
+                    int rnd = UnityEngine.Random.Range(0, availableNew.Count);
+                    newArtifacts.Add(availableNew[rnd]);
+                    availableNew.RemoveAt(rnd);
                 }
                 string save = "";
                 for (int i = 0; i < newArtifacts.Count; i++)
