@@ -369,9 +369,8 @@ public class X : MonoBehaviour
     private void LanguageCheck()
     {
         Log.State("Setting language");
-        // A missing key returns 7, which the code treats as LANG.NONE, so the system language is
-        // then used.
-        lang = (LANG)PlayerPrefs.GetInt("set_lang", 7);
+        // A missing key returns LANG.NONE, so the system language is then used.
+        lang = (LANG)PlayerPrefs.GetInt("set_lang", (int)LANG.NONE);
         if (lang == LANG.NONE)
         {
             SystemLanguage sys = LocalizationManager.GetApplicationSystemLanguage();
