@@ -3793,19 +3793,19 @@ public class UIManager : MonoBehaviour
     /// </summary>
     public void GameSaveProgress()
     {
-        int tempscore = gameScoreCount + Mathf.CeilToInt(gameScoreCount * ((float)X.i.SCORE_BONUS / 100f));
-        int tempcoins = gameCoinsCount + Mathf.CeilToInt(gameCoinsCount * ((float)X.i.COINS_BONUS / 100f));
-        X.i.statBestScore = tempscore > X.i.statBestScore ? tempscore : X.i.statBestScore;
-        X.i.statMostCoins = tempcoins > X.i.statMostCoins ? tempcoins : X.i.statMostCoins;
+        int score = gameScoreCount + Mathf.CeilToInt(gameScoreCount * (X.i.SCORE_BONUS / 100f));
+        int coins = gameCoinsCount + Mathf.CeilToInt(gameCoinsCount * (X.i.COINS_BONUS / 100f));
+        X.i.statBestScore = score > X.i.statBestScore ? score : X.i.statBestScore;
+        X.i.statMostCoins = coins > X.i.statMostCoins ? coins : X.i.statMostCoins;
         X.i.statBestDistance = player.playerDistanceRan > X.i.statBestDistance ? player.playerDistanceRan : X.i.statBestDistance;
         X.i.statLifeDistance += player.playerDistanceRan;
-        X.i.statLifeCoins += tempcoins;
+        X.i.statLifeCoins += coins;
         X.i.SaveStats();
         ObjectivesController.i.SaveObjectives();
-        GPServices.i.PostScoreToLeaderboard(tempscore);
+        GPServices.i.PostScoreToLeaderboard(score);
         GPServices.i.PostDistanceToLeaderboard(Mathf.RoundToInt(player.playerDistanceRan));
-        Achievements.i.AddCoins(tempcoins);
-        Achievements.i.AddScore(tempscore);
+        Achievements.i.AddCoins(coins);
+        Achievements.i.AddScore(score);
         Achievements.i.AddDistance((int)player.playerDistanceRan);
     }
 
