@@ -893,22 +893,22 @@ public class UIManager : MonoBehaviour
         CHANGING_LANG = true;
 
         AudioManager.i.PlaySound(SND_UI.BTN);
-        int temp = (int)X.i.lang;
-        temp++;
-        // Wraps past the last language: from 6, temp becomes 7 and resets to 0. The count 7 has to
+        int langIndex = (int)X.i.lang;
+        langIndex++;
+        // Wraps past the last language: from 6, langIndex becomes 7 and resets to 0. The count 7 has to
         // match the number of entries in X.i.languages and X.i.sprLangIcons.
-        if (temp >= 7) temp = 0;
-        X.i.lang = (LANG)temp;
-        LocalizationManager.i.init(X.i.languages[temp]);
+        if (langIndex >= 7) langIndex = 0;
+        X.i.lang = (LANG)langIndex;
+        LocalizationManager.i.init(X.i.languages[langIndex]);
         X.i.SaveSmall();
         for (int i = 0; i < txtStaticTexts.Count; i++) txtStaticTexts[i].RefreshLanguage();
         for (int i = 0; i < menuUpgradesList.Count; i++) menuUpgradesList[i].RefreshText();
-        menuSettingsHiddenLangSpr.sprite = X.i.sprLangIcons[temp];
+        menuSettingsHiddenLangSpr.sprite = X.i.sprLangIcons[langIndex];
         menuSettingsHiddenLangSpr.rectTransform.anchoredPosition = new Vector2(268f, 0);
         menuSettingsActiveLangSpr.rectTransform.DOAnchorPosX(-268f, 0.15f);
         menuSettingsHiddenLangSpr.rectTransform.DOAnchorPosX(0f, 0.15f).OnComplete(() =>
         {
-            menuSettingsActiveLangSpr.sprite = X.i.sprLangIcons[temp];
+            menuSettingsActiveLangSpr.sprite = X.i.sprLangIcons[langIndex];
             menuSettingsActiveLangSpr.rectTransform.anchoredPosition = Vector2.zero;
             menuSettingsHiddenLangSpr.rectTransform.anchoredPosition = new Vector2(268f, 0);
             CHANGING_LANG = false;
@@ -917,7 +917,7 @@ public class UIManager : MonoBehaviour
         X.i.SaveLang();
     }
     /// <summary>
-    /// Mirror of MenuSettingsNextLang going backward: from 0, temp becomes -1 and wraps to 6, and
+    /// Mirror of MenuSettingsNextLang going backward: from 0, langIndex becomes -1 and wraps to 6, and
     /// the new icon slides in from the left.
     /// </summary>
     public void MenuSettingsPrevLang()
@@ -927,20 +927,20 @@ public class UIManager : MonoBehaviour
         CHANGING_LANG = true;
 
         AudioManager.i.PlaySound(SND_UI.BTN);
-        int temp = (int)X.i.lang;
-        temp--;
-        if (temp <= -1) temp = 6;
-        X.i.lang = (LANG)temp;
-        LocalizationManager.i.init(X.i.languages[temp]);
+        int langIndex = (int)X.i.lang;
+        langIndex--;
+        if (langIndex <= -1) langIndex = 6;
+        X.i.lang = (LANG)langIndex;
+        LocalizationManager.i.init(X.i.languages[langIndex]);
         X.i.SaveSmall();
         for (int i = 0; i < txtStaticTexts.Count; i++) txtStaticTexts[i].RefreshLanguage();
         for (int i = 0; i < menuUpgradesList.Count; i++) menuUpgradesList[i].RefreshText();
-        menuSettingsHiddenLangSpr.sprite = X.i.sprLangIcons[temp];
+        menuSettingsHiddenLangSpr.sprite = X.i.sprLangIcons[langIndex];
         menuSettingsHiddenLangSpr.rectTransform.anchoredPosition = new Vector2(-268f, 0);
         menuSettingsActiveLangSpr.rectTransform.DOAnchorPosX(268f, 0.15f);
         menuSettingsHiddenLangSpr.rectTransform.DOAnchorPosX(0f, 0.15f).OnComplete(() =>
         {
-            menuSettingsActiveLangSpr.sprite = X.i.sprLangIcons[temp];
+            menuSettingsActiveLangSpr.sprite = X.i.sprLangIcons[langIndex];
             menuSettingsActiveLangSpr.rectTransform.anchoredPosition = Vector2.zero;
             menuSettingsHiddenLangSpr.rectTransform.anchoredPosition = new Vector2(-268f, 0);
             CHANGING_LANG = false;
@@ -957,8 +957,8 @@ public class UIManager : MonoBehaviour
     void RefreshLanguages()
     {
         MenuShopUpdateCharacterInfo();
-        int temp = X.i.artifacts.Count;
-        for (int i = 0; i < temp; i++) menuArtifactsList[i].RefreshTexts();
+        int count = X.i.artifacts.Count;
+        for (int i = 0; i < count; i++) menuArtifactsList[i].RefreshTexts();
         StartCoroutine(RefreshSettingsTexts());
     }
     /// <summary>
