@@ -1003,8 +1003,8 @@ public class UIManager : MonoBehaviour
     /// </summary>
     public void UpdateAllStaticTexts()
     {
-        int temp = txtStaticTexts.Count;
-        for (int i = 0; i < temp; i++) txtStaticTexts[i].RefreshLanguage();
+        int count = txtStaticTexts.Count;
+        for (int i = 0; i < count; i++) txtStaticTexts[i].RefreshLanguage();
     }
 
     /// <summary>
