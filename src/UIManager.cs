@@ -3541,9 +3541,9 @@ public class UIManager : MonoBehaviour
     /// </summary>
     public void GameReviveShow()
     {
-        string temp2 = LocalizationManager.i.GetText(LString.GAM_BEST) + "\n";
-        string temp3 = LocalizationManager.i.GetText(LString.GAM_NEW_BEST) + "\n";
-        bool tempCond = false;
+        string bestLabel = LocalizationManager.i.GetText(LString.GAM_BEST) + "\n";
+        string newBestLabel = LocalizationManager.i.GetText(LString.GAM_NEW_BEST) + "\n";
+        bool isNewBest = false;
 
         gameReviveCoins.text = coin + X.i.currentCoinCount;
         gameRevivePrice.text = (player.playerDeathCount * X.i.playerRevivePrice).ToString();
@@ -3554,13 +3554,13 @@ public class UIManager : MonoBehaviour
 
         if (X.i.statBestDistance > 0 && X.i.statBestDistance < player.playerDistanceRan)
         {
-            gameRevivePlayerDistance.text = temp3 + "0 m";
+            gameRevivePlayerDistance.text = newBestLabel + "0 m";
             gameReviveBestDistance.text = Mathf.CeilToInt(X.i.statBestDistance) + metres;
         }
         else
         {
             gameRevivePlayerDistance.text = "0 m";
-            gameReviveBestDistance.text = temp2 + Mathf.CeilToInt(X.i.statBestDistance) + metres;
+            gameReviveBestDistance.text = bestLabel + Mathf.CeilToInt(X.i.statBestDistance) + metres;
         }
         gameReviveBestPos.gameObject.SetActive(X.i.statBestDistance != 0);
 
@@ -3586,9 +3586,9 @@ public class UIManager : MonoBehaviour
             {
                 foreach (var item in gameReviveLeadEntries) item.gameObject.SetActive(false);
                 gameReviveLoading.SetActive(true);
-                System.Action f = () =>
+                System.Action onPosted = () =>
                 {
-                    System.Action<List<LeaderboardEntry>> temp = (entries) =>
+                    System.Action<List<LeaderboardEntry>> onLoaded = (entries) =>
                     {
                         for (int i = 0; i < gameReviveLeadEntries.Count; i++)
                         {
@@ -3600,10 +3600,10 @@ public class UIManager : MonoBehaviour
                         }
                         gameReviveLoading.SetActive(false);
                     };
-                    GPServices.i.LoadReviveLeaderboard(temp);
+                    GPServices.i.LoadReviveLeaderboard(onLoaded);
                 };
 
-                GPServices.i.PostDistanceToLeaderboard(Mathf.CeilToInt(player.playerDistanceRan), f);
+                GPServices.i.PostDistanceToLeaderboard(Mathf.CeilToInt(player.playerDistanceRan), onPosted);
             }
             else
             {
@@ -3613,7 +3613,7 @@ public class UIManager : MonoBehaviour
                 {
                     foreach (var item in gameReviveLeadEntries) item.gameObject.SetActive(false);
                     gameReviveLoading.SetActive(true);
-                    System.Action<List<LeaderboardEntry>> temp = (entries) =>
+                    System.Action<List<LeaderboardEntry>> onLoaded = (entries) =>
                     {
                         for (int i = 0; i < gameReviveLeadEntries.Count; i++)
                         {
@@ -3622,7 +3622,7 @@ public class UIManager : MonoBehaviour
                         }
                         gameReviveLoading.SetActive(false);
                     };
-                    GPServices.i.LoadReviveLeaderboard(temp);
+                    GPServices.i.LoadReviveLeaderboard(onLoaded);
                 }
                 else
                 {
@@ -3642,7 +3642,7 @@ public class UIManager : MonoBehaviour
             {
                 gameReviveBestPos.DOAnchorPosX(-175f, 1f);
                 gameRevivePlayerPos.DOAnchorPosX(210f, 1f);
-                tempCond = true;
+                isNewBest = true;
             }
             else
             {
@@ -3650,10 +3650,10 @@ public class UIManager : MonoBehaviour
             }
 
             // Counts the distance up from 0 over 1 s, then stops the player animation 0.3 s later.
-            DOTween.To(() => tempDistance, (x) => tempDistance = x, Mathf.FloorToInt(player.playerDistanceRan), 1f).OnUpdate(() => { gameRevivePlayerDistance.text = (tempCond ? temp3 : "") + tempDistance + metres; }).OnComplete(() =>
+            DOTween.To(() => tempDistance, (x) => tempDistance = x, Mathf.FloorToInt(player.playerDistanceRan), 1f).OnUpdate(() => { gameRevivePlayerDistance.text = (isNewBest ? newBestLabel : "") + tempDistance + metres; }).OnComplete(() =>
             {
-                float temp = 0f;
-                DOTween.To(() => temp, (x) => temp = x, 1f, 0.3f).OnComplete(() => { gameRevivePlayerAnim.StopAnimating(); });
+                float wait = 0f;
+                DOTween.To(() => wait, (x) => wait = x, 1f, 0.3f).OnComplete(() => { gameRevivePlayerAnim.StopAnimating(); });
             });
 
             REVIVE_VISIBLE = true;
