@@ -3688,26 +3688,26 @@ public class UIManager : MonoBehaviour
 
     /// <summary>
     /// Grants a chest only when one was found and GAME_GIVE_CHEST is set. A free slot is 1-based,
-    /// so chestPlace is 0-based; with no free slot tempPlace is -1, chestPlace -2, and no chest is
+    /// so chestPlace is 0-based; with no free slot freeSlot is -1, chestPlace -2, and no chest is
     /// placed or dropped. In the tutorial's second stage the first result gives the tutorial chest
     /// and starts the menu tutorial; a later one ends the tutorial.
     /// </summary>
-    public void GameResultToMenu(CHEST_LEVEL tempChest = CHEST_LEVEL.NONE)
+    public void GameResultToMenu(CHEST_LEVEL foundChest = CHEST_LEVEL.NONE)
     {
         int chestPlace = -1;
 
-        if (tempChest != CHEST_LEVEL.NONE && GAME_GIVE_CHEST)
+        if (foundChest != CHEST_LEVEL.NONE && GAME_GIVE_CHEST)
         {
             GAME_GIVE_CHEST = false;
-            int tempPlace = GetFreeChestSlot();
-            chestPlace = tempPlace - 1;
-            SingleChest temp;
+            int freeSlot = GetFreeChestSlot();
+            chestPlace = freeSlot - 1;
+            SingleChest chest;
             if (X.i.tutorialOn && X.i.TUTORIAL_GAME_1 && X.i.TUTORIAL_GAME_2)
             {
                 if (!X.i.tutorialAbsolved)
                 {
                     X.i.TUTORIAL_MENU_1 = true;
-                    temp = new SingleChest(true);
+                    chest = new SingleChest(true);
                     X.i.tutorialAbsolved = true;
                     X.i.SaveSmall();
                     ShowOverlay();
@@ -3716,15 +3716,15 @@ public class UIManager : MonoBehaviour
                 {
                     X.i.tutorialOn = false;
                     X.i.SaveSmall();
-                    temp = new SingleChest(tempChest);
+                    chest = new SingleChest(foundChest);
                 }
             }
-            else temp = new SingleChest(tempChest);
-            if (tempPlace != -1)
+            else chest = new SingleChest(foundChest);
+            if (freeSlot != -1)
             {
-                temp.PlaceChestIntoPlace(tempPlace);
+                chest.PlaceChestIntoPlace(freeSlot);
 
-                X.i.chests.Add(temp);
+                X.i.chests.Add(chest);
                 X.i.SaveChests();
                 InitChests();
 
@@ -3734,7 +3734,7 @@ public class UIManager : MonoBehaviour
 
         // Runs after the game-over panel hides: clears overlays, disables the game root and drops
         // the new chest into its slot.
-        System.Action temp2 = () =>
+        System.Action onHidden = () =>
         {
             menuClearOverlay.SetActive(false);
             gameClearOverlay.SetActive(false);
@@ -3744,7 +3744,7 @@ public class UIManager : MonoBehaviour
             if (chestPlace > -1) menuMainSingleChest[chestPlace].DropToPlace();
             CheckRate();
         };
-        gameOverPanel.Hide(temp2);
+        gameOverPanel.Hide(onHidden);
         objMainMenu.SetActive(true);
         // Balances tween to their new values only after the upper panel has shown; the callback
         // clears itself.
