@@ -2031,7 +2031,7 @@ public class UIManager : MonoBehaviour
         // Runs once, when the panel's show animation ends, and then clears itself. It shows the
         // bar, counts the cards up, recolors the bar and pops the ready badge when the cards
         // suffice, and scales in either the unlock button or the upgrade and select buttons.
-        System.Action temp = () =>
+        System.Action onShown = () =>
         {
             // Character 3 is the tutorial's target, so opening it advances the menu tutorial.
             if (charID == 3 && CheckTutorialPhase()) ShowTutorialPhase();
@@ -2089,7 +2089,7 @@ public class UIManager : MonoBehaviour
             menuCharInfoPanel.onShowAnimationEnd = null;
         };
 
-        menuCharInfoPanel.onShowAnimationEnd = temp;
+        menuCharInfoPanel.onShowAnimationEnd = onShown;
 
         menuCharInfoPanel.Show(0);
     }
@@ -2491,10 +2491,10 @@ public class UIManager : MonoBehaviour
             chestLevel = CHEST_LEVEL.GOLD;
         }
 
-        SingleChest temp = new SingleChest(chestLevel);
-        temp.PlaceChestIntoPlace(place);
+        SingleChest chest = new SingleChest(chestLevel);
+        chest.PlaceChestIntoPlace(place);
 
-        X.i.chests.Add(temp);
+        X.i.chests.Add(chest);
         X.i.SaveChests();
 
         InitChests();
@@ -3033,13 +3033,13 @@ public class UIManager : MonoBehaviour
     /// </summary>
     public void GameShowBestDistanceIngame()
     {
-        float temp = X.i.statBestDistance - player.playerDistanceRan;
+        float missingDistance = X.i.statBestDistance - player.playerDistanceRan;
         gameBestDistanceIngame_1.transform.position = player.trParent.position;
-        gameBestDistanceIngame_1.transform.position += player.trParent.forward * temp;
+        gameBestDistanceIngame_1.transform.position += player.trParent.forward * missingDistance;
         gameBestDistanceIngame_1.transform.position += Vector3.up * 5f;
         gameBestDistanceIngame_1.transform.rotation = Quaternion.Euler(Vector3.up * player.trParent.rotation.eulerAngles.y);
         gameBestDistanceIngame_2.transform.position = player.trParent.position;
-        gameBestDistanceIngame_2.transform.position += player.trParent.forward * temp;
+        gameBestDistanceIngame_2.transform.position += player.trParent.forward * missingDistance;
         gameBestDistanceIngame_2.transform.position += Vector3.up * 5f;
         gameBestDistanceIngame_2.transform.rotation = Quaternion.Euler(Vector3.up * player.trParent.rotation.eulerAngles.y);
         if (player.currPlatf.platformType == PlatformType.RIGHT || player.currPlatf.platformType == PlatformType.T)
@@ -3847,9 +3847,9 @@ public class UIManager : MonoBehaviour
     /// </summary>
     public void GameCameraShake(float duration, float amplitude)
     {
-        CameraShake temp = gameVirtCam.GetComponent<CameraShake>();
-        temp.m_Range = 0f;
-        temp.shakeActive = true;
-        DOTween.To(() => temp.m_Range, (x) => temp.m_Range = x, amplitude, duration / 3f).SetEase(Ease.InCubic).OnComplete(() => { DOTween.To(() => temp.m_Range, (x) => temp.m_Range = x, 0f, duration / 3f * 2f).SetEase(Ease.InCubic).OnComplete(() => { temp.shakeActive = false; }); });
+        CameraShake shake = gameVirtCam.GetComponent<CameraShake>();
+        shake.m_Range = 0f;
+        shake.shakeActive = true;
+        DOTween.To(() => shake.m_Range, (x) => shake.m_Range = x, amplitude, duration / 3f).SetEase(Ease.InCubic).OnComplete(() => { DOTween.To(() => shake.m_Range, (x) => shake.m_Range = x, 0f, duration / 3f * 2f).SetEase(Ease.InCubic).OnComplete(() => { shake.shakeActive = false; }); });
     }
 }
