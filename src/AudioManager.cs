@@ -57,34 +57,34 @@ public class AudioManager : MonoBehaviour
         musicSource.volume = X.i.musicVolume;
     }
 
-    public void PlaySound(SND_UI s, float v = 1) { PlayOneShot(uiSounds, (int)s, v); }
-    public void PlaySound(SND_CH s, float v = 1) { PlayOneShot(chSounds, (int)s, v); }
-    public void PlaySound(SND_GM s, float v = 1) { PlayOneShot(gmSounds, (int)s, v); }
+    public void PlaySound(SND_UI sound, float volume = 1) { PlayOneShot(uiSounds, (int)sound, volume); }
+    public void PlaySound(SND_CH sound, float volume = 1) { PlayOneShot(chSounds, (int)sound, volume); }
+    public void PlaySound(SND_GM sound, float volume = 1) { PlayOneShot(gmSounds, (int)sound, volume); }
 
     /// <summary>
-    /// Starts s looping on its own source (from the beginning if it already plays) until
-    /// StopLoopingSound(s).
+    /// Starts sound looping on its own source (from the beginning if it already plays) until
+    /// StopLoopingSound(sound).
     /// </summary>
-    public void PlayLoopingSound(SND_GM s, float v)
+    public void PlayLoopingSound(SND_GM sound, float volume)
     {
-        AudioClip clip = GetClip(gmSounds, (int)s);
+        AudioClip clip = GetClip(gmSounds, (int)sound);
         if (clip == null) return;
         AudioSource source;
-        if (!loopSources.TryGetValue(s, out source))
+        if (!loopSources.TryGetValue(sound, out source))
         {
             source = gameObject.AddComponent<AudioSource>();
             source.loop = true;
-            loopSources[s] = source;
+            loopSources[sound] = source;
         }
         source.clip = clip;
-        source.volume = X.i.soundVolume * v;
+        source.volume = X.i.soundVolume * volume;
         source.Play();
     }
 
-    public void StopLoopingSound(SND_GM s)
+    public void StopLoopingSound(SND_GM sound)
     {
         AudioSource source;
-        if (loopSources.TryGetValue(s, out source)) source.Stop();
+        if (loopSources.TryGetValue(sound, out source)) source.Stop();
     }
 
     void PlayMusic(AudioClip clip)
@@ -93,10 +93,10 @@ public class AudioManager : MonoBehaviour
         musicSource.Play();
     }
 
-    void PlayOneShot(AudioClip[] clips, int index, float v)
+    void PlayOneShot(AudioClip[] clips, int index, float volume)
     {
         AudioClip clip = GetClip(clips, index);
-        if (clip != null) soundSource.PlayOneShot(clip, X.i.soundVolume * v);
+        if (clip != null) soundSource.PlayOneShot(clip, X.i.soundVolume * volume);
     }
 
     AudioClip GetClip(AudioClip[] clips, int index)
