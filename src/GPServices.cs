@@ -45,8 +45,8 @@ public class GPServices
         PlayGamesPlatform.Instance.LoadScores(GPGSIds.leaderboard_best_distance, reviveLeaderboardRows, scores =>
         {
             var entries = new List<LeaderboardEntry>();
-            foreach (var s in scores)
-                entries.Add(new LeaderboardEntry(s.rank, s.userName, -1, (int)s.value, s.userId == PlayGamesPlatform.Instance.userId));
+            foreach (var score in scores)
+                entries.Add(new LeaderboardEntry(score.rank, score.userName, -1, (int)score.value, score.userId == PlayGamesPlatform.Instance.userId));
             while (entries.Count < reviveLeaderboardRows) entries.Add(new LeaderboardEntry(0, "", -1, -1));
             reviveLeaderboard = entries;
             onLoaded?.Invoke(entries);
