@@ -1105,10 +1105,10 @@ public class UIManager : MonoBehaviour
         {
             // Each gift's state is stored as a bool array in the order LOCKED, OPENING, OPEN under
             // the key plus its index; the array must hold at least three entries.
-            bool[] tempArr = PlayerPrefsX.GetBoolArray("saojjdcniw" + i);
-            menuDealsSpecialGifts[i].LOCKED = tempArr[0];
-            menuDealsSpecialGifts[i].OPENING = tempArr[1];
-            menuDealsSpecialGifts[i].OPEN = tempArr[2];
+            bool[] states = PlayerPrefsX.GetBoolArray("saojjdcniw" + i);
+            menuDealsSpecialGifts[i].LOCKED = states[0];
+            menuDealsSpecialGifts[i].OPENING = states[1];
+            menuDealsSpecialGifts[i].OPEN = states[2];
         }
 
         // Only the first matching case applies. Example: gift 0 OPEN and gift 1 neither OPENING
