@@ -893,22 +893,22 @@ public class UIManager : MonoBehaviour
         CHANGING_LANG = true;
 
         AudioManager.i.PlaySound(SND_UI.BTN);
-        int temp = (int)X.i.lang;
-        temp++;
-        // Wraps past the last language: from 6, temp becomes 7 and resets to 0. The count 7 has to
+        int langIndex = (int)X.i.lang;
+        langIndex++;
+        // Wraps past the last language: from 6, langIndex becomes 7 and resets to 0. The count 7 has to
         // match the number of entries in X.i.languages and X.i.sprLangIcons.
-        if (temp >= 7) temp = 0;
-        X.i.lang = (LANG)temp;
-        LocalizationManager.i.init(X.i.languages[temp]);
+        if (langIndex >= 7) langIndex = 0;
+        X.i.lang = (LANG)langIndex;
+        LocalizationManager.i.init(X.i.languages[langIndex]);
         X.i.SaveSmall();
         for (int i = 0; i < txtStaticTexts.Count; i++) txtStaticTexts[i].RefreshLanguage();
         for (int i = 0; i < menuUpgradesList.Count; i++) menuUpgradesList[i].RefreshText();
-        menuSettingsHiddenLangSpr.sprite = X.i.sprLangIcons[temp];
+        menuSettingsHiddenLangSpr.sprite = X.i.sprLangIcons[langIndex];
         menuSettingsHiddenLangSpr.rectTransform.anchoredPosition = new Vector2(268f, 0);
         menuSettingsActiveLangSpr.rectTransform.DOAnchorPosX(-268f, 0.15f);
         menuSettingsHiddenLangSpr.rectTransform.DOAnchorPosX(0f, 0.15f).OnComplete(() =>
         {
-            menuSettingsActiveLangSpr.sprite = X.i.sprLangIcons[temp];
+            menuSettingsActiveLangSpr.sprite = X.i.sprLangIcons[langIndex];
             menuSettingsActiveLangSpr.rectTransform.anchoredPosition = Vector2.zero;
             menuSettingsHiddenLangSpr.rectTransform.anchoredPosition = new Vector2(268f, 0);
             CHANGING_LANG = false;
@@ -917,7 +917,7 @@ public class UIManager : MonoBehaviour
         X.i.SaveLang();
     }
     /// <summary>
-    /// Mirror of MenuSettingsNextLang going backward: from 0, temp becomes -1 and wraps to 6, and
+    /// Mirror of MenuSettingsNextLang going backward: from 0, langIndex becomes -1 and wraps to 6, and
     /// the new icon slides in from the left.
     /// </summary>
     public void MenuSettingsPrevLang()
@@ -927,20 +927,20 @@ public class UIManager : MonoBehaviour
         CHANGING_LANG = true;
 
         AudioManager.i.PlaySound(SND_UI.BTN);
-        int temp = (int)X.i.lang;
-        temp--;
-        if (temp <= -1) temp = 6;
-        X.i.lang = (LANG)temp;
-        LocalizationManager.i.init(X.i.languages[temp]);
+        int langIndex = (int)X.i.lang;
+        langIndex--;
+        if (langIndex <= -1) langIndex = 6;
+        X.i.lang = (LANG)langIndex;
+        LocalizationManager.i.init(X.i.languages[langIndex]);
         X.i.SaveSmall();
         for (int i = 0; i < txtStaticTexts.Count; i++) txtStaticTexts[i].RefreshLanguage();
         for (int i = 0; i < menuUpgradesList.Count; i++) menuUpgradesList[i].RefreshText();
-        menuSettingsHiddenLangSpr.sprite = X.i.sprLangIcons[temp];
+        menuSettingsHiddenLangSpr.sprite = X.i.sprLangIcons[langIndex];
         menuSettingsHiddenLangSpr.rectTransform.anchoredPosition = new Vector2(-268f, 0);
         menuSettingsActiveLangSpr.rectTransform.DOAnchorPosX(268f, 0.15f);
         menuSettingsHiddenLangSpr.rectTransform.DOAnchorPosX(0f, 0.15f).OnComplete(() =>
         {
-            menuSettingsActiveLangSpr.sprite = X.i.sprLangIcons[temp];
+            menuSettingsActiveLangSpr.sprite = X.i.sprLangIcons[langIndex];
             menuSettingsActiveLangSpr.rectTransform.anchoredPosition = Vector2.zero;
             menuSettingsHiddenLangSpr.rectTransform.anchoredPosition = new Vector2(-268f, 0);
             CHANGING_LANG = false;
@@ -957,8 +957,8 @@ public class UIManager : MonoBehaviour
     void RefreshLanguages()
     {
         MenuShopUpdateCharacterInfo();
-        int temp = X.i.artifacts.Count;
-        for (int i = 0; i < temp; i++) menuArtifactsList[i].RefreshTexts();
+        int count = X.i.artifacts.Count;
+        for (int i = 0; i < count; i++) menuArtifactsList[i].RefreshTexts();
         StartCoroutine(RefreshSettingsTexts());
     }
     /// <summary>
@@ -1003,8 +1003,8 @@ public class UIManager : MonoBehaviour
     /// </summary>
     public void UpdateAllStaticTexts()
     {
-        int temp = txtStaticTexts.Count;
-        for (int i = 0; i < temp; i++) txtStaticTexts[i].RefreshLanguage();
+        int count = txtStaticTexts.Count;
+        for (int i = 0; i < count; i++) txtStaticTexts[i].RefreshLanguage();
     }
 
     /// <summary>
@@ -1105,10 +1105,10 @@ public class UIManager : MonoBehaviour
         {
             // Each gift's state is stored as a bool array in the order LOCKED, OPENING, OPEN under
             // the key plus its index; the array must hold at least three entries.
-            bool[] tempArr = PlayerPrefsX.GetBoolArray("saojjdcniw" + i);
-            menuDealsSpecialGifts[i].LOCKED = tempArr[0];
-            menuDealsSpecialGifts[i].OPENING = tempArr[1];
-            menuDealsSpecialGifts[i].OPEN = tempArr[2];
+            bool[] states = PlayerPrefsX.GetBoolArray("saojjdcniw" + i);
+            menuDealsSpecialGifts[i].LOCKED = states[0];
+            menuDealsSpecialGifts[i].OPENING = states[1];
+            menuDealsSpecialGifts[i].OPEN = states[2];
         }
 
         // Only the first matching case applies. Example: gift 0 OPEN and gift 1 neither OPENING
@@ -2031,7 +2031,7 @@ public class UIManager : MonoBehaviour
         // Runs once, when the panel's show animation ends, and then clears itself. It shows the
         // bar, counts the cards up, recolors the bar and pops the ready badge when the cards
         // suffice, and scales in either the unlock button or the upgrade and select buttons.
-        System.Action temp = () =>
+        System.Action onShown = () =>
         {
             // Character 3 is the tutorial's target, so opening it advances the menu tutorial.
             if (charID == 3 && CheckTutorialPhase()) ShowTutorialPhase();
@@ -2089,7 +2089,7 @@ public class UIManager : MonoBehaviour
             menuCharInfoPanel.onShowAnimationEnd = null;
         };
 
-        menuCharInfoPanel.onShowAnimationEnd = temp;
+        menuCharInfoPanel.onShowAnimationEnd = onShown;
 
         menuCharInfoPanel.Show(0);
     }
@@ -2491,10 +2491,10 @@ public class UIManager : MonoBehaviour
             chestLevel = CHEST_LEVEL.GOLD;
         }
 
-        SingleChest temp = new SingleChest(chestLevel);
-        temp.PlaceChestIntoPlace(place);
+        SingleChest chest = new SingleChest(chestLevel);
+        chest.PlaceChestIntoPlace(place);
 
-        X.i.chests.Add(temp);
+        X.i.chests.Add(chest);
         X.i.SaveChests();
 
         InitChests();
@@ -3033,13 +3033,13 @@ public class UIManager : MonoBehaviour
     /// </summary>
     public void GameShowBestDistanceIngame()
     {
-        float temp = X.i.statBestDistance - player.playerDistanceRan;
+        float missingDistance = X.i.statBestDistance - player.playerDistanceRan;
         gameBestDistanceIngame_1.transform.position = player.trParent.position;
-        gameBestDistanceIngame_1.transform.position += player.trParent.forward * temp;
+        gameBestDistanceIngame_1.transform.position += player.trParent.forward * missingDistance;
         gameBestDistanceIngame_1.transform.position += Vector3.up * 5f;
         gameBestDistanceIngame_1.transform.rotation = Quaternion.Euler(Vector3.up * player.trParent.rotation.eulerAngles.y);
         gameBestDistanceIngame_2.transform.position = player.trParent.position;
-        gameBestDistanceIngame_2.transform.position += player.trParent.forward * temp;
+        gameBestDistanceIngame_2.transform.position += player.trParent.forward * missingDistance;
         gameBestDistanceIngame_2.transform.position += Vector3.up * 5f;
         gameBestDistanceIngame_2.transform.rotation = Quaternion.Euler(Vector3.up * player.trParent.rotation.eulerAngles.y);
         if (player.currPlatf.platformType == PlatformType.RIGHT || player.currPlatf.platformType == PlatformType.T)
@@ -3541,9 +3541,9 @@ public class UIManager : MonoBehaviour
     /// </summary>
     public void GameReviveShow()
     {
-        string temp2 = LocalizationManager.i.GetText(LString.GAM_BEST) + "\n";
-        string temp3 = LocalizationManager.i.GetText(LString.GAM_NEW_BEST) + "\n";
-        bool tempCond = false;
+        string bestLabel = LocalizationManager.i.GetText(LString.GAM_BEST) + "\n";
+        string newBestLabel = LocalizationManager.i.GetText(LString.GAM_NEW_BEST) + "\n";
+        bool isNewBest = false;
 
         gameReviveCoins.text = coin + X.i.currentCoinCount;
         gameRevivePrice.text = (player.playerDeathCount * X.i.playerRevivePrice).ToString();
@@ -3554,13 +3554,13 @@ public class UIManager : MonoBehaviour
 
         if (X.i.statBestDistance > 0 && X.i.statBestDistance < player.playerDistanceRan)
         {
-            gameRevivePlayerDistance.text = temp3 + "0 m";
+            gameRevivePlayerDistance.text = newBestLabel + "0 m";
             gameReviveBestDistance.text = Mathf.CeilToInt(X.i.statBestDistance) + metres;
         }
         else
         {
             gameRevivePlayerDistance.text = "0 m";
-            gameReviveBestDistance.text = temp2 + Mathf.CeilToInt(X.i.statBestDistance) + metres;
+            gameReviveBestDistance.text = bestLabel + Mathf.CeilToInt(X.i.statBestDistance) + metres;
         }
         gameReviveBestPos.gameObject.SetActive(X.i.statBestDistance != 0);
 
@@ -3586,9 +3586,9 @@ public class UIManager : MonoBehaviour
             {
                 foreach (var item in gameReviveLeadEntries) item.gameObject.SetActive(false);
                 gameReviveLoading.SetActive(true);
-                System.Action f = () =>
+                System.Action onPosted = () =>
                 {
-                    System.Action<List<LeaderboardEntry>> temp = (entries) =>
+                    System.Action<List<LeaderboardEntry>> onLoaded = (entries) =>
                     {
                         for (int i = 0; i < gameReviveLeadEntries.Count; i++)
                         {
@@ -3600,10 +3600,10 @@ public class UIManager : MonoBehaviour
                         }
                         gameReviveLoading.SetActive(false);
                     };
-                    GPServices.i.LoadReviveLeaderboard(temp);
+                    GPServices.i.LoadReviveLeaderboard(onLoaded);
                 };
 
-                GPServices.i.PostDistanceToLeaderboard(Mathf.CeilToInt(player.playerDistanceRan), f);
+                GPServices.i.PostDistanceToLeaderboard(Mathf.CeilToInt(player.playerDistanceRan), onPosted);
             }
             else
             {
@@ -3613,7 +3613,7 @@ public class UIManager : MonoBehaviour
                 {
                     foreach (var item in gameReviveLeadEntries) item.gameObject.SetActive(false);
                     gameReviveLoading.SetActive(true);
-                    System.Action<List<LeaderboardEntry>> temp = (entries) =>
+                    System.Action<List<LeaderboardEntry>> onLoaded = (entries) =>
                     {
                         for (int i = 0; i < gameReviveLeadEntries.Count; i++)
                         {
@@ -3622,7 +3622,7 @@ public class UIManager : MonoBehaviour
                         }
                         gameReviveLoading.SetActive(false);
                     };
-                    GPServices.i.LoadReviveLeaderboard(temp);
+                    GPServices.i.LoadReviveLeaderboard(onLoaded);
                 }
                 else
                 {
@@ -3642,7 +3642,7 @@ public class UIManager : MonoBehaviour
             {
                 gameReviveBestPos.DOAnchorPosX(-175f, 1f);
                 gameRevivePlayerPos.DOAnchorPosX(210f, 1f);
-                tempCond = true;
+                isNewBest = true;
             }
             else
             {
@@ -3650,10 +3650,10 @@ public class UIManager : MonoBehaviour
             }
 
             // Counts the distance up from 0 over 1 s, then stops the player animation 0.3 s later.
-            DOTween.To(() => tempDistance, (x) => tempDistance = x, Mathf.FloorToInt(player.playerDistanceRan), 1f).OnUpdate(() => { gameRevivePlayerDistance.text = (tempCond ? temp3 : "") + tempDistance + metres; }).OnComplete(() =>
+            DOTween.To(() => tempDistance, (x) => tempDistance = x, Mathf.FloorToInt(player.playerDistanceRan), 1f).OnUpdate(() => { gameRevivePlayerDistance.text = (isNewBest ? newBestLabel : "") + tempDistance + metres; }).OnComplete(() =>
             {
-                float temp = 0f;
-                DOTween.To(() => temp, (x) => temp = x, 1f, 0.3f).OnComplete(() => { gameRevivePlayerAnim.StopAnimating(); });
+                float wait = 0f;
+                DOTween.To(() => wait, (x) => wait = x, 1f, 0.3f).OnComplete(() => { gameRevivePlayerAnim.StopAnimating(); });
             });
 
             REVIVE_VISIBLE = true;
@@ -3688,26 +3688,26 @@ public class UIManager : MonoBehaviour
 
     /// <summary>
     /// Grants a chest only when one was found and GAME_GIVE_CHEST is set. A free slot is 1-based,
-    /// so chestPlace is 0-based; with no free slot tempPlace is -1, chestPlace -2, and no chest is
+    /// so chestPlace is 0-based; with no free slot freeSlot is -1, chestPlace -2, and no chest is
     /// placed or dropped. In the tutorial's second stage the first result gives the tutorial chest
     /// and starts the menu tutorial; a later one ends the tutorial.
     /// </summary>
-    public void GameResultToMenu(CHEST_LEVEL tempChest = CHEST_LEVEL.NONE)
+    public void GameResultToMenu(CHEST_LEVEL foundChest = CHEST_LEVEL.NONE)
     {
         int chestPlace = -1;
 
-        if (tempChest != CHEST_LEVEL.NONE && GAME_GIVE_CHEST)
+        if (foundChest != CHEST_LEVEL.NONE && GAME_GIVE_CHEST)
         {
             GAME_GIVE_CHEST = false;
-            int tempPlace = GetFreeChestSlot();
-            chestPlace = tempPlace - 1;
-            SingleChest temp;
+            int freeSlot = GetFreeChestSlot();
+            chestPlace = freeSlot - 1;
+            SingleChest chest;
             if (X.i.tutorialOn && X.i.TUTORIAL_GAME_1 && X.i.TUTORIAL_GAME_2)
             {
                 if (!X.i.tutorialAbsolved)
                 {
                     X.i.TUTORIAL_MENU_1 = true;
-                    temp = new SingleChest(true);
+                    chest = new SingleChest(true);
                     X.i.tutorialAbsolved = true;
                     X.i.SaveSmall();
                     ShowOverlay();
@@ -3716,15 +3716,15 @@ public class UIManager : MonoBehaviour
                 {
                     X.i.tutorialOn = false;
                     X.i.SaveSmall();
-                    temp = new SingleChest(tempChest);
+                    chest = new SingleChest(foundChest);
                 }
             }
-            else temp = new SingleChest(tempChest);
-            if (tempPlace != -1)
+            else chest = new SingleChest(foundChest);
+            if (freeSlot != -1)
             {
-                temp.PlaceChestIntoPlace(tempPlace);
+                chest.PlaceChestIntoPlace(freeSlot);
 
-                X.i.chests.Add(temp);
+                X.i.chests.Add(chest);
                 X.i.SaveChests();
                 InitChests();
 
@@ -3734,7 +3734,7 @@ public class UIManager : MonoBehaviour
 
         // Runs after the game-over panel hides: clears overlays, disables the game root and drops
         // the new chest into its slot.
-        System.Action temp2 = () =>
+        System.Action onHidden = () =>
         {
             menuClearOverlay.SetActive(false);
             gameClearOverlay.SetActive(false);
@@ -3744,7 +3744,7 @@ public class UIManager : MonoBehaviour
             if (chestPlace > -1) menuMainSingleChest[chestPlace].DropToPlace();
             CheckRate();
         };
-        gameOverPanel.Hide(temp2);
+        gameOverPanel.Hide(onHidden);
         objMainMenu.SetActive(true);
         // Balances tween to their new values only after the upper panel has shown; the callback
         // clears itself.
@@ -3793,19 +3793,19 @@ public class UIManager : MonoBehaviour
     /// </summary>
     public void GameSaveProgress()
     {
-        int tempscore = gameScoreCount + Mathf.CeilToInt(gameScoreCount * ((float)X.i.SCORE_BONUS / 100f));
-        int tempcoins = gameCoinsCount + Mathf.CeilToInt(gameCoinsCount * ((float)X.i.COINS_BONUS / 100f));
-        X.i.statBestScore = tempscore > X.i.statBestScore ? tempscore : X.i.statBestScore;
-        X.i.statMostCoins = tempcoins > X.i.statMostCoins ? tempcoins : X.i.statMostCoins;
+        int score = gameScoreCount + Mathf.CeilToInt(gameScoreCount * (X.i.SCORE_BONUS / 100f));
+        int coins = gameCoinsCount + Mathf.CeilToInt(gameCoinsCount * (X.i.COINS_BONUS / 100f));
+        X.i.statBestScore = score > X.i.statBestScore ? score : X.i.statBestScore;
+        X.i.statMostCoins = coins > X.i.statMostCoins ? coins : X.i.statMostCoins;
         X.i.statBestDistance = player.playerDistanceRan > X.i.statBestDistance ? player.playerDistanceRan : X.i.statBestDistance;
         X.i.statLifeDistance += player.playerDistanceRan;
-        X.i.statLifeCoins += tempcoins;
+        X.i.statLifeCoins += coins;
         X.i.SaveStats();
         ObjectivesController.i.SaveObjectives();
-        GPServices.i.PostScoreToLeaderboard(tempscore);
+        GPServices.i.PostScoreToLeaderboard(score);
         GPServices.i.PostDistanceToLeaderboard(Mathf.RoundToInt(player.playerDistanceRan));
-        Achievements.i.AddCoins(tempcoins);
-        Achievements.i.AddScore(tempscore);
+        Achievements.i.AddCoins(coins);
+        Achievements.i.AddScore(score);
         Achievements.i.AddDistance((int)player.playerDistanceRan);
     }
 
@@ -3847,9 +3847,9 @@ public class UIManager : MonoBehaviour
     /// </summary>
     public void GameCameraShake(float duration, float amplitude)
     {
-        CameraShake temp = gameVirtCam.GetComponent<CameraShake>();
-        temp.m_Range = 0f;
-        temp.shakeActive = true;
-        DOTween.To(() => temp.m_Range, (x) => temp.m_Range = x, amplitude, duration / 3f).SetEase(Ease.InCubic).OnComplete(() => { DOTween.To(() => temp.m_Range, (x) => temp.m_Range = x, 0f, duration / 3f * 2f).SetEase(Ease.InCubic).OnComplete(() => { temp.shakeActive = false; }); });
+        CameraShake shake = gameVirtCam.GetComponent<CameraShake>();
+        shake.m_Range = 0f;
+        shake.shakeActive = true;
+        DOTween.To(() => shake.m_Range, (x) => shake.m_Range = x, amplitude, duration / 3f).SetEase(Ease.InCubic).OnComplete(() => { DOTween.To(() => shake.m_Range, (x) => shake.m_Range = x, 0f, duration / 3f * 2f).SetEase(Ease.InCubic).OnComplete(() => { shake.shakeActive = false; }); });
     }
 }

@@ -369,9 +369,8 @@ public class X : MonoBehaviour
     private void LanguageCheck()
     {
         Log.State("Setting language");
-        // A missing key returns 7, which the code treats as LANG.NONE, so the system language is
-        // then used.
-        lang = (LANG)PlayerPrefs.GetInt("set_lang", 7);
+        // A missing key returns LANG.NONE, so the system language is then used.
+        lang = (LANG)PlayerPrefs.GetInt("set_lang", (int)LANG.NONE);
         if (lang == LANG.NONE)
         {
             SystemLanguage sys = LocalizationManager.GetApplicationSystemLanguage();
@@ -459,9 +458,9 @@ public class X : MonoBehaviour
                 }
                 while (availableNew.Count > 0)
                 {
-                    int num = UnityEngine.Random.Range(0, availableNew.Count);
-                    newArtifacts.Add(availableNew[num]);
-                    availableNew.RemoveAt(num);
+                    int rnd = UnityEngine.Random.Range(0, availableNew.Count);
+                    newArtifacts.Add(availableNew[rnd]);
+                    availableNew.RemoveAt(rnd);
                 }
                 string save = "";
                 for (int i = 0; i < newArtifacts.Count; i++)
