@@ -110,8 +110,8 @@ public class CameraMovementScript : MonoBehaviour
 	{
 		x = Mathf.Clamp01(x);
 		float a = Mathf.Lerp(2f, 0.25f, dampingPercent);
-		float num = 1f - Mathf.Pow(x, a);
-		return num * num * num;
+		float falloff = 1f - Mathf.Pow(x, a);
+		return falloff * falloff * falloff;
 	}
 
 	public void StartRunning()

@@ -7,6 +7,6 @@ public class HideCrossPromo : MonoBehaviour
 {
 	public void TurnOffCrossPromo()
 	{
-		UIController.Instance.crossPromoWindow.SetActive(value: false);
+		UIController.Instance.crossPromoWindow.SetActive(false);
 	}
 }

@@ -31,7 +31,7 @@ public class KingKongKillScript : MonoBehaviour
 	{
 		if (killPlayer)
 		{
-			base.transform.position = Vector3.Lerp(base.transform.position, runningScripts.transform.position, Time.deltaTime * 5f);
+			transform.position = Vector3.Lerp(transform.position, runningScripts.transform.position, Time.deltaTime * 5f);
 		}
 	}
 }
