@@ -172,27 +172,27 @@ public class CoinBarController : MonoBehaviour
 
     public void AddCoinBronze(Vector3 coinPlace)
     {              
-        GameObject pom = GetNextFreeCoin();
+        GameObject coin = GetNextFreeCoin();
         // World position of the picked coin is carried to the UI camera through screen space.
         Vector3 pos = mainCamera.WorldToScreenPoint(coinPlace);
-        pom.transform.position = uiCamera.ScreenToWorldPoint(pos);
-        pom.GetComponent<CoinMoveToBarScript>().MoveToBarPosition(positionForCoinsToMove.position,semenoVrch, 1);
+        coin.transform.position = uiCamera.ScreenToWorldPoint(pos);
+        coin.GetComponent<CoinMoveToBarScript>().MoveToBarPosition(positionForCoinsToMove.position,semenoVrch, 1);
     }
 
     public void AddCoinSilver(Vector3 coinPlace)
     {
-        GameObject pom = GetNextFreeCoin();
+        GameObject coin = GetNextFreeCoin();
         Vector3 pos = mainCamera.WorldToScreenPoint(coinPlace);
-        pom.transform.position = uiCamera.ScreenToWorldPoint(pos);
-        pom.GetComponent<CoinMoveToBarScript>().MoveToBarPosition(positionForCoinsToMove.position, semenoVrch, 2);
+        coin.transform.position = uiCamera.ScreenToWorldPoint(pos);
+        coin.GetComponent<CoinMoveToBarScript>().MoveToBarPosition(positionForCoinsToMove.position, semenoVrch, 2);
     }
 
     public void AddCoinGold(Vector3 coinPlace)
     {
-        GameObject pom = GetNextFreeCoin();
+        GameObject coin = GetNextFreeCoin();
         Vector3 pos = mainCamera.WorldToScreenPoint(coinPlace);
-        pom.transform.position = uiCamera.ScreenToWorldPoint(pos);
-        pom.GetComponent<CoinMoveToBarScript>().MoveToBarPosition(positionForCoinsToMove.position, semenoVrch, 3);
+        coin.transform.position = uiCamera.ScreenToWorldPoint(pos);
+        coin.GetComponent<CoinMoveToBarScript>().MoveToBarPosition(positionForCoinsToMove.position, semenoVrch, 3);
     }
     
 
