@@ -8,7 +8,7 @@ public class IdolMovingScript : MonoBehaviour
 
     float speed = 1.2f;
     float step;
-    float r = 0;
+    float progress = 0;
     Vector3 starterPosition;
 
     // Use this for initialization
@@ -24,11 +24,11 @@ public class IdolMovingScript : MonoBehaviour
     {
         if (_bMoving)
         {
-            // Slerp from the current position with a growing factor; the flight ends at r 0.5,
+            // Slerp from the current position with a growing factor; the flight ends at progress 0.5,
             // about 21 steps at 0.02.
-            r += step;
-            transform.position = Vector3.Slerp(transform.position, playerTransform.position,r);
-            if(r >= 0.5f)
+            progress += step;
+            transform.position = Vector3.Slerp(transform.position, playerTransform.position,progress);
+            if(progress >= 0.5f)
             {
                 // Restored before hiding so the next StartMoving begins from the bar again.
                 transform.position = starterPosition;
@@ -45,7 +45,7 @@ public class IdolMovingScript : MonoBehaviour
         starterPosition = transform.position;
         transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
         transform.localRotation = playerTransform.localRotation;
-        r = 0;
+        progress = 0;
         _bMoving = true;
     }
 }

@@ -8,7 +8,7 @@ public class ScrollInStoreForSkinsScript : MonoBehaviour
 
     float speed = 5.5f;
     float step;
-    float r = 0;
+    float progress = 0;
 
     // Use this for initialization
     void Start()
@@ -21,13 +21,13 @@ public class ScrollInStoreForSkinsScript : MonoBehaviour
     {
         if (_bMove)
         {
-            r += step;
-            transform.localPosition = Vector3.Lerp(transform.localPosition, _v3TargetPosition, r);
-            if (r >= 0.95f)
+            progress += step;
+            transform.localPosition = Vector3.Lerp(transform.localPosition, _v3TargetPosition, progress);
+            if (progress >= 0.95f)
             {
                 // Snaps exactly to the target, since Lerp toward a moving start never lands on it.
                 transform.localPosition = _v3TargetPosition;
-                r = 0;
+                progress = 0;
                 _bMove = false;
             }
         }
@@ -35,7 +35,7 @@ public class ScrollInStoreForSkinsScript : MonoBehaviour
 
     public void SetTargetPosition(int position)
     {
-        r = 0;
+        progress = 0;
         _bMove = true;
         // Each item is 1.3 units wide; index 2 moves the strip to X -2.6.
         _v3TargetPosition = new Vector3(-1.3f * position, transform.localPosition.y, transform.localPosition.z);
