@@ -130,9 +130,9 @@ public class PlayerController_1 : MonoBehaviour
 
         // All ragdoll colliders start off, so the limbs cannot hit triggers while the animator
         // drives the body.
-        foreach (var v in collidersInChildren)  //turning all of the colliders off
+        foreach (var childCollider in collidersInChildren)  //turning all of the colliders off
         {
-            v.enabled = false;
+            childCollider.enabled = false;
         }
 
         for (int i = 1; i < bones.Length; i++)
@@ -157,7 +157,7 @@ public class PlayerController_1 : MonoBehaviour
 
         // The tint is stored so that every invulnerability activation can reapply the same
         // starting color to the shared material.
-        invulnerabiltiyStarterColor = new Color32((byte)27, (byte)116, (byte)120, (byte)45);  //Starter color of the particles
+        invulnerabiltiyStarterColor = new Color32(27, 116, 120, 45);  //Starter color of the particles
 
         invulnerabilityMaterial.SetColor("_TintColor", invulnerabiltiyStarterColor);  //setting color
     }
@@ -268,9 +268,9 @@ public class PlayerController_1 : MonoBehaviour
         PLAYER_MOVEMENT_VAR = PLAYER_MOVEMENT.RUNNING;  //player movement is set to run event
         playerState = PLAYER_STATE.NONE;
 
-        foreach(var v in playerMaterials)
+        foreach(var material in playerMaterials)
         {
-            v.color = new Color(1,1,1,1);
+            material.color = new Color(1,1,1,1);
         }
 
         playerAnimator.SetFloat("RunningSpeed", 1.18f);
@@ -313,9 +313,9 @@ public class PlayerController_1 : MonoBehaviour
             return;
         }
 
-        foreach (var v in playerMaterials)
+        foreach (var material in playerMaterials)
         {
-            v.color = new Color(0.1f, 0.1f, 0.1f, 1);
+            material.color = new Color(0.1f, 0.1f, 0.1f, 1);
         }
 
         AudioControllerScript.Instance.PlayBurn();
@@ -347,9 +347,9 @@ public class PlayerController_1 : MonoBehaviour
 
         if (burn)  //When player burned up
         {
-            foreach(var v in playerMaterials)
+            foreach(var material in playerMaterials)
             {
-                v.color = new Color(0.1f, 0.1f, 0.1f, 1);  //Color of material is set to black
+                material.color = new Color(0.1f, 0.1f, 0.1f, 1);  //Color of material is set to black
             }
 
             // Index 0 is skipped, as in Start. The burn pushes the bones forward and up, with a
@@ -421,9 +421,9 @@ public class PlayerController_1 : MonoBehaviour
 
         // All ragdoll colliders are turned on and the main capsule is turned off, so the limbs
         // collide instead of the character collider.
-        foreach (var v in collidersInChildren)
+        foreach (var childCollider in collidersInChildren)
         {
-            v.enabled = true;
+            childCollider.enabled = true;
         }
 
         collidersInChildren[0].enabled = false;  //Turning off the character collider
@@ -690,18 +690,18 @@ public class PlayerController_1 : MonoBehaviour
     {
         playerAnimator.enabled = true;  //turning on the animator of a player
         
-        foreach (var c in collidersInChildren)  //turning off also all of the colliders
+        foreach (var childCollider in collidersInChildren)  //turning off also all of the colliders
         {
-            c.enabled = false;
+            childCollider.enabled = false;
         }
 
-        foreach (var element in bones)  //Seting of the bones back - after a burning up
+        foreach (var bone in bones)  //Seting of the bones back - after a burning up
         {
-            element.isKinematic = true;
+            bone.isKinematic = true;
             // Unlike the other resets, this leaves positions unfrozen. The bones stay still only
             // because they are kinematic.
-            element.constraints = RigidbodyConstraints.None;
-            element.velocity = Vector3.zero;
+            bone.constraints = RigidbodyConstraints.None;
+            bone.velocity = Vector3.zero;
         }
 
         hipsTransform.localPosition = hipsStarterPos; //Setting up of the hips to saved position
@@ -761,9 +761,9 @@ public class PlayerController_1 : MonoBehaviour
             bones[i].constraints = RigidbodyConstraints.FreezePosition;
         }
 
-        foreach (var v in collidersInChildren)
+        foreach (var childCollider in collidersInChildren)
         {
-            v.enabled = false;  //Turning of the colliders
+            childCollider.enabled = false;  //Turning of the colliders
         }
 
         ObjectivesController.i.AddValue(ObjectiveType.USE_REVIVE, 1);
@@ -791,9 +791,9 @@ public class PlayerController_1 : MonoBehaviour
 
         print("asdasdafafafafa " + characterTransform.GetComponent<CapsuleCollider>().enabled);
 
-        foreach (var v in playerMaterials)
+        foreach (var material in playerMaterials)
         {
-            v.color = new Color(1, 1, 1, 1);
+            material.color = new Color(1, 1, 1, 1);
         }
 
         //In case player died and is placed on wrong orientation
@@ -817,16 +817,16 @@ public class PlayerController_1 : MonoBehaviour
                 transformToPlaceOnRevive.localPosition = position;
             }
 
-            Vector3 vector3;
+            Vector3 turnAngles;
 
             // A 180 degree turn reverses the heading. The first platform end becomes the new lane
             // center.
             if (rotate180degreesOnRevive) //Rotation 180
             {
                 print("ci tuna az ozivim");
-                vector3 = new Vector3(0, 180, 0);
+                turnAngles = new Vector3(0, 180, 0);
 
-                transform.Rotate(vector3);
+                transform.Rotate(turnAngles);
 
                 GameController.PLAYER_POSITION_OF_MIDDLE = SpawningController.i.currentSpawnPlatform.endOfPlatformPosition[0].position;
 
@@ -857,11 +857,11 @@ public class PlayerController_1 : MonoBehaviour
             {
                 // A 90 degree turn in the stored direction uses the same heading steps as
                 // RotatePlayer.
-                vector3 = new Vector3(0, 90, 0);
+                turnAngles = new Vector3(0, 90, 0);
 
                 rotateLeft = rotateleftOnRevive;
 
-                transform.Rotate(vector3 * (rotateLeft ? -1 : 1));
+                transform.Rotate(turnAngles * (rotateLeft ? -1 : 1));
 
                 GameController.PLAYER_POSITION_OF_MIDDLE = SpawningController.i.currentSpawnPlatform.endOfPlatformPosition[0].position;
 
@@ -942,8 +942,8 @@ public class PlayerController_1 : MonoBehaviour
             return;
         }
 
-        // The ape is placed at its marker before the marker is reset. Line 942 places it again
-        // afterwards at the reset position.
+        // The ape is placed at its marker before the marker is reset. The end of this method
+        // places it again at the reset position.
         kingKong.transform.position = kingKongDistancePos.position;
 
         kingKongDistancePos.localPosition = _v3StarterKinKongDistance;
@@ -992,9 +992,9 @@ public class PlayerController_1 : MonoBehaviour
         playerAnimator.ResetTrigger("Burn");
         _bMovingUp = false;
 
-        foreach (var v in playerMaterials)
+        foreach (var material in playerMaterials)
         {
-            v.color = new Color(1, 1, 1, 1);
+            material.color = new Color(1, 1, 1, 1);
         }
 
         GameController.DISTANCE_WITH_INVULNERABILITY = GameController.DISTANCE_WITH_INVULNERABILITY_STARTER;
@@ -1038,18 +1038,18 @@ public class PlayerController_1 : MonoBehaviour
 
         hipsTransform.localPosition = hipsStarterPos;
 
-        foreach (var v in collidersInChildren)
+        foreach (var childCollider in collidersInChildren)
         {
-            v.enabled = false;
+            childCollider.enabled = false;
         }
 
-        foreach (var element in bones)
+        foreach (var bone in bones)
         {
-            element.isKinematic = true;
+            bone.isKinematic = true;
             // Positions are frozen again, as in Start, so the kinematic bones stay exactly where
             // the animator puts them.
-            element.constraints = RigidbodyConstraints.FreezePosition;
-            element.velocity = Vector3.zero;
+            bone.constraints = RigidbodyConstraints.FreezePosition;
+            bone.velocity = Vector3.zero;
         }
 
         collidersInChildren[0].enabled = true;
@@ -1100,9 +1100,9 @@ public class PlayerController_1 : MonoBehaviour
 
         kingkongKillPlayer = false;
 
-        foreach (var v in playerMaterials)
+        foreach (var material in playerMaterials)
         {
-            v.color = new Color(1, 1, 1, 1);
+            material.color = new Color(1, 1, 1, 1);
         }
 
         playerAnimator.SetBool("InvulnerabilityOn", false);
