@@ -737,7 +737,7 @@ public class UIController : MonoBehaviour
         AudioControllerScript.Instance.PlayClickButton();
         if (score > _fLifetimeBestScore)
         {
-            _fLifetimeBestScore = (int)score;
+            _fLifetimeBestScore = score;
         }
         if (distanceRun > _fLifetimeBestDistance)
         {
@@ -875,7 +875,7 @@ public class UIController : MonoBehaviour
         // The coins are banked only here. coinsCollected is zeroed at the end, so later RunAgain
         // or ReturnToMainMenu calls add nothing twice.
         totalCoins += coinsCollected;
-        coinsCollectedLifetime += (int)coinsCollected;
+        coinsCollectedLifetime += coinsCollected;
         if (distanceRun > _fLifetimeBestDistance)
         {
             _fLifetimeBestDistance = distanceRun;
@@ -895,8 +895,7 @@ public class UIController : MonoBehaviour
             // player as past the first day.
             if (PlayerPrefs.GetInt("LastRatedDay", 0) == 0)
             {
-                DateTime dateTime = DateTime.Now;
-                PlayerPrefs.SetInt("LastRatedDay", dateTime.DayOfYear);
+                PlayerPrefs.SetInt("LastRatedDay", DateTime.Now.DayOfYear);
                 PlayerPrefs.Save();
             }
 
@@ -1218,7 +1217,7 @@ public class UIController : MonoBehaviour
     {
         if (score > _fLifetimeBestScore)
         {
-            _fLifetimeBestScore = (int)score;
+            _fLifetimeBestScore = score;
         }
         if (distanceRun > _fLifetimeBestDistance)
         {
@@ -1429,12 +1428,10 @@ public class UIController : MonoBehaviour
             }
         }
 
-        int ratedTemp = PlayerPrefs.GetInt("WasRated", 0);
-        wasRated = ratedTemp == 0 ? false : true;
+        wasRated = PlayerPrefs.GetInt("WasRated", 0) == 0 ? false : true;
 
         // Stored as a day of the year, 1 to 366. 0 means never set.
         int lastDay = PlayerPrefs.GetInt("LastRatedDay", 0);
-        DateTime date = DateTime.Now;
 
         if (lastDay == 0)
         {
@@ -1452,7 +1449,7 @@ public class UIController : MonoBehaviour
         }
         // True only when the stored day is earlier than today. SaveProgress rewrites the day on
         // every save, so this holds only for the first launch of a new day.
-        if (lastDay < date.DayOfYear)
+        if (lastDay < DateTime.Now.DayOfYear)
         {
             canShowRateUs = true;
         }
@@ -2055,10 +2052,9 @@ public class UIController : MonoBehaviour
         }
 
         PlayerPrefs.SetString("AssetsCost", assetsCostString);
-        DateTime dateTime = DateTime.Now;
         // Written on every save. This is what stops the rate prompt from showing again on the same
         // day.
-        PlayerPrefs.SetInt("LastRatedDay", dateTime.DayOfYear);
+        PlayerPrefs.SetInt("LastRatedDay", DateTime.Now.DayOfYear);
         PlayerPrefs.Save();
     }
 
@@ -2547,8 +2543,7 @@ public class UIController : MonoBehaviour
         Application.OpenURL("market://details?id=sk.dallefen.templerush");
         wasRated = true;
         PlayerPrefs.SetInt("WasRated", 1);
-        DateTime dateTime = DateTime.Now;
-        PlayerPrefs.SetInt("LastRatedDay", dateTime.DayOfYear);
+        PlayerPrefs.SetInt("LastRatedDay", DateTime.Now.DayOfYear);
         thankYouText.gameObject.SetActive(true);
         rateUsText.gameObject.SetActive(false);
         giveUsStarsText.gameObject.SetActive(false);
@@ -2563,8 +2558,7 @@ public class UIController : MonoBehaviour
             buttonsInRateus[i].SetActive(false);
         }
         // Dismissing the prompt still stamps today, so it cannot show again until another day.
-        DateTime dateTime = DateTime.Now;
-        PlayerPrefs.SetInt("LastRatedDay", dateTime.DayOfYear);   
+        PlayerPrefs.SetInt("LastRatedDay", DateTime.Now.DayOfYear);   
         rateAnimator.SetTrigger("Out");
     }
 
