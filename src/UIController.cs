@@ -462,15 +462,15 @@ public class UIController : MonoBehaviour
         aboutMenu.SetActive(false);
         // Truncates to two decimals for display. For example, 1234.567 becomes 123456, then
         // 1234.56.
-        var res = (float)((int)(_fLifetimeBestDistance * 100) * 0.01);
+        var shownDistance = (float)((int)(_fLifetimeBestDistance * 100) * 0.01);
         scoreSingleGameInStats.text = _fLifetimeBestScore.ToString();
-        distanceSingleGameInStats.text = res+ "m";
+        distanceSingleGameInStats.text = shownDistance+ "m";
         coinsSingleGameInStats.text = _iLifetimeMostCoins.ToString();
         // Games, abilities, head starts and revives are counted by ObjectivesController, not by
         // this class.
         totalGamesInStats.text = ObjectivesController.i.numberOfGames.ToString();
-        res = (float)((int)(distanceRunLifetime * 100) * 0.01);
-        distanceLifetimeInStats.text = res + "m";
+        shownDistance = (float)((int)(distanceRunLifetime * 100) * 0.01);
+        distanceLifetimeInStats.text = shownDistance + "m";
         coinsLifetimeInStats.text = coinsCollectedLifetime.ToString();
 
         multiplierInStats.text = LanguageControllerScript.Instance.GetMultiplierInfo(ObjectivesController.i.currentMultiplier);
@@ -968,7 +968,7 @@ public class UIController : MonoBehaviour
             _uiAnimator.SetTrigger("MenuOut");
         }
         // Previews track the owned items so the next store visit starts on them.
-        _iAndyAssetInTexture = _iCurrentAndyAsset;
+        _iAndyAssetInPreview = _iCurrentAndyAsset;
         _iAndySkinInPreview = _iCurrentAndyTexture;
         ChangeAndyAsset(_iCurrentAndyAsset);
         ChangeAndyTexture(_iCurrentAndyTexture);
@@ -1366,21 +1366,21 @@ public class UIController : MonoBehaviour
 
         // Saved costs replace the defaults, with 0 marking owned items. The stored string must
         // split into at most five numbers, or the index runs past the array.
-        string[] _skinsCost = PlayerPrefs.GetString("SkinsCost", "0 7500 15000 25000 50000").Split(' ');
+        string[] storedSkinsCost = PlayerPrefs.GetString("SkinsCost", "0 7500 15000 25000 50000").Split(' ');
 
-        for (int i = 0; i < _skinsCost.Length; i++)
+        for (int i = 0; i < storedSkinsCost.Length; i++)
         {
-            skinsCostValues[i] = int.Parse(_skinsCost[i]);
+            skinsCostValues[i] = int.Parse(storedSkinsCost[i]);
         }
-        string[] _assetsCost = PlayerPrefs.GetString("AssetsCost", "0 5000 10000 15000 20000 35000 50000").Split(' ');
+        string[] storedAssetsCost = PlayerPrefs.GetString("AssetsCost", "0 5000 10000 15000 20000 35000 50000").Split(' ');
 
-        for (int i = 0; i < _assetsCost.Length; i++)
+        for (int i = 0; i < storedAssetsCost.Length; i++)
         {
-            assetsCostValues[i] = int.Parse(_assetsCost[i]);
+            assetsCostValues[i] = int.Parse(storedAssetsCost[i]);
         }
 
         _iAndySkinInPreview = _iCurrentAndyTexture;
-        _iAndyAssetInTexture = _iCurrentAndyAsset;
+        _iAndyAssetInPreview = _iCurrentAndyAsset;
         // The idol is always in the spawn pool. Magnet and invulnerability join only once their
         // first upgrade is bought.
         SpawningController.i.AddIdolToPool();
@@ -1409,15 +1409,15 @@ public class UIController : MonoBehaviour
 
         // Three tokens for normal, night and rainy: 0 is not owned, 1 is owned, 2 is owned and
         // active. For example, "1 2 0" makes night active and leaves rainy unbought.
-        string[] _currentAvailability = PlayerPrefs.GetString("Weather", "1 0 0").Split(' ');
+        string[] storedAvailability = PlayerPrefs.GetString("Weather", "1 0 0").Split(' ');
         
         for (int i = 0; i < 3; i++)
         {
-            if (_currentAvailability[i].Equals("1"))
+            if (storedAvailability[i].Equals("1"))
             {
                 weatherAvailability[i] = true;
             }
-            else if (_currentAvailability[i].Equals("2"))
+            else if (storedAvailability[i].Equals("2"))
             {
                 weatherAvailability[i] = true;
                 _iActiveWeather = i;
@@ -2251,11 +2251,11 @@ public class UIController : MonoBehaviour
 
     public void BuyAsset()
     {
-        if (totalCoins >= assetsCostValues[_iAndyAssetInTexture])
+        if (totalCoins >= assetsCostValues[_iAndyAssetInPreview])
         {
-            totalCoins -= assetsCostValues[_iAndyAssetInTexture];
-            assetsCostValues[_iAndyAssetInTexture] = 0;
-            _iCurrentAndyAsset = _iAndyAssetInTexture;
+            totalCoins -= assetsCostValues[_iAndyAssetInPreview];
+            assetsCostValues[_iAndyAssetInPreview] = 0;
+            _iCurrentAndyAsset = _iAndyAssetInPreview;
             assetsBar.SetActive(false);
             totalCoinsInStore.text = totalCoins.ToString();
             totalCoinsInRevive.text = totalCoins.ToString();
@@ -2268,7 +2268,7 @@ public class UIController : MonoBehaviour
         }
     }
     int _iAndySkinInPreview;
-    int _iAndyAssetInTexture;
+    int _iAndyAssetInPreview;
     /// <summary>
     /// Stops at the last skin instead of wrapping around.
     /// </summary>
@@ -2318,10 +2318,10 @@ public class UIController : MonoBehaviour
     /// </summary>
     public void NextAsset()
     {
-        _iAndyAssetInTexture++;
-        if (_iAndyAssetInTexture > andyAssets.Length)
+        _iAndyAssetInPreview++;
+        if (_iAndyAssetInPreview > andyAssets.Length)
         {
-            _iAndyAssetInTexture = andyAssets.Length;
+            _iAndyAssetInPreview = andyAssets.Length;
         }
 
         for (int i = 0; i < andyAssets.Length; i++)
@@ -2329,59 +2329,59 @@ public class UIController : MonoBehaviour
             andyAssets[i].SetActive(false);
             laraAssets[i].SetActive(false);
         }
-        andyAssets[_iAndyAssetInTexture - 1].SetActive(true);
-        laraAssets[_iAndyAssetInTexture - 1].SetActive(true);
+        andyAssets[_iAndyAssetInPreview - 1].SetActive(true);
+        laraAssets[_iAndyAssetInPreview - 1].SetActive(true);
 
         AudioControllerScript.Instance.PlayClickButton();
-        if (assetsCostValues[_iAndyAssetInTexture] == 0)
+        if (assetsCostValues[_iAndyAssetInPreview] == 0)
         {
-            _iCurrentAndyAsset = _iAndyAssetInTexture;
+            _iCurrentAndyAsset = _iAndyAssetInPreview;
         }
-        if (assetsCostValues[_iAndyAssetInTexture] != 0)
+        if (assetsCostValues[_iAndyAssetInPreview] != 0)
         {
             assetsBar.SetActive(true);
-            assetCost.text = assetsCostValues[_iAndyAssetInTexture].ToString();
+            assetCost.text = assetsCostValues[_iAndyAssetInPreview].ToString();
         }
         else
         {
             assetsBar.SetActive(false);
         }
-        assetBonus.text = LanguageControllerScript.Instance.GetCurrentAssetsUpgrade(_iAndyAssetInTexture);
-        assetsScroll.SetTargetPosition(_iAndyAssetInTexture);
+        assetBonus.text = LanguageControllerScript.Instance.GetCurrentAssetsUpgrade(_iAndyAssetInPreview);
+        assetsScroll.SetTargetPosition(_iAndyAssetInPreview);
     }
     public void PreviousAsset()
     {
         // Index 0 shows no accessory, so nothing is switched on there.
-        _iAndyAssetInTexture--;
-        if (_iAndyAssetInTexture < 0)
+        _iAndyAssetInPreview--;
+        if (_iAndyAssetInPreview < 0)
         {
-            _iAndyAssetInTexture = 0;
+            _iAndyAssetInPreview = 0;
         }
         for (int i = 0; i < andyAssets.Length; i++)
         {
             andyAssets[i].SetActive(false);
             laraAssets[i].SetActive(false);
         }
-        if (_iAndyAssetInTexture != 0)
+        if (_iAndyAssetInPreview != 0)
         {
-            andyAssets[_iAndyAssetInTexture - 1].SetActive(true);
-            laraAssets[_iAndyAssetInTexture - 1].SetActive(true);
+            andyAssets[_iAndyAssetInPreview - 1].SetActive(true);
+            laraAssets[_iAndyAssetInPreview - 1].SetActive(true);
         }
-        if (assetsCostValues[_iAndyAssetInTexture] == 0)
+        if (assetsCostValues[_iAndyAssetInPreview] == 0)
         {
-            _iCurrentAndyAsset = _iAndyAssetInTexture;
+            _iCurrentAndyAsset = _iAndyAssetInPreview;
         }
-        if (assetsCostValues[_iAndyAssetInTexture] != 0)
+        if (assetsCostValues[_iAndyAssetInPreview] != 0)
         {
             assetsBar.SetActive(true);
-            assetCost.text = assetsCostValues[_iAndyAssetInTexture].ToString();
+            assetCost.text = assetsCostValues[_iAndyAssetInPreview].ToString();
         }
         else
         {
             assetsBar.SetActive(false);
         }
-        assetBonus.text = LanguageControllerScript.Instance.GetCurrentAssetsUpgrade(_iAndyAssetInTexture);
-        assetsScroll.SetTargetPosition(_iAndyAssetInTexture);
+        assetBonus.text = LanguageControllerScript.Instance.GetCurrentAssetsUpgrade(_iAndyAssetInPreview);
+        assetsScroll.SetTargetPosition(_iAndyAssetInPreview);
         AudioControllerScript.Instance.PlayClickButton();
 
     }
