@@ -565,7 +565,7 @@ public class UIController : MonoBehaviour
         // Score = distance × multiplier + coins × 4 × multiplier. For example, 1234.5 m, 100 coins
         // and x3 give 3703 + 1200 = 4903.
         score = ((int)(distanceRun * (ObjectivesController.i.currentMultiplier))) + ((coinsCollected * 4) * ObjectivesController.i.currentMultiplier);
-        scoreInPause.text = (score).ToString();
+        scoreInPause.text = score.ToString();
         multiplierInPause.text = ObjectivesController.i.currentMultiplier + "x";
         AudioControllerScript.Instance.PlayClickButton();
 
@@ -1631,7 +1631,7 @@ public class UIController : MonoBehaviour
 
     public void SelectNormalWeather()
     {
-        if ((_iActiveWeather != 0))
+        if (_iActiveWeather != 0)
         {
             _iActiveWeather = 0;
             ChangeWeather();
@@ -2748,7 +2748,7 @@ public class UIController : MonoBehaviour
 
     public float distanceToRunWithInvulnerability = 250;
     public float distanceToRunWithMagnet = 250;
-    public int distanceAfterShowDistanceBar = (250);
+    public int distanceAfterShowDistanceBar = 250;
 
     private PLAYER_ABIL _currentAbility = PLAYER_ABIL.MAGNET;
 
